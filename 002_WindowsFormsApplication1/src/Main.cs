@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using IniParser;
+using IniParser.Model;
 using System.IO;
 
 namespace WindowsFormsApplication1

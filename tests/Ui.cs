@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// Tests change the working folder (the programs read their settings files from it): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Finds a form's controls by name and raises their events as the user would.</summary>
+    static class Ui
+    {
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return (T)root.Controls.Find(name, true).Single();
+        }
+
+        public static void Click(Control root, string name)
+        {
+            Control c = root.Controls.Find(name, true).Single();
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>A new empty folder made the working folder; the old one comes back on Dispose.</summary>
+        public sealed class TempFolder : IDisposable
+        {
+            readonly string old = Environment.CurrentDirectory;
+            public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "suite-test-" + Guid.NewGuid().ToString("N"));
+            public TempFolder() { Directory.CreateDirectory(Path); Environment.CurrentDirectory = Path; }
+            public string File(string name) { return System.IO.Path.Combine(Path, name); }
+            public void Dispose() { Environment.CurrentDirectory = old; try { Directory.Delete(Path, true); } catch (IOException) { } }
+        }
+    }
+}
