@@ -8,7 +8,7 @@ namespace File_converter
     /// Writes and reads SER video as a 178-byte header, the frames back to back, then one Int64
     /// timestamp per frame.
     /// </summary>
-    class SER
+    public class SER
     {
         /// <summary>
         /// Observer, Instrument and Telescope marshal to offsets 42, 82 and 122, where the file

@@ -5,10 +5,6 @@ using System.IO;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using AdvLib.Types.Database;
-using AdvLib.LucamCam;
-using AdvLib.Tracker;
-using AdvLib.Sbig;
 using File_converter.FITS_Classes;
 using File_converter.SER_Classes;
 
@@ -382,10 +378,10 @@ namespace File_converter
 
             // The buffer must be pinned while PtrToStructure reads it, and freed right after to
             // release the pin.
-            byte[] buffer = new byte[168]; //size 168
+            byte[] headerBuffer = new byte[168]; //size 168
             SERreader.BaseStream.Seek(14, SeekOrigin.Begin);
-            SERreader.Read(buffer, 0, 168);
-            GCHandle pinnedPacket = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+            SERreader.Read(headerBuffer, 0, 168);
+            GCHandle pinnedPacket = GCHandle.Alloc(headerBuffer, GCHandleType.Pinned);
             this.F_Header = (FSER_Header)Marshal.PtrToStructure(pinnedPacket.AddrOfPinnedObject(),
                                typeof(FSER_Header));
             pinnedPacket.Free();
