@@ -3,7 +3,6 @@
 namespace JCS
 {
     using System;
-    using System.Management;
     using System.Text;
 
 

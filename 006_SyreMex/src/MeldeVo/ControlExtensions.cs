@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace MeldeVo
+namespace SyreMex
 {
     static class ControlExtensions
     {

@@ -1,0 +1,235 @@
+// Part of the stand-in for Basler's pylon C .NET wrapper: the one simulated camera behind it,
+// a 1280 x 960 monochrome sensor with 12-bit readout, its node map and its acquisition thread,
+// which fills the stream grabber's queued buffers with generated frames.
+using System;
+using System.Threading;
+
+namespace PylonC.NET
+{
+    internal class SimCamera
+    {
+        public const string Model = "SimCam-1280m (simulated)";
+        public const string Serial = "40000001";
+        private const int SensorW = 1280, SensorH = 960;
+        // Transfer limit of the simulated link, bytes per second.
+        private const double LinkBytesPerSecond = 300e6;
+
+        public readonly NodeMap Nodes = new NodeMap();
+        public readonly NodeMap TLNodes = new NodeMap();
+        public Grabber Grabber = new Grabber();
+        public Device Owner;
+        public DeviceCallbackHandler Removal;
+
+        private readonly Feature m_width, m_height, m_offsetX, m_offsetY, m_centerX, m_centerY, m_binH, m_binV;
+        private readonly Feature m_gain, m_black, m_gamma, m_gammaEnable, m_exposure, m_exposureAuto;
+        private readonly Feature m_fps, m_fpsEnable, m_pixelFormat, m_acqMode, m_trigSelector, m_trigMode;
+        private readonly double[] m_triggerModes = new double[2];
+        private volatile bool m_acquiring;
+        private Thread m_thread;
+        private uint m_frameNumber;
+
+        public SimCamera()
+        {
+            Func<bool> acquiring = () => m_acquiring;
+            Nodes.Add(new Feature("DeviceModelName", EGenApiNodeType.StringNode) { Text = Model, ReadOnly = true });
+            Nodes.Add(new Feature("SensorWidth", EGenApiNodeType.IntegerNode) { Value = SensorW, Min = SensorW, Max = SensorW, ReadOnly = true });
+            Nodes.Add(new Feature("SensorHeight", EGenApiNodeType.IntegerNode) { Value = SensorH, Min = SensorH, Max = SensorH, ReadOnly = true });
+            m_binH = Nodes.Add(new Feature("BinningHorizontal", EGenApiNodeType.IntegerNode) { Value = 1, Min = 1, Max = 4, Locked = acquiring, Changed = FitAoI });
+            m_binV = Nodes.Add(new Feature("BinningVertical", EGenApiNodeType.IntegerNode) { Value = 1, Min = 1, Max = 4, Locked = acquiring, Changed = FitAoI });
+            // The AoI must stay on the (binned) sensor: each size limits the offset and back.
+            m_width = Nodes.Add(new Feature("Width", EGenApiNodeType.IntegerNode) { Value = SensorW, Min = 16, Locked = acquiring, Changed = Center });
+            m_height = Nodes.Add(new Feature("Height", EGenApiNodeType.IntegerNode) { Value = SensorH, Min = 16, Locked = acquiring, Changed = Center });
+            m_offsetX = Nodes.Add(new Feature("OffsetX", EGenApiNodeType.IntegerNode) { Min = 0 });
+            m_offsetY = Nodes.Add(new Feature("OffsetY", EGenApiNodeType.IntegerNode) { Min = 0 });
+            m_width.MaxOf = () => SensorW / m_binH.Value - m_offsetX.Value;
+            m_height.MaxOf = () => SensorH / m_binV.Value - m_offsetY.Value;
+            m_offsetX.MaxOf = () => SensorW / m_binH.Value - m_width.Value;
+            m_offsetY.MaxOf = () => SensorH / m_binV.Value - m_height.Value;
+            m_centerX = Nodes.Add(new Feature("CenterX", EGenApiNodeType.BooleanNode) { Changed = Center });
+            m_centerY = Nodes.Add(new Feature("CenterY", EGenApiNodeType.BooleanNode) { Changed = Center });
+            m_offsetX.Locked = () => m_centerX.Value != 0;
+            m_offsetY.Locked = () => m_centerY.Value != 0;
+            // GainRaw is in steps of 0.1 dB; BlackLevelRaw in 12-bit digital numbers.
+            m_gain = Nodes.Add(new Feature("GainRaw", EGenApiNodeType.IntegerNode) { Min = 0, Max = 360 });
+            m_black = Nodes.Add(new Feature("BlackLevelRaw", EGenApiNodeType.IntegerNode) { Value = 16, Min = 0, Max = 255 });
+            m_gamma = Nodes.Add(new Feature("Gamma", EGenApiNodeType.FloatNode) { Value = 1, Min = 0.25, Max = 4 });
+            m_gammaEnable = Nodes.Add(new Feature("GammaEnable", EGenApiNodeType.BooleanNode));
+            m_exposureAuto = Nodes.Add(new Feature("ExposureAuto", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Off", "Once", "Continuous" } });
+            m_exposure = Nodes.Add(new Feature("ExposureTimeAbs", EGenApiNodeType.FloatNode) { Value = 10000, Min = 20, Max = 10000000, Locked = () => m_exposureAuto.Value == 2 });
+            m_fpsEnable = Nodes.Add(new Feature("AcquisitionFrameRateEnable", EGenApiNodeType.BooleanNode));
+            m_fps = Nodes.Add(new Feature("AcquisitionFrameRateAbs", EGenApiNodeType.FloatNode) { Value = 30, Min = 0.1, Max = 500 });
+            Nodes.Add(new Feature("ResultingFrameRateAbs", EGenApiNodeType.FloatNode) { ReadOnly = true, ValueOf = ResultingFrameRate });
+            m_pixelFormat = Nodes.Add(new Feature("PixelFormat", EGenApiNodeType.EnumerationNode) { Entries = Enum.GetNames(typeof(EPixelType)), Locked = acquiring });
+            Nodes.Add(new Feature("PayloadSize", EGenApiNodeType.IntegerNode) { ReadOnly = true, ValueOf = () => Payload });
+            m_acqMode = Nodes.Add(new Feature("AcquisitionMode", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Continuous", "SingleFrame" }, Locked = acquiring });
+            Nodes.Add(new Feature("AcquisitionStart", EGenApiNodeType.CommandNode) { Changed = Start });
+            Nodes.Add(new Feature("AcquisitionStop", EGenApiNodeType.CommandNode) { Changed = Stop });
+            // Trigger: one mode per selector; in trigger mode the camera waits for a pulse on
+            // Line1, which nothing drives here.
+            m_trigSelector = Nodes.Add(new Feature("TriggerSelector", EGenApiNodeType.EnumerationNode) { Entries = new[] { "FrameStart", "FrameBurstStart" } });
+            m_trigMode = Nodes.Add(new Feature("TriggerMode", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Off", "On" } });
+            m_trigSelector.Changed = () => m_trigMode.Value = m_triggerModes[(int)m_trigSelector.Value];
+            m_trigMode.Changed = () => m_triggerModes[(int)m_trigSelector.Value] = m_trigMode.Value;
+            Nodes.Add(new Feature("TriggerSource", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Line1", "Software" } });
+            Nodes.Add(new Feature("TriggerActivation", EGenApiNodeType.EnumerationNode) { Entries = new[] { "RisingEdge", "FallingEdge" } });
+            Nodes.Add(new Feature("AcquisitionStatusSelector", EGenApiNodeType.EnumerationNode) { Entries = new[] { "FrameTriggerWait", "FrameBurstTriggerWait" } });
+            Nodes.Add(new Feature("AcquisitionBurstFrameCount", EGenApiNodeType.IntegerNode) { Value = 1, Min = 1, Max = 255 });
+            TLNodes.Add(new Feature("HeartbeatTimeout", EGenApiNodeType.IntegerNode) { Value = 3000, Min = 500, Max = 60000 });
+        }
+
+        private int BytesPerPixel { get { return m_pixelFormat.Value == (int)EPixelType.Mono8 ? 1 : 2; } }
+        private long Payload { get { return (long)(m_width.Value * m_height.Value) * BytesPerPixel; } }
+
+        /// <summary>Limited by the exposure, the link and, when enabled, the set frame rate.</summary>
+        private double ResultingFrameRate()
+        {
+            double rate = Math.Min(1e6 / m_exposure.Value, LinkBytesPerSecond / Payload);
+            return m_fpsEnable.Value != 0 ? Math.Min(rate, m_fps.Value) : rate;
+        }
+
+        private void FitAoI()
+        {
+            m_width.Value = Math.Min(m_width.Value, SensorW / m_binH.Value);
+            m_height.Value = Math.Min(m_height.Value, SensorH / m_binV.Value);
+            m_offsetX.Value = Math.Min(m_offsetX.Value, SensorW / m_binH.Value - m_width.Value);
+            m_offsetY.Value = Math.Min(m_offsetY.Value, SensorH / m_binV.Value - m_height.Value);
+            Center();
+        }
+
+        private void Center()
+        {
+            if (m_centerX.Value != 0) m_offsetX.Value = Math.Floor((SensorW / m_binH.Value - m_width.Value) / 2);
+            if (m_centerY.Value != 0) m_offsetY.Value = Math.Floor((SensorH / m_binV.Value - m_height.Value) / 2);
+        }
+
+        public void Start()
+        {
+            if (m_acquiring) return;
+            m_acquiring = true;
+            m_frameNumber = 0;
+            m_thread = new Thread(Acquire) { IsBackground = true, Name = "Simulated camera acquisition" };
+            m_thread.Start();
+        }
+
+        public void Stop()
+        {
+            m_acquiring = false;
+            if (m_thread != null && m_thread != Thread.CurrentThread) m_thread.Join();
+            m_thread = null;
+        }
+
+        /// <summary>
+        /// One frame per frame period while acquiring: it goes into the oldest queued buffer, or
+        /// is lost when no buffer is queued.
+        /// </summary>
+        private void Acquire()
+        {
+            DateTime next = DateTime.UtcNow;
+            while (m_acquiring)
+            {
+                next = next.AddSeconds(1 / ResultingFrameRate());
+                TimeSpan wait = next - DateTime.UtcNow;
+                if (wait > TimeSpan.Zero) Thread.Sleep(wait);
+                else next = DateTime.UtcNow;
+                if (!m_acquiring) break;
+                if (m_triggerModes[0] != 0 || m_triggerModes[1] != 0) continue;
+
+                Grabber g = Grabber;
+                StreamBuffer sb;
+                lock (g)
+                {
+                    if (g.Input.Count == 0)
+                    {
+                        m_frameNumber++;
+                        continue;
+                    }
+                    sb = g.Input.Dequeue();
+                }
+                PylonGrabResult_t result = new PylonGrabResult_t { hBuffer = new PYLON_STREAMBUFFER_HANDLE { Target = sb }, Context = sb.Context };
+                if (sb.Buffer.Array.Length < Payload)
+                {
+                    result.Status = EPylonGrabStatus.Failed;
+                }
+                else
+                {
+                    Expose(sb.Buffer);
+                    result.Status = EPylonGrabStatus.Grabbed;
+                    result.PixelType = sb.Buffer.PixelType;
+                    result.SizeX = sb.Buffer.SizeX;
+                    result.SizeY = sb.Buffer.SizeY;
+                }
+                m_frameNumber++;
+                lock (g)
+                {
+                    g.Output.Add(result);
+                    Monitor.PulseAll(g);
+                }
+                if (m_acqMode.Value == 1) m_acquiring = false;
+            }
+        }
+
+        /// <summary>
+        /// Fills the buffer with one frame: a limb-darkened planet disc on a faint sky, in
+        /// 12-bit numbers proportional to exposure and gain, with photon and read noise, black
+        /// level and gamma, then written in the pixel format; the first 32 pixels carry the
+        /// frame number in binary (bit 0 first, full scale for 1). Auto exposure then aims the
+        /// disc centre at 3000 of 4095.
+        /// </summary>
+        private void Expose(PylonBuffer<byte> buffer)
+        {
+            int w = (int)m_width.Value, h = (int)m_height.Value, bx = (int)m_binH.Value, by = (int)m_binV.Value;
+            int ox = (int)m_offsetX.Value, oy = (int)m_offsetY.Value;
+            EPixelType format = (EPixelType)(int)m_pixelFormat.Value;
+            double gain = Math.Pow(10, m_gain.Value * 0.1 / 20) * bx * by;
+            double exposure = m_exposure.Value;
+            double discRate = 0.2, skyRate = 0.002, readNoise = 3; // per sensor pixel, digital numbers per µs at gain 0
+            double cx = SensorW / 2.0, cy = SensorH / 2.0, radius = 0.2 * Math.Min(SensorW, SensorH);
+            double black = m_black.Value;
+
+            ushort[] lut = new ushort[4096];
+            double gamma = m_gammaEnable.Value != 0 ? m_gamma.Value : 1;
+            for (int v = 0; v < 4096; v++) lut[v] = (ushort)Math.Round(4095 * Math.Pow(v / 4095.0, gamma));
+
+            uint rng = 2463534242u ^ (m_frameNumber * 2654435761u);
+            byte[] a = buffer.Array;
+            for (int y = 0; y < h; y++)
+            {
+                double sy = (oy + y + 0.5) * by - cy;
+                for (int x = 0; x < w; x++)
+                {
+                    double sx = (ox + x + 0.5) * bx - cx;
+                    double r2 = (sx * sx + sy * sy) / (radius * radius);
+                    double rate = r2 < 1 ? discRate * (0.4 + 0.6 * Math.Sqrt(1 - r2)) : skyRate;
+                    double signal = rate * exposure * gain;
+                    double noise = 0;
+                    for (int k = 0; k < 4; k++)
+                    {
+                        rng ^= rng << 13; rng ^= rng >> 17; rng ^= rng << 5;
+                        noise += rng / 4294967296.0;
+                    }
+                    noise = (noise - 2) * 1.7320508 * Math.Sqrt(signal + readNoise * readNoise);
+                    int value = (int)Math.Round(signal + noise + black);
+                    int i = y * w + x;
+                    if (i < 32) value = (m_frameNumber >> i & 1) != 0 ? 4095 : 0;
+                    value = lut[value < 0 ? 0 : value > 4095 ? 4095 : value];
+                    switch (format)
+                    {
+                        case EPixelType.Mono8: a[i] = (byte)(value >> 4); break;
+                        case EPixelType.Mono12: a[2 * i] = (byte)value; a[2 * i + 1] = (byte)(value >> 8); break;
+                        default: int v16 = value << 4; a[2 * i] = (byte)v16; a[2 * i + 1] = (byte)(v16 >> 8); break;
+                    }
+                }
+            }
+            buffer.PixelType = format;
+            buffer.SizeX = w;
+            buffer.SizeY = h;
+
+            if (m_exposureAuto.Value != 0)
+            {
+                double target = (3000 - black) / (discRate * gain);
+                m_exposure.Value = Math.Max(m_exposure.Min, Math.Min(m_exposure.Max, target));
+                if (m_exposureAuto.Value == 1) m_exposureAuto.Value = 0;
+            }
+        }
+    }
+}
