@@ -1489,7 +1489,7 @@ namespace SyreMex
                     if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "Height"))
                     {
                         Pylon.DeviceSetIntegerFeature(m_hDevice, "Height", AOI_Y);
-                        a_CameraParameters.AOI_X = AOI_Y;
+                        a_CameraParameters.AOI_Y = AOI_Y;
                         a_CameraParameters.Height = AOI_Y;
                     }
                 }

@@ -1,0 +1,56 @@
+using System.Threading;
+using SyreMex;
+using Xunit;
+
+namespace Tests
+{
+    public class PylonCameraTests
+    {
+        /// <summary>
+        /// The Basler driver on the PylonC.NET stand-in, driven the way the main window does:
+        /// events subscribed, open (parameters read when the device reports it is open), AoI and
+        /// pixel depth set, continuous grab, then the frame fetched and released on ImageReady.
+        /// </summary>
+        [Fact]
+        public void ContinuousShotDeliversAFrameOfTheSetSizeAndPixelFormat()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                GenCamera cameras = new Camera();
+                var ready = new ManualResetEvent(false);
+                cameras.ExceptionEvent += () => { };
+                cameras.LostFrameEvent += () => { };
+                cameras.GrabTimeOutEvent += () => { };
+                cameras.GrabErrorEvent += () => { };
+                cameras.DeviceOpenedEvent += () => cameras.m_GetCameraParameters(0);
+                cameras.ImageReadyEvent += () => ready.Set();
+
+                cameras.m_InitializeCameraControl();
+                cameras.m_Open(0);
+                Assert.Equal(1280, cameras.a_CameraParameters.SensorWidth);
+                cameras.m_Set_AOI_X(0, 320);
+                cameras.m_Set_AOI_Y(0, 240);
+                cameras.m_SetPixelDepth(0, 12);
+                cameras.ContinuousShot();
+                try
+                {
+                    Assert.True(ready.WaitOne(5000), "no frame");
+                    ImageCam image = cameras.GetCurrentImage();
+                    Assert.Equal(cameras.a_CameraParameters.AOI_X, image.Width);
+                    Assert.Equal(cameras.a_CameraParameters.AOI_Y, image.Height);
+                    Assert.Equal(320 * 240, image.Width * image.Height);
+                    Assert.Equal("Mono12", cameras.a_CameraParameters.PixelFormat);
+                    Assert.Equal(320 * 240 * 2, image.Rawbuffer.Length);
+                    Assert.Equal(320 * 240, image.Buffer.Length);
+                    Assert.False(image.Color);
+                    Assert.True(cameras.ReleaseImage());
+                }
+                finally
+                {
+                    cameras.Stop();
+                    cameras.Close();
+                }
+            }
+        }
+    }
+}
