@@ -9,7 +9,8 @@ namespace Tests
         /// <summary>
         /// The Basler driver on the PylonC.NET stand-in, driven the way the main window does:
         /// events subscribed, open (parameters read when the device reports it is open), AoI and
-        /// pixel depth set, continuous grab, then the frame fetched and released on ImageReady.
+        /// pixel depth set, continuous grab, then the frame fetched and released on ImageReady;
+        /// then stopped and restarted in another pixel format.
         /// </summary>
         [Fact]
         public void ContinuousShotDeliversAFrameOfTheSetSizeAndPixelFormat()
@@ -44,6 +45,18 @@ namespace Tests
                     Assert.Equal(320 * 240, image.Buffer.Length);
                     Assert.False(image.Color);
                     Assert.True(cameras.ReleaseImage());
+
+                    // Stopped, set to 8 bits and restarted: frames come straight from the stream buffer.
+                    cameras.Stop();
+                    Thread.Sleep(200);
+                    cameras.m_SetPixelDepth(0, 8);
+                    ready.Reset();
+                    cameras.ContinuousShot();
+                    Assert.True(ready.WaitOne(5000), "no frame after restart");
+                    image = cameras.GetCurrentImage();
+                    Assert.Equal("Mono8", cameras.a_CameraParameters.PixelFormat);
+                    Assert.Equal(320 * 240, image.Buffer.Length);
+                    Assert.Null(image.Rawbuffer);
                 }
                 finally
                 {
