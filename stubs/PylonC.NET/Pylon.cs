@@ -67,14 +67,13 @@ namespace PylonC.NET
 
     public delegate void DeviceCallback(PYLON_DEVICE_HANDLE hDevice);
 
-    /// <summary>Raised on the removal of the device it is registered with.</summary>
+    /// <summary>
+    /// Handler registered for the removal of a device; the simulated camera is never unplugged,
+    /// so it is only kept while registered.
+    /// </summary>
     public class DeviceCallbackHandler
     {
         public event DeviceCallback CallbackEvent;
-        internal void Raise(PYLON_DEVICE_HANDLE hDevice)
-        {
-            if (CallbackEvent != null) CallbackEvent(hDevice);
-        }
     }
 
     /// <summary>Memory block that frames are grabbed into; Array is pinned while the buffer lives.</summary>
