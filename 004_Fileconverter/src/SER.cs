@@ -89,6 +89,8 @@ namespace File_converter
         public Boolean Resync = false;
         public String ResyncFileName="";
         public bool ReadFileIsUTC;
+        // The recorder's clock runs on UTC: STimeUTC is written equal to STime, as m_ReadHeader tells a UTC file.
+        public bool IsUTC { get { return ReadFileIsUTC; } set { ReadFileIsUTC = value; } }
         public bool UseWin32 = false;
         private WinFileIO winfileIO;
         private int PayloadSize = 0;
@@ -332,9 +334,9 @@ namespace File_converter
             {
                 Header.STime = Int64.Parse(Ticks);
                 DateTime dt = new DateTime(Header.STime);
-                // The ticks are treated as local time, so STimeUTC differs from STime by the
-                // machine's UTC offset at that date.
-                Header.STimeUTC = dt.ToUniversalTime().Ticks;
+                // Unless IsUTC, the ticks are treated as local time, so STimeUTC differs from
+                // STime by the machine's UTC offset at that date.
+                Header.STimeUTC = IsUTC ? Header.STime : dt.ToUniversalTime().Ticks;
                 m_CreateHeader();
             }
 
