@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FlyCapture2Managed;
 using System.Threading;
 using System.Runtime.InteropServices;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Text;
 
 namespace SyreMex
