@@ -384,7 +384,7 @@ namespace FlyCapture2Managed
                 Prop p = m_props[type];
                 CameraProperty c = new CameraProperty { type = type, present = p.present, onOff = p.onOff, autoManualMode = p.autoManualMode, absControl = p.absControl, onePush = p.onePush, absValue = p.absValue, valueA = p.valueA };
                 if (type == PropertyType.FrameRate)
-                    c.absValue = (float)(1000 / FramePeriodMs());
+                    c.absValue = (float)Math.Max(p.absMin, 1000 / FramePeriodMs());
                 if (type == PropertyType.Temperature)
                 {
                     // Warms from 30 C towards 42 C over the minutes after power-up.
