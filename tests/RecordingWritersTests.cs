@@ -89,7 +89,7 @@ namespace Tests
             {
                 const int W = 5, H = 3, N = 4;
                 int stride = (W * bits / 8 + 3) & ~3;
-                var avi = new AviWriter(dir.File("run.avi"), 25);
+                var avi = new AviWriter(dir.File("run.avi"), W, H, 25);
                 for (int k = 0; k < N; k++)
                 {
                     if (bits == 8) avi.AddFrameY800((Bitmap)Mono8(W, H, (byte)(10 * k), 117).Clone());

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -12,15 +13,21 @@ namespace SyreMex
     /// 24-bit BGR frames, AddFrameY800 8-bit grey frames (a DIB with a grey palette), both
     /// bottom-up, each in a "00db" chunk of "movi". The first frame fixes size and depth and
     /// writes the headers; Close adds the idx1 index and rewrites the headers with the frame
-    /// count and sizes. The frames passed are the caller's clones and are disposed once written.
+    /// count, sizes and rate. The frames passed are the caller's clones and are disposed once written.
     /// </summary>
     public class AviWriter
     {
         private readonly BinaryWriter Avi;
-        private readonly double FrameRate;
+        private readonly Stopwatch Clock = new Stopwatch();
+        private double FrameRate;
         private int Width, Height, BitCount, Stride, Frames;
 
-        public AviWriter(string fileName, double frameRate)
+        /// <summary>
+        /// width and height are the camera's; the frames' own size is what the file takes. A
+        /// frameRate of 0 or less (the measured rate not known yet) is replaced on Close by the
+        /// rate the frames came in at.
+        /// </summary>
+        public AviWriter(string fileName, int width, int height, double frameRate)
         {
             Avi = new BinaryWriter(new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read, 256 * 1024));
             FrameRate = frameRate;
@@ -37,6 +44,7 @@ namespace SyreMex
                 Width = frame.Width; Height = frame.Height; BitCount = bitCount;
                 Stride = (Width * BitCount / 8 + 3) & ~3;
                 m_WriteHeaders();
+                Clock.Start();
             }
             // An 8-bit indexed bitmap gives its grey levels as they are; any other bitmap is read
             // as 24-bit BGR and, for Y800, turned into grey.
@@ -65,6 +73,8 @@ namespace SyreMex
         {
             if (Frames > 0)
             {
+                if (FrameRate <= 0)
+                { FrameRate = Frames > 1 ? (Frames - 1) / Clock.Elapsed.TotalSeconds : 1; }
                 FourCC("idx1");
                 Avi.Write(16 * Frames);
                 for (int i = 0; i < Frames; i++)
