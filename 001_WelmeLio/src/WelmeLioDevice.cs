@@ -310,14 +310,14 @@ namespace WelmeLio
 
         /// <summary>
         /// Runs only from Dispose(). This class has no finalizer, so a device that is never
-        /// disposed makes no native call. AT_FinaliseLibrary takes no handle, so its effect is
-        /// library-wide, the same call the factory's Dispose makes.
+        /// disposed makes no native call. AT_Close releases this device's handle only; the library
+        /// stays up for the factory.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
-                WelmeLioDeviceNativeWrapper.AT_FinaliseLibrary();
+                WelmeLioDeviceNativeWrapper.AT_Close(hndl);
             }
         }
 
