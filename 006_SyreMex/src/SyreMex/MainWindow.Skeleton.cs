@@ -1,0 +1,1228 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using IniParser;
+using IniParser.Model;
+
+namespace SyreMex
+{
+    /// <summary>
+    /// The main window's fields, constructor, settings reading, camera opening and the helper
+    /// methods the other MainWindow files call.
+    /// </summary>
+    public partial class MainWindow : Form
+    {
+        #region fields
+        private string ActiveFilterName;
+        private string ActiveObjectName;
+        private bool ADCMode;
+        private bool ADV_InProgress;
+        private ADVWriter ADVwriter;
+        private bool AlignementAoIActivated;
+        private bool AlignementTargetAoIInProgress;
+        private AlignmentWindow AlignementWindow;
+        private Bitmap AlignmentBMPForColorExtraction;
+        private int AlignmentImageSize = 128;
+        private bool AlignmentModeActive;
+        private double Altitude;
+        private AoI_Window.Parameters AoIParams;
+        private int AOISelectionOffsetX;
+        private int AOISelectionOffsetY;
+        private double ApparentDiameter;
+        private AscomFilterwheel Ascom_Filterwheel;
+        private bool Ascom_Foc_Connected;
+        private AscomFocuser Ascom_Focuser;
+        private bool Ascom_FW_Connected;
+        private AscomMount Ascom_Mount;
+        private bool Ascom_Mount_Connected;
+        private bool ASCOMMinimumGuiding;
+        private byte[] AutocenterBuf;
+        private int AutoCenterCount;
+        private bool AutocenterInProgress;
+        private AutoResetEvent AutoEvent;
+        private bool Autofocus_InProgress;
+        private ImageCam AutofocusCurrentImage;
+        private int AutofocusCurrentStep;
+        private AutoResetEvent AutofocusEvent;
+        private ImageCam AutofocusImageFinalStack;
+        private double[] AutofocusImageStack;
+        private double[,] AutofocusScores;
+        private int AutofocusStackSize;
+        private int AutofocusSteps;
+        private int AutofocusStepSize;
+        private Thread AutofocusThread;
+        private bool AutomodeActive;
+        private bool AutomodeEngaged;
+        private bool AVI_File_Opened;
+        private double Azimuth;
+        private int BacklashComp;
+        private double Bandwidth;
+        private bool bHaveMouse;
+        private Bitmap BitmapFormat32bppPArgb;
+        private Bitmap BitmapRGB32;
+        private Brush Brush3;
+        private bool CalculateFLInProgress;
+        private string Camera_Model = "";
+        private string Camera_Supplier;
+        private bool CameraConnected;
+        private GenCamera Cameras;
+        private int CameraSelectedIndex;
+        private CoG_GuidingWindow CoG_GuidingWin;
+        private Bitmap colorBMP;
+        private int ColorDisplayGain;
+        private int Columnscanline;
+        private IContainer components;
+        private bool ConstructorInProgress;
+        private Copy_To_Sequencer_Window Copy_To_Sequence_wnd;
+        private Bitmap CurrentBMP;
+        private bool Darkexists;
+        private int[] darkframe;
+        private bool Darkinprogress;
+        private int DarkLimitMode;
+        private int DarkLimitNumber;
+        private bool Debayer;
+        private int DequeuedFrame;
+        private int Diameter;
+        private float DigitalSampling;
+        private string directory = "";
+        private bool DirectX;
+        private bool DisplayBool;
+        private AutoResetEvent DisplayEvent;
+        private DisplayProcessor.DisplayProcessing displayprocessor;
+        private bool displayprocessorActive;
+        private long DisplayRefreshDelayInms = 25 * TimeSpan.TicksPerMillisecond;
+        private long DisplayRefreshLastRefresh;
+        private string DistanceUnit;
+        private Ephemeris ephemeris;
+        private string Ephemeris_Actual_Barlow_Name;
+        private float Ephemeris_Actual_Barlow_Value;
+        private float[] Ephemeris_Barlow_Values;
+        private string[] Ephemeris_Object_Names;
+        private string errormsg;
+        private Graphics EvenGraphic;
+        private Graphics EvenGraphicFS;
+        private StarAnalysis EventAnalysis;
+        private TextWriter ExceptionLog;
+        private float FD;
+        private AviWriter FichierAvi;
+        private TIFF_Writer FichierTiff;
+        private string FileFormat = "";
+        private string FilePrefix = "";
+        private FileListSemiColimnSeparator_Parser FileSemicolumn_Parser;
+        private string[] FilterList;
+        private int[] FilterlistOffsets;
+        private string FilterwheelName;
+        private Bitmap FireballBMP;
+        private Bitmap FireballBMPFS;
+        private byte[] FireBallImage;
+        private byte[] FireBallMap;
+        private byte[] FireBallPreviousImage;
+        private bool FireBallSaveInProgress;
+        private bool FireBallToggleToRealImage;
+        private bool FireBallTriggerOutActive;
+        private FireBallWindow FireballWindow;
+        private bool FlagNextImageReady;
+        private int FlatLimitMode;
+        private int FlatLimitNumber;
+        private int FocalizationDistance;
+        private int FocalLength;
+        private Bitmap FocusBMP;
+        private Bitmap FocusBMP1;
+        private Bitmap FocusBMPZoom1;
+        private int FocuserCurrentPos;
+        private double FocuserCurrentTemp;
+        private string FocuserName;
+        private Thread FocuserTickThread;
+        private bool FocusInProgress;
+        private double fps;
+        private FPS_Repartition FPS_Window;
+        private int fpsaverage = 10;
+        private int fpscount;
+        private double fpssum;
+        private int FrameCount;
+        private long FreeRun_ElapsedTime;
+        private bool FreerunEndedAuto;
+        private bool FreerunInProgress;
+        private FullScreenWindow FS;
+        private bool FullScreenInProgress;
+        private int GCCollectAfterNDequeuedFrames = 100;
+        private bool GetFocuserStats;
+        private gnk GNK;
+        private bool GNK_InProgress;
+        private byte GNKacquisitionSource;
+        private Bitmap GravityBMP;
+        private Bitmap GravityBMPZoom;
+        private bool GravityInProgress;
+        private int GravityInvert;
+        private bool GravityNewImage;
+        private bool GravityReferenceAcquired;
+        private int GravityReferenceX;
+        private int GravityReferenceY;
+        private int GravitySeuil;
+        private int GravityX;
+        private int GravityY;
+        private Bitmap GuidingBMP;
+        private bool GuidingCalculationInProgress;
+        private AutoResetEvent GuidingEvent;
+        private AutoResetEvent GuidingEvent2;
+        private bool GuidingInProgress;
+        private long GuidingPhaseCorrLastReferenceImage;
+        private Thread GuidingThread;
+        private Thread GuidingThread2;
+        private Bitmap HistoBMP;
+        private AutoResetEvent HistogramEvent;
+        private int HistogramHeight = 100;
+        private bool HistogramInProgress;
+        private bool HistogramLogMode;
+        private int HistogramWidth = 256;
+        private int Histomediane;
+        private Pen Histopen1;
+        private Pen Histopen2;
+        private Pen Histopen3;
+        private long HistoRefreshDelayInms = 500 * TimeSpan.TicksPerMillisecond;
+        private long HistoRefreshLastRefresh;
+        private int HistoValeurMax;
+        private bool HotPixelMapInProgress;
+        private ImageCam image;
+        private bool Image_Ready;
+        private ConcurrentQueue<ImageCam> ImageCollection = new ConcurrentQueue<ImageCam>();
+        private ImageProcessor.ImageProcessing imageprocessor;
+        private bool imageprocessorActive;
+        private int ImageSaved;
+        private Thread ImageSaveThread;
+        private Image_Stacking ImageStacking;
+        private bool ImageStackingEnabled;
+        private bool ImageStackingProcessWithImageReady;
+        private bool IsGrabActive;
+        private bool IsUTC;
+        private FocuserJog Jog;
+        private long Lapse_Last_Acquisition_Time;
+        private int LapseNoAcquisition;
+        private int LastChangedIndex;
+        private int LastDuration;
+        private int LastFilter;
+        private long LastGuidingTick;
+        private int LastGuidingXCoordinate;
+        private int LastGuidingYCoordinate;
+        private double Latitude;
+        private bool Licensed;
+        private bool Limit;
+        private int LimitFRNumber;
+        private int LimitMode;
+        private int LimitNumber;
+        private int LinescanLine;
+        private double Longitude;
+        private bool LUTEnabled;
+        private int LUTHigh = 255;
+        private int LUTLow = 0;
+        private int LUTMax = 255;
+        private Bitmap m_bitmap;
+        private Bitmap m_bitmapFocus;
+        private int MarkX;
+        private int MarkY;
+        private int MaxHisto;
+        private int MaxOutputFIFO = 20;
+        private int MinHisto;
+        private string MountName;
+        private bool MountReverseDec;
+        private bool MountReverseRA;
+        private bool NeedFirstCoGforGuiding;
+        private bool Needguiding;
+        private double NextSequenceStartTime;
+        private DateTime Now;
+        private double ObjectDiameterOnSensor;
+        private double ObjectDistance;
+        private string Observer;
+        private float OpticalResolution;
+        private Optics[] opticslist;
+        private byte[] OverlayBuffer;
+        private int Palette;
+        private FileIniDataParser parser;
+        private Pen pen2;
+        private Pen pen3;
+        private bool PhaseCorrelation;
+        private PhaseCorrGuiding_Window PhaseCorrGuidingWin;
+        private int PhaseCorrX;
+        private int PhaseCorrY;
+        private Bitmap PhotometryBMP;
+        private bool PhotometryInProgress;
+        private float PixelSize;
+        private PlanetsDataCalculation PlanetData;
+        private float PSFSize;
+        private Point ptLast;
+        private Point ptOriginal;
+        private double RAM;
+        private Bitmap ReferenceBMP;
+        private double ResolutionOnObject;
+        private bool RunInProgress;
+        private bool SaveCameraConf;
+        private int SavedLostFrames;
+        private AutoResetEvent SaveEvent;
+        private bool SavingInProgress;
+        private StreamWriter SeeingMonitorWriter;
+        private SequenceLine[] Sequence;
+        private long Sequence_DelayBetweenSequence;
+        private long Sequence_Pause_between_Filters;
+        private int Sequence_Repetition;
+        private string Sequence_Status_UpdateMessage = "";
+        private double SequenceEnd;
+        private bool SequenceInProgress;
+        private int SequenceNumber;
+        private double SequenceStartTime;
+        private Thread SequenceThread;
+        private SER ser;
+        private bool SER_InProgress;
+        private int[] SERFrameTimRepartition = new int[10000];
+        private string SerialNumber;
+        private int[] SERPacketLostRepartition = new int[10000];
+        private bool ShowPhaseCorrWindow;
+        private bool SkipAlignment;
+        private string SpecialFunction1;
+        private int SSM_HDD;
+        private double SSM_Threshold;
+        private bool SSMConnected;
+        private List<double> SSMSeeingListDuringAcquisition = new List<double>();
+        private List<long> SSMSeeingTimeListDuringAcquisition = new List<long>();
+        private MonitorWindow SSMWindow;
+        private int StabilizationThreshold;
+        private int StartGuidingXCoordinate;
+        private int StartGuidingYCoordinate;
+        private long StartTime;
+        private DateTime StartTimeDT;
+        private double StdDev;
+        private bool StreamPreviewStatus;
+        private double T0;
+        private long T0Save;
+        private TAOIStruct TAOIData;
+        private int TargetPosition;
+        private string Telescope_Name;
+        private string Tiff_Directory;
+        private bool Tiff_Directory_Exists;
+        private long TimeBetweenGuiding;
+        private long TimeBetweenPhaseCorrGuiding;
+        private long Timed_Duration;
+        private int Timed_Pause;
+        private int Timed_Repeat;
+        private int Timed_Start_Hours;
+        private int Timed_Start_Minutes;
+        private int Timed_Start_Seconds;
+        private bool TimedInProgress;
+        private Thread TimedThread;
+        private bool TraceOn;
+        private bool TriggerInProgress;
+        private bool UseOutputFIFO;
+        private string UserField;
+        private bool Win32Save;
+        private float Zoom = 1f;
+        private TextWriter TraceFile;
+        private Thread DisplayThread;
+        private Thread HistogramThread;
+
+        /// <summary>
+        /// Raised after Sequence_Status_UpdateMessage is set; the constructor subscribes
+        /// m_UpdateSequenceStatus, which adds the message to the status box.
+        /// </summary>
+        public event SequenceUpdateStatusEventHandler UpdateStatusEvent;
+        #endregion
+
+        #region constructor
+        public MainWindow()
+        {
+            ConstructorInProgress = true;
+            InitializeComponent();
+
+            parser = new FileIniDataParser();
+            AutoEvent = new AutoResetEvent(false);
+            DisplayEvent = new AutoResetEvent(false);
+            HistogramEvent = new AutoResetEvent(false);
+            GuidingEvent = new AutoResetEvent(false);
+            GuidingEvent2 = new AutoResetEvent(false);
+            SaveEvent = new AutoResetEvent(false);
+            // Four sequence lines, as on the sequencer tab (Exp_textBox1 to Exp_textBox4).
+            Sequence = new SequenceLine[4];
+            FichierTiff = new TIFF_Writer();
+            PlanetData = new PlanetsDataCalculation();
+
+            // Histogram: red, green and blue bars, min/max markers in pen2 and the median in pen3.
+            Histopen1 = new Pen(Color.Red);
+            Histopen2 = new Pen(Color.Green);
+            Histopen3 = new Pen(Color.Blue);
+            pen2 = new Pen(Color.Black);
+            pen3 = new Pen(Color.Orange);
+            Brush3 = new SolidBrush(Color.White);
+            HistoBMP = new Bitmap(HistogramWidth + 2, HistogramHeight);
+
+            UpdateStatusEvent += m_UpdateSequenceStatus;
+            Microseconds_InputBox.KeyPress += Microseconds_InputBox_KeyPress;
+            Milliseconds_InputBox.KeyPress += Milliseconds_InputBox_KeyPress;
+            Gain_TextBox.KeyPress += Gain_TextBox_KeyPress;
+
+            m_ReadIni();
+            DirectoryName_label.Text = directory;
+
+            m_OpenFirstCamera();
+
+            HistogramInProgress = true;
+            HistogramThread = new Thread(m_HistogramThread);
+            HistogramThread.Name = "Histogram Thread";
+            HistogramThread.IsBackground = true;
+            HistogramThread.Start();
+
+            DisplayThread = new Thread(m_DisplayThread);
+            DisplayThread.Name = "Display Thread";
+            DisplayThread.IsBackground = true;
+            DisplayThread.Start();
+
+            ConstructorInProgress = false;
+        }
+        #endregion
+
+        #region ini file
+        /// <summary>
+        /// Reads SyreMex.ini from the working folder (the same section and key names as MeldeVo's
+        /// m_ReadIni, only the keys SyreMex uses). Keys parsed in empty catches keep the field's
+        /// current value when missing or malformed.
+        /// </summary>
+        private void m_ReadIni()
+        {
+            if (File.Exists("SyreMex.ini"))
+            {
+                IniData data = parser.LoadFile("SyreMex.ini");
+
+                Camera_Supplier = data["GeneralConfiguration"]["Camera_Supplier"];
+
+                try
+                {
+                    directory = data["GeneralConfiguration"]["Directory"];
+                }
+                catch { }
+
+                try
+                {
+                    LapseNoAcquisition = Int32.Parse(data["GeneralConfiguration"]["LapseDelay"]);
+                }
+                catch { }
+
+                // The fallback "sequences" folder is built from the current working directory.
+                if (string.IsNullOrEmpty(directory))
+                    directory = Directory.GetCurrentDirectory() + @"\sequences";
+
+                if (data["GeneralConfiguration"]["Trace"] == "On")
+                    TraceOn = true;
+
+                if (data["GeneralConfiguration"]["DirectX"] == "On")
+                    DirectX = true;
+                else
+                    DirectX = false;
+
+                try
+                {
+                    DisplayRefreshDelayInms = Int64.Parse(data["GeneralConfiguration"]["DisplayRefresh"]);
+                }
+                catch { DisplayRefreshDelayInms = 0; }
+
+                if (DisplayRefreshDelayInms == 0)
+                    DisplayRefreshDelayInms = 25;
+
+                // From here on DisplayRefreshDelayInms holds ticks, as OnImageReadyEventCallback
+                // compares it with DateTime ticks.
+                DisplayRefreshDelayInms = DisplayRefreshDelayInms * TimeSpan.TicksPerMillisecond;
+
+                // A value of "0" keeps the current value.
+                if (data["OpticConfiguration"]["Focal"] != "0")
+                    FocalLength = Int32.Parse(data["OpticConfiguration"]["Focal"]);
+
+                if (data["OpticConfiguration"]["Distance"] != "0")
+                    FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
+
+                if (data["OpticConfiguration"]["PixelSize"] != "0")
+                {
+                    try
+                    {
+                        PixelSize = float.Parse(data["OpticConfiguration"]["PixelSize"]);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for Pixel Size, separator issue ?");
+                    }
+                }
+            }
+
+            if (Camera_Supplier == null)
+                Camera_Supplier = "Basler";
+
+            if (TraceOn)
+            {
+                try
+                {
+                    if (TraceFile != null)
+                    {
+                        TraceFile.Flush();
+                        TraceFile.Close();
+                    }
+                }
+                catch { }
+
+                try
+                {
+                    string filename = "Trace " + DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString() + " - " + DateTime.Now.Hour.ToString() + "-" + DateTime.Now.Minute.ToString() + "-" + DateTime.Now.Second.ToString() + ".txt";
+                    TraceFile = new StreamWriter(filename);
+                }
+                catch
+                {
+                    MessageBox.Show("Cannot create trace file, is it opened by another application ?", "Trace file creation");
+                }
+            }
+        }
+        #endregion
+
+        #region camera
+        /// <summary>
+        /// Creates the camera class of Camera_Supplier (Basler: Camera, PGR: CameraPGR), subscribes
+        /// its events, initialises it and opens the first camera. Any other supplier opens none, as
+        /// when no camera is found. The device opened event then reads the parameters and sizes
+        /// the display.
+        /// </summary>
+        private void m_OpenFirstCamera()
+        {
+            if (Camera_Supplier == "Basler")
+                Cameras = new Camera();
+            else if (Camera_Supplier == "PGR")
+                Cameras = new CameraPGR();
+            else
+            {
+                CameraConnected = false;
+                if (TraceOn) m_WriteTracefile("No camera class for supplier " + Camera_Supplier);
+                return;
+            }
+
+            Cameras.GrabTimeOutEvent += OnGrabTimeOutEventCallback;
+            Cameras.DeviceOpenedEvent += OnDeviceOpenedEventCallback;
+            Cameras.DeviceClosedEvent += OnDeviceClosedEventCallback;
+            Cameras.GrabbingStartedEvent += OnGrabbingStartedEventCallback;
+            Cameras.ImageReadyEvent += OnImageReadyEventCallback;
+            Cameras.GrabErrorEvent += OnGrabErrorEventCallback;
+            Cameras.DeviceRemovedEvent += OnDeviceRemovedEventCallback;
+            Cameras.NewDeviceConnectedEvent += OnNewDeviceConnected;
+            Cameras.LostFrameEvent += OnLostFrameEventCallback;
+            Cameras.ExceptionEvent += OnExceptionEventCallback;
+
+            try
+            {
+                Cameras.m_InitializeCameraControl();
+                Cameras.m_Open((uint)CameraSelectedIndex);
+                CameraConnected = true;
+                Camera_Model = Camera_Supplier;
+                m_enable_Acquisition_Controls();
+                TriggerModes_GroupBox.Enabled = true;
+                b_GetCameras.Enabled = true;
+                if (TraceOn) m_WriteTracefile("Camera opened : " + Camera_Supplier);
+            }
+            catch (Exception OpenException)
+            {
+                CameraConnected = false;
+                ShowException(OpenException, "Open first camera " + Cameras.GetLastErrorMessage());
+            }
+        }
+
+        private void OnExceptionEventCallback()
+        {
+            if (TraceOn) m_WriteTracefile("Camera class : " + Cameras.ExceptionMessage);
+        }
+
+        private void OnLostFrameEventCallback()
+        {
+            if (TraceOn) m_WriteTracefile("Lost frame event from camera class");
+        }
+
+        /// <summary>
+        /// Enter in the exposure boxes sets the exposure (µs or ms) on the camera; the exposure
+        /// controls are then re-read from the camera parameters.
+        /// </summary>
+        private void Microseconds_InputBox_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == (char)Keys.Return)
+            {
+                e.Handled = true;
+                try
+                {
+                    Cameras.m_SetExposure(CameraSelectedIndex, float.Parse(Microseconds_InputBox.Text));
+                    m_InitExposureControls();
+                }
+                catch (Exception ex) { ShowException(ex, "Exposure entry " + Cameras.GetLastErrorMessage()); }
+            }
+        }
+
+        private void Milliseconds_InputBox_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == (char)Keys.Return)
+            {
+                e.Handled = true;
+                try
+                {
+                    Cameras.m_SetExposure(CameraSelectedIndex, float.Parse(Milliseconds_InputBox.Text) * 1000);
+                    m_InitExposureControls();
+                }
+                catch (Exception ex) { ShowException(ex, "Exposure entry " + Cameras.GetLastErrorMessage()); }
+            }
+        }
+
+        private void Gain_TextBox_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == (char)Keys.Return)
+            {
+                e.Handled = true;
+                try
+                {
+                    Cameras.m_SetGain(CameraSelectedIndex, long.Parse(Gain_TextBox.Text));
+                }
+                catch (Exception ex) { ShowException(ex, "Gain entry " + Cameras.GetLastErrorMessage()); }
+            }
+        }
+
+        private void m_UpdateSequenceStatus()
+        {
+            string message = Sequence_Status_UpdateMessage;
+            this.UIThread(delegate
+            {
+                Seq_Status_TextBox.AppendText(String.Format("{0:00}", DateTime.Now.Hour) + ":" + String.Format("{0:00}", DateTime.Now.Minute) + ":" + String.Format("{0:00}", DateTime.Now.Second) + " - " + message + Environment.NewLine);
+            });
+        }
+        #endregion
+
+        #region display
+        /// <summary>
+        /// Display loop: each DisplayEvent set by the image callback runs m_DisplayProcessing on
+        /// the UI thread. The 500 ms timeout only lets the loop re-check the grab state.
+        /// </summary>
+        private void m_DisplayThread()
+        {
+            while (!IsDisposed)
+            {
+                if (!DisplayEvent.WaitOne(500)) continue;
+                try
+                {
+                    if (image != null && IsGrabActive)
+                        this.UIThreadInvoke(m_DisplayProcessing);
+                }
+                catch (Exception ex)
+                {
+                    if (!IsDisposed) ShowException(ex, "Display thread loop " + Cameras.GetLastErrorMessage());
+                }
+            }
+        }
+
+        private void m_CreateBitmaps(ImageCam image, int Palette)
+        {
+            try
+            {
+                byte[] buffer = image.DisplayBuffer ?? image.Buffer;
+                if (BitmapFactory.IsCompatible(m_bitmap, image.Width, image.Height, image.Color))
+                {
+                    BitmapFactory.UpdateBitmap(m_bitmap, buffer, image.Width, image.Height, image.Color);
+                }
+                else
+                {
+                    BitmapFactory.CreateBitmap(ref m_bitmap, image.Width, image.Height, image.Color, Palette);
+                    BitmapFactory.UpdateBitmap(m_bitmap, buffer, image.Width, image.Height, image.Color);
+                    if (TraceOn) m_WriteTracefile("Bitmap created and updated ");
+                }
+            }
+            catch (Exception Err)
+            {
+                ShowException(Err, Cameras.GetLastErrorMessage() + " Create bitmaps");
+            }
+        }
+
+        private void m_CreateBitmapsFocus(ImageCam image, int Palette)
+        {
+            try
+            {
+                if (!BitmapFactory.IsCompatible(m_bitmapFocus, image.Width, image.Height, image.Color))
+                    BitmapFactory.CreateBitmap(ref m_bitmapFocus, image.Width, image.Height, image.Color, Palette);
+                BitmapFactory.UpdateBitmap(m_bitmapFocus, image.Buffer, image.Width, image.Height, image.Color);
+            }
+            catch (Exception Err)
+            {
+                ShowException(Err, Cameras.GetLastErrorMessage() + " Create focus bitmaps");
+            }
+        }
+
+        private void m_Display()
+        {
+            try
+            {
+                this.UIThread(() =>
+                {
+                    if (FullScreenInProgress)
+                    {
+                        FS.FullScreen_PictureBox.Image = m_bitmap;
+                        FS.FullScreen_PictureBox.Invalidate();
+                    }
+                    else if (DirectX)
+                    {
+                        PictureBoxDx.Image = m_bitmap;
+                        PictureBoxDx.Invalidate();
+                    }
+                    else
+                    {
+                        PictureBox.Image = m_bitmap;
+                        PictureBox.Invalidate();
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                ShowException(ex, Cameras.GetLastErrorMessage() + " m_display");
+            }
+        }
+
+        /// <summary>
+        /// Sizes the picture boxes to the camera image times Zoom; in DirectX mode only the DirectX
+        /// box is shown.
+        /// </summary>
+        private void m_SetPictureBoxVisibilityAndSize()
+        {
+            try
+            {
+                if (DirectX)
+                {
+                    PictureBoxDx.Visible = true;
+                    PictureBox1.Visible = false;
+                    PictureBox.Visible = false;
+                    PictureBoxDx.Width = (int)(Cameras.a_CameraParameters.Width * Zoom);
+                    PictureBoxDx.Height = (int)(Cameras.a_CameraParameters.Height * Zoom);
+                    PictureBoxDx.DisplayOverlay = reticleToolStripMenuItem.Checked || FocusInProgress;
+                }
+                else
+                {
+                    PictureBoxDx.Visible = false;
+                    PictureBox.Visible = true;
+                    PictureBox1.Visible = reticleToolStripMenuItem.Checked;
+                    PictureBox.Width = (int)(Cameras.a_CameraParameters.Width * Zoom);
+                    PictureBox.Height = (int)(Cameras.a_CameraParameters.Height * Zoom);
+                    PictureBox1.Width = PictureBox.Width;
+                    PictureBox1.Height = PictureBox.Height;
+                }
+                m_UpdateReticle();
+            }
+            catch (Exception exc)
+            {
+                ShowException(exc, "m_SetPictureBoxVisibilityAndSize " + Cameras.GetLastErrorMessage());
+            }
+        }
+
+        /// <summary>
+        /// Sizes the display from the camera parameters, rebuilds the overlay bitmaps and resets
+        /// the analysis area to the whole frame.
+        /// </summary>
+        private void m_ResizePictureBox()
+        {
+            try
+            {
+                long width = Cameras.a_CameraParameters.Width;
+                long height = Cameras.a_CameraParameters.Height;
+
+                m_SetPictureBoxVisibilityAndSize();
+
+                GravityBMPZoom = new Bitmap(Math.Max(1, PictureBox.Width), Math.Max(1, PictureBox.Height));
+                FocusBMPZoom1 = new Bitmap(Math.Max(1, PictureBox.Width), Math.Max(1, PictureBox.Height));
+                PhotometryBMP = new Bitmap((int)width, (int)height);
+
+                m_Init_Bitmaps();
+                m_TAOI_Reset();
+
+                if (TraceOn) m_WriteTracefile("Picture boxes resized : " + PictureBox.Width.ToString() + "/" + PictureBox.Height.ToString());
+            }
+            catch (Exception exc)
+            {
+                ShowException(exc, Cameras.GetLastErrorMessage() + " Resize picture box");
+            }
+        }
+
+        /// <summary>
+        /// Draws the reticle (a cross through MarkX/MarkY, or the image centre when no mark is set)
+        /// on the transparent overlay when the reticle menu item is checked.
+        /// </summary>
+        private void m_UpdateReticle()
+        {
+            if (GravityBMP == null || Cameras == null) return;
+            using (Graphics g = Graphics.FromImage(GravityBMP))
+            {
+                g.Clear(Color.Transparent);
+                if (reticleToolStripMenuItem.Checked)
+                {
+                    int x = MarkX != 0 ? MarkX : GravityBMP.Width / 2;
+                    int y = MarkY != 0 ? MarkY : GravityBMP.Height / 2;
+                    g.DrawLine(Pens.Red, x, 0, x, GravityBMP.Height);
+                    g.DrawLine(Pens.Red, 0, y, GravityBMP.Width, y);
+                }
+            }
+            if (DirectX)
+                PictureBoxDx.ImageOverlay = GravityBMP;
+            else
+                PictureBox1.Image = GravityBMP;
+        }
+
+        private void reticleToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (!DirectX) PictureBox1.Visible = reticleToolStripMenuItem.Checked;
+            else PictureBoxDx.DisplayOverlay = reticleToolStripMenuItem.Checked;
+            m_UpdateReticle();
+        }
+
+        /// <summary>
+        /// SyreMex has no preset zoom menu items; only the trace notes the zoom.
+        /// </summary>
+        private void m_UncheckAllZoomItem()
+        {
+        }
+
+        private void m_UpdateZoomLabel()
+        {
+            if (TraceOn) m_WriteTracefile("Zoom " + Math.Truncate(Zoom * 100) + "%");
+        }
+
+        private void m_InitLUTLimits()
+        {
+            LUTMax = 255;
+            if (LUTHigh > LUTMax || LUTHigh < 1) LUTHigh = LUTMax;
+            if (LUTLow > LUTMax - 1 || LUTLow < 0) LUTLow = 0;
+        }
+        #endregion
+
+        #region 8 bit buffers
+        /// <summary>
+        /// Builds the 8-bit Buffer from the raw 12 or 16 bit data (low byte first): Mono12 is
+        /// divided by 16 and Mono16 keeps the high byte, as the dark subtraction does.
+        /// </summary>
+        private void m_Create8BitBufferAnyCase(ref ImageCam image)
+        {
+            string format = Cameras.a_CameraParameters.PixelFormat;
+            if (image.Rawbuffer == null || (format != "Mono12" && format != "Mono16"))
+                return;
+            int pixels = image.Rawbuffer.Length / 2;
+            if (image.Buffer == null || image.Buffer.Length != pixels)
+                image.Buffer = new byte[pixels];
+            for (int i = 0; i < pixels; i++)
+            {
+                if (format == "Mono12")
+                    image.Buffer[i] = (byte)Math.Min(255, (image.Rawbuffer[2 * i + 1] * 256 + image.Rawbuffer[2 * i]) / 16);
+                else
+                    image.Buffer[i] = image.Rawbuffer[2 * i + 1];
+            }
+        }
+
+        private void m_Create8BitBuffer(ref ImageCam image)
+        {
+            if (image.Buffer == null)
+                m_Create8BitBufferAnyCase(ref image);
+        }
+
+        private void m_Create8BitBufferForHistogram(ref ImageCam image)
+        {
+            m_Create8BitBufferAnyCase(ref image);
+        }
+
+        private void m_Create8BitBufferFocus(ref ImageCam image)
+        {
+            m_Create8BitBufferAnyCase(ref image);
+        }
+        #endregion
+
+        #region histogram
+        /// <summary>
+        /// Counts the 8-bit buffer into [channel, bin]: a colour buffer (three bytes per pixel,
+        /// blue green red) fills rows 2, 1 and 0, a mono buffer row 0. Also sets MinHisto,
+        /// MaxHisto, the median and HistoValeurMax, and the min/max labels.
+        /// </summary>
+        private int[,] m_FillHistogram(byte[] buffer)
+        {
+            int[,] Histogram = new int[3, 256];
+            int pixels = image.Width * image.Height;
+            bool color = pixels > 0 && buffer.Length >= pixels * 3;
+            HistoValeurMax = 1;
+            if (color)
+            {
+                for (int p = 0; p < pixels; p++)
+                {
+                    Histogram[2, buffer[3 * p]]++;
+                    Histogram[1, buffer[3 * p + 1]]++;
+                    Histogram[0, buffer[3 * p + 2]]++;
+                }
+            }
+            else
+            {
+                for (int p = 0; p < buffer.Length; p++)
+                    Histogram[0, buffer[p]]++;
+                pixels = buffer.Length;
+            }
+            MinHisto = 255;
+            MaxHisto = 0;
+            int count = 0;
+            bool medianTaken = false;
+            for (int i = 0; i < 256; i++)
+            {
+                int total = Histogram[0, i] + Histogram[1, i] + Histogram[2, i];
+                for (int c = 0; c < 3; c++)
+                    if (Histogram[c, i] > HistoValeurMax) HistoValeurMax = Histogram[c, i];
+                if (total != 0)
+                {
+                    if (i < MinHisto) MinHisto = i;
+                    MaxHisto = i;
+                }
+                count += color ? Histogram[1, i] : Histogram[0, i];
+                if (!medianTaken && count > pixels / 2)
+                {
+                    Histomediane = i;
+                    medianTaken = true;
+                }
+            }
+            this.UIThread(delegate
+            {
+                MinHisto_Label.Text = MinHisto.ToString();
+                MaxHisto_Label.Text = MaxHisto.ToString();
+            });
+            return Histogram;
+        }
+
+        /// <summary>
+        /// Mono histogram: row 0 only, drawn like the colour one.
+        /// </summary>
+        private void m_CreateHistogramBitmap(int[,] Histogram)
+        {
+            try
+            {
+                this.UIThread(delegate
+                {
+                    Graphics g = Graphics.FromImage(HistoBMP);
+                    g.Clear(Color.LightGray);
+                    for (int i = 0; i < 256; i++)
+                    {
+                        if (HistogramLogMode)
+                            g.DrawLine(Histopen3, i, (float)(HistogramHeight - Math.Pow(Math.Log(Histogram[0, i] + 1) / Math.Log(HistoValeurMax + 1), 2) * HistogramHeight), i, HistogramHeight);
+                        else
+                            g.DrawLine(Histopen3, i, HistogramHeight - (float)Histogram[0, i] / HistoValeurMax * HistogramHeight, i, HistogramHeight);
+                    }
+                    g.DrawLine(pen2, MinHisto, 0, MinHisto, HistogramHeight);
+                    g.DrawLine(pen2, MaxHisto, 0, MaxHisto, HistogramHeight);
+                    g.DrawLine(pen3, Histomediane, 0, Histomediane, HistogramHeight);
+                    g.Dispose();
+                    Histogram_PictureBox.Image = HistoBMP;
+                    Histogram2_PictureBox.Image = HistoBMP;
+                    Histogram_PictureBox.Invalidate();
+                    Histogram2_PictureBox.Invalidate();
+                });
+            }
+            catch (Exception Ex)
+            {
+                ShowException(Ex, "Create Histogram Bitmap " + Cameras.GetLastErrorMessage());
+            }
+        }
+        #endregion
+
+        #region acquisition helpers
+        /// <summary>
+        /// Re-reads the camera parameters (ranges change with the AoI and binning) and refreshes
+        /// the exposure and gain controls from them.
+        /// </summary>
+        private void m_InitAcquisitionControls()
+        {
+            try
+            {
+                Cameras.m_GetCameraParameters(CameraSelectedIndex);
+                m_InitExposureControls();
+                if (Cameras.a_CameraParameters.HasGain)
+                {
+                    Gain_Trackbar.Minimum = (int)Cameras.a_CameraParameters.GainMin;
+                    Gain_Trackbar.Maximum = (int)Math.Max(Cameras.a_CameraParameters.GainMin, Cameras.a_CameraParameters.GainMax);
+                    Gain_Trackbar.Value = (int)Math.Min(Math.Max(Cameras.a_CameraParameters.Gain, Gain_Trackbar.Minimum), Gain_Trackbar.Maximum);
+                    Gain_TextBox.Text = Cameras.a_CameraParameters.Gain.ToString();
+                }
+            }
+            catch (Exception Ex)
+            {
+                ShowException(Ex, "Init acquisition controls " + Cameras.GetLastErrorMessage());
+            }
+        }
+
+        private void m_InitTimeDisplay()
+        {
+            SaveFPS_Label.Text = "";
+            FreeRunElapsedTime_Label.Text = "0";
+            FreerunImagesSaved_Label.Text = "";
+        }
+
+        private void m_ResetTimer()
+        {
+            FreeRun_ElapsedTime = 0;
+            StartTime = m_GetSysTime();
+            Timed_TimeCount_Label.Text = "0";
+        }
+
+        private void m_Darkframe(byte[] buffer)
+        {
+            try
+            {
+                // One frame makes the dark: Mono8 one value per pixel, other formats one 16-bit
+                // value (low byte first) per pixel, as the subtraction in the image callback reads.
+                bool mono8 = Cameras.a_CameraParameters.PixelFormat == "Mono8";
+                int pixels = mono8 ? buffer.Length : buffer.Length / 2;
+                darkframe = new int[pixels];
+                for (int i = 0; i < pixels; i++)
+                    darkframe[i] = mono8 ? buffer[i] : buffer[2 * i + 1] * 256 + buffer[2 * i];
+                Darkinprogress = false;
+                Darkexists = true;
+                this.UIThread(delegate { DarkFrameCount_Label.Text = "Done"; });
+                if (TraceOn) m_WriteTracefile("Dark built ");
+            }
+            catch (Exception exc)
+            {
+                ShowException(exc, Cameras.GetLastErrorMessage() + " Dark");
+            }
+        }
+
+        private void m_BuildHotPixelCorrectionMap()
+        {
+            // Pixels at the top of the 8-bit range on the current frame are taken as hot; their
+            // absolute sensor coordinates go to the camera class, which patches them.
+            List<int[]> hot = new List<int[]>();
+            int width = image.Width;
+            for (int i = 0; i < image.Buffer.Length; i++)
+            {
+                if (image.Buffer[i] == 255)
+                    hot.Add(new int[] { (int)Cameras.a_CameraParameters.AoI_PosX + i % width, (int)Cameras.a_CameraParameters.AoI_PosY + i / width });
+            }
+            Cameras.HotPixels = hot.ToArray();
+            Cameras.HotPixelNumbers = hot.Count;
+            Cameras.HotPixelActivated = hot.Count > 0;
+            HotPixelMapInProgress = false;
+            if (TraceOn) m_WriteTracefile("Hot pixel map : " + hot.Count);
+        }
+
+        /// <summary>
+        /// Focal length from the apparent diameter of the object on the sensor: the object's
+        /// diameter in pixels (histogram threshold across the middle row) times the pixel size,
+        /// over the apparent angle.
+        /// </summary>
+        private void m_CalculateFL()
+        {
+            CalculateFLInProgress = false;
+            m_Create8BitBufferAnyCase(ref image);
+            int row = image.Height / 2 * image.Width;
+            int first = -1, last = -1;
+            int threshold = (MinHisto + MaxHisto) / 2;
+            for (int x = 0; x < image.Width; x++)
+            {
+                if (image.Buffer[row + x] > threshold)
+                {
+                    if (first < 0) first = x;
+                    last = x;
+                }
+            }
+            if (first < 0 || ApparentDiameter <= 0) return;
+            ObjectDiameterOnSensor = (last - first + 1) * PixelSize * Cameras.a_CameraParameters.BinningX / 1000.0;
+            double angle = ApparentDiameter / 3600.0 * Math.PI / 180.0;
+            FocalLength = (int)Math.Round(ObjectDiameterOnSensor / Math.Tan(angle));
+            if (TraceOn) m_WriteTracefile("Focal length calculated : " + FocalLength);
+        }
+
+        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
+        private static extern bool GlobalMemoryStatusEx(ref MEMORYSTATUSEX lpBuffer);
+
+        /// <summary>
+        /// Available physical memory in bytes.
+        /// </summary>
+        private ulong m_getMemory()
+        {
+            MEMORYSTATUSEX status = new MEMORYSTATUSEX();
+            status.dwLength = (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(MEMORYSTATUSEX));
+            GlobalMemoryStatusEx(ref status);
+            return status.ullAvailPhys;
+        }
+
+        private bool m_DriveFreeBytes(string directory, out ulong freeBytes)
+        {
+            freeBytes = 0;
+            try
+            {
+                freeBytes = (ulong)new DriveInfo(Path.GetFullPath(directory)).AvailableFreeSpace;
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        private void m_UpdateFreeSpaceDisplay()
+        {
+            ulong FreeBytesAvailable;
+            if (m_DriveFreeBytes(directory, out FreeBytesAvailable))
+                DiskFreeSpace_label.Text = (FreeBytesAvailable / (1000 * 1000 * 1000)).ToString() + " GB";
+        }
+
+        private void m_TiffDirectoryCreate()
+        {
+            Tiff_Directory = directory + "\\" + FilePrefix + "_TIFF_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
+            Directory.CreateDirectory(Tiff_Directory);
+            Tiff_Directory_Exists = true;
+        }
+
+        private bool AVI_File_Create()
+        {
+            try
+            {
+                Directory.CreateDirectory(directory);
+                FichierAvi = new AviWriter(directory + "\\" + FilePrefix + "_AVI_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".avi", (int)Cameras.a_CameraParameters.Width, (int)Cameras.a_CameraParameters.Height, fps);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ShowException(ex, "AVI file create " + Cameras.GetLastErrorMessage());
+                return false;
+            }
+        }
+        #endregion
+
+        #region sequence and filters
+        private void m_CheckAndDisplaySequence()
+        {
+            TextBox[] exp = { Exp_textBox1, Exp_textBox2, Exp_textBox3, Exp_textBox4 };
+            TextBox[] gain = { Gain_textBox1, Gain_textBox2, Gain_textBox3, Gain_textBox4 };
+            TextBox[] gamma = { Gamma_textBox1, Gamma_textBox2, Gamma_textBox3, Gamma_textBox4 };
+            TextBox[] black = { Black_textBox1, Black_textBox2, Black_textBox3, Black_textBox4 };
+            TextBox[] clock = { Clock_textBox1, Clock_textBox2, Clock_textBox3, Clock_textBox4 };
+            ComboBox[] bin = { Bin_comboBox1, Bin_comboBox2, Bin_comboBox3, Bin_comboBox4 };
+            ComboBox[] filter = { Filter_comboBox1, Filter_comboBox2, Filter_comboBox3, Filter_comboBox4 };
+            CheckBox[] active = { Activate_checkBox1, Activate_checkBox2, Activate_checkBox3, Activate_checkBox4 };
+            for (int i = 0; i <= 3; i++)
+            {
+                active[i].Checked = Sequence[i].Activated;
+                exp[i].Text = Sequence[i].Exp.ToString();
+                gain[i].Text = Sequence[i].Gain.ToString();
+                gamma[i].Text = Sequence[i].Gamma.ToString();
+                black[i].Text = Sequence[i].Black.ToString();
+                clock[i].Text = Sequence[i].Clock.ToString();
+                bin[i].Text = Sequence[i].Binning.ToString();
+                if (Sequence[i].Filter_Number < filter[i].Items.Count) filter[i].SelectedIndex = Sequence[i].Filter_Number;
+            }
+        }
+
+        /// <summary>
+        /// Stores the sequencer lines into Sequence. Returns true when an active line does not
+        /// parse (the sequence is then not saved), false when all went in.
+        /// </summary>
+        private bool m_CheckAndStoreSequence()
+        {
+            TextBox[] exp = { Exp_textBox1, Exp_textBox2, Exp_textBox3, Exp_textBox4 };
+            TextBox[] gain = { Gain_textBox1, Gain_textBox2, Gain_textBox3, Gain_textBox4 };
+            TextBox[] gamma = { Gamma_textBox1, Gamma_textBox2, Gamma_textBox3, Gamma_textBox4 };
+            TextBox[] black = { Black_textBox1, Black_textBox2, Black_textBox3, Black_textBox4 };
+            TextBox[] clock = { Clock_textBox1, Clock_textBox2, Clock_textBox3, Clock_textBox4 };
+            ComboBox[] bin = { Bin_comboBox1, Bin_comboBox2, Bin_comboBox3, Bin_comboBox4 };
+            ComboBox[] filter = { Filter_comboBox1, Filter_comboBox2, Filter_comboBox3, Filter_comboBox4 };
+            CheckBox[] active = { Activate_checkBox1, Activate_checkBox2, Activate_checkBox3, Activate_checkBox4 };
+            for (int i = 0; i <= 3; i++)
+            {
+                Sequence[i].Activated = active[i].Checked;
+                if (!active[i].Checked) continue;
+                try
+                {
+                    Sequence[i].Exp = int.Parse(exp[i].Text);
+                    Sequence[i].Gain = int.Parse(gain[i].Text);
+                    Sequence[i].Gamma = float.Parse(gamma[i].Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+                    Sequence[i].Black = int.Parse(black[i].Text);
+                    Sequence[i].Clock = int.Parse(clock[i].Text);
+                    Sequence[i].Binning = int.Parse(bin[i].Text);
+                    Sequence[i].Filter_Number = filter[i].SelectedIndex;
+                }
+                catch
+                {
+                    MessageBox.Show("Sequence line " + (i + 1) + " : incorrect value");
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Filter names from FilterList.txt in the working folder, one per line.
+        /// </summary>
+        private void m_GetFilterlistFromFile()
+        {
+            FilterList = File.Exists("FilterList.txt") ? File.ReadAllLines("FilterList.txt") : new string[0];
+            m_UpdateControlsFromFilterlist();
+        }
+
+        private void m_UpdateControlsFromFilterlist()
+        {
+            foreach (ComboBox box in new ComboBox[] { MainFilter_comboBox, Filter_comboBox1, Filter_comboBox2, Filter_comboBox3, Filter_comboBox4 })
+            {
+                box.Items.Clear();
+                foreach (string name in FilterList)
+                    box.Items.Add(name);
+                if (box.Items.Count > 0) box.SelectedIndex = 0;
+            }
+        }
+
+        private void m_WriteASCOMNamesInINIFile()
+        {
+            if (File.Exists("SyreMex.ini"))
+            {
+                IniData data = parser.LoadFile("SyreMex.ini");
+                data["ASCOMConfiguration"]["Filterwheel"] = FilterwheelName;
+                data["ASCOMConfiguration"]["Focuser"] = FocuserName;
+                data["ASCOMConfiguration"]["Mount"] = MountName;
+                parser.SaveFile("SyreMex.ini", data);
+            }
+        }
+        #endregion
+
+        #region trace and time
+        private void m_WriteTracefile(string trace)
+        {
+            try
+            {
+                lock (TraceFile)
+                {
+                    TraceFile.WriteLine(DateTime.Now.Hour.ToString() + ":" + DateTime.Now.Minute.ToString() + ":" + DateTime.Now.Second.ToString() + "." + DateTime.Now.Millisecond.ToString() + "  " + trace);
+                    TraceFile.Flush();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Time of day in ms (hour*3600000 + minute*60000 + second*1000 + millisecond).
+        /// </summary>
+        private long m_ConvertTime(DateTime Now)
+        {
+            return Now.Hour * 3600000L + Now.Minute * 60000L + Now.Second * 1000L + Now.Millisecond;
+        }
+
+        private long m_GetSysTime()
+        {
+            return m_ConvertTime(DateTime.Now);
+        }
+
+        private long ConverSysTime()
+        {
+            return m_ConvertTime(DateTime.Now);
+        }
+
+        private long ConverSysTimeSave()
+        {
+            return m_ConvertTime(DateTime.Now);
+        }
+        #endregion
+    }
+}
