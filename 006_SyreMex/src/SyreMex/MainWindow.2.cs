@@ -1,21 +1,6 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
-using System.IO;
-using Emgu.CV;
-using Emgu.CV.Structure;
-using SyreMex.Properties;
-using AForge;
-using System.Threading;
-using ASCOM.DriverAccess;
 
-using Emgu.CV.Util;
-using System.Windows.Forms.DataVisualization.Charting;
-using System.Linq;
-using AForge.Imaging;
-using System.Drawing.Imaging;
-using System.Media;
-using AForge.Imaging.Filters;
 
 
 

@@ -1,15 +1,7 @@
 using System;
-using System.Collections;
 using System.Drawing;
-using System.Windows.Forms;
-using System.Collections.Generic;
 using System.Threading;
-using Microsoft.VisualBasic;
-using System.Resources;
-using System.Collections.Concurrent;
 using System.Media;
-using System.Drawing.Imaging;
-using System.Drawing.Drawing2D;
 
 namespace SyreMex
 {
@@ -247,7 +239,7 @@ namespace SyreMex
 									// D > 0 means a star-like event was detected in the difference
 									// map. Drawing happens on the window's graphics, and on the
 									// full-screen graphics when full screen is active.
-									int D = SyreMex.EventAnalysis.m_StarDetectionInBuffer(FireBallMap, ref EvenGraphic,ref EvenGraphicFS,xratio,yratio);  // Star detection algorithm with AForge, returns star diameter
+									int D = EventAnalysis.m_StarDetectionInBuffer(FireBallMap, ref EvenGraphic,ref EvenGraphicFS,xratio,yratio);  // Star detection algorithm with AForge, returns star diameter
 
 									EvenGraphic.DrawImage(FireballBMP, 0, 0, FireballBMP.Width, FireballBMP.Height);
 									if (FullScreenInProgress)

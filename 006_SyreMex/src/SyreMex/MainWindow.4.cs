@@ -3,19 +3,10 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using System.Collections.Concurrent;
-using Emgu.CV;
-using UniTransform;
-using UniControl;
-using System.Drawing;
-using System.Drawing.Imaging;
-using Emgu.CV.Structure;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
-using Microsoft.Win32;
 using System.IO;
-using System.Runtime.InteropServices;
 
 #endregion
 
@@ -279,7 +270,6 @@ namespace SyreMex
 
                 // Planet ephemeris calculation and save to log file
                 // Recalculate ephemerids to avoid display issues.
-                var PlanetCalculation = new PlanetsDataCalculation();
                 try
                 {
                     // The ephemeris is recomputed from the current latitude and longitude. If that

@@ -1,15 +1,8 @@
 using System;
-using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using ASCOM.DriverAccess;
 using System.Threading;
-using UniControl.NET;
-using UniTransformNET;
 
-using ASCOM.DeviceInterface;
-using ASCOM.Exceptions;
-using AdvApi;
 
 namespace SyreMex
 {

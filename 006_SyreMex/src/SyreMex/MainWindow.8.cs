@@ -1,8 +1,6 @@
 using System;
-using System.Resources;
 using System.Windows.Forms;
 using System.Threading;
-using System.Windows;
 
 
 namespace SyreMex

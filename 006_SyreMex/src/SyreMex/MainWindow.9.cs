@@ -2,38 +2,19 @@
 
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Net;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 
 // Calculations
-using AdvancedLib3;
-using Emgu.CV;
-using Emgu.CV.CvEnum;
-using Emgu.CV.Structure;
-using Emgu.CV.Util;
-using System.Threading;
 
 
 // Camera
 
-using AForge.Imaging;
-using AForge.Imaging.Filters;
-using TIS.Imaging;
-using INIFileParser;
-using AForge;
-using OSVersionInfo;
 
 
 //timecorrection
-using MultimediaTimer;
-using Microsoft.VisualBasic;
 
-using System.Diagnostics.Eventing;
 
-using ImageProcessor;
-using DisplayProcessor;
 
 
 

@@ -383,7 +383,6 @@ namespace SyreMex
             }
             try
             {
-                new PlanetsDataCalculation();
 
                 try
                 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Management;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 

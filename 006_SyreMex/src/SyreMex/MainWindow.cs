@@ -1,28 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Drawing.Imaging;
-using System.Reflection;
-using System.Runtime.Remoting.Channels;
 using System.Windows.Forms;
-using ASCOM;
-using ASCOM.DeviceInterface;
-using ASCOM.DriverAccess;
-using IDSCAMERA0;
-using System.Windows.Forms.DataVisualization.Charting;
-using Emgu.CV.UI;
-using System.Management;
-using RGBLibrary;
-using ImageProcessor;
-using OsVersion;
-using System.Linq;
-using Pylon;
-using PylonC.NET;
-using Display;
-using ASCOM.Utilities;
-using Emgu.CV.Util;
-using Emgu.CV;
-using System.Windows;
 
 
 

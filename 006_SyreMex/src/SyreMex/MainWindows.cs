@@ -4,14 +4,6 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using ASCOM.DeviceInterface;
-using ASCOM.DriverAccess;
-using OSVI = OSVersionInfo;
-using IMP = ImageProcessor;
-using DISP = DisplayProcessor;
-using CurveLabelling;
-using System.Media;
-using PylonC.NET;
 
 namespace SyreMex
 {
@@ -729,7 +721,6 @@ namespace SyreMex
 
 			System.Drawing.Rectangle rc = new System.Drawing.Rectangle();
 
-			System.Windows.Media.LineSegment s = new System.Windows.Media.LineSegment();
 			// ControlPaint draws on the screen, so both corners are moved to screen coordinates
 			// and then shifted by the panel's location.
 			p1 = this.PointToScreen(p1);
