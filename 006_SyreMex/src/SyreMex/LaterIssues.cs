@@ -78,19 +78,6 @@ namespace SyreMex
         public void m_StackingFlushArray() { throw new NotImplementedException(); }
     }
 
-    class FileListSemiColimnSeparator_Parser
-    {
-        public int Index;
-        public string[] LineName;
-        public float[] LineValue;
-        public FileListSemiColimnSeparator_Parser(string path) { throw new NotImplementedException(); }
-    }
-
-    class Ephemeris
-    {
-        public Ephemeris(int objectIndex) { throw new NotImplementedException(); }
-    }
-
     class AscomFilterwheel
     {
         public bool Connected;
@@ -217,35 +204,3 @@ namespace SyreMex
     }
 }
 
-namespace ImageProcessor
-{
-    class ImageCam
-    {
-        public byte[] Buffer;
-        public byte[] Rawbuffer;
-        public ImageCam(int width, int height, byte[] buffer, object unused, bool color, byte[] rawbuffer, string day, string month, string year, string hour, string minute, string second, string millisecond, string ticks) { throw new NotImplementedException(); }
-    }
-
-    class ImageProcessing
-    {
-        public string ImageFormat;
-        public void m_ProcessImage(ref ImageCam image) { throw new NotImplementedException(); }
-        public void m_NewAoIInSolnovo(int x, int y) { throw new NotImplementedException(); }
-    }
-}
-
-namespace DisplayProcessor
-{
-    class ImageCam
-    {
-        public byte[] Buffer;
-        public ImageCam(int width, int height, byte[] buffer, object unused, bool color, byte[] rawbuffer, string day, string month, string year, string hour, string minute, string second, string millisecond, string ticks) { throw new NotImplementedException(); }
-    }
-
-    class DisplayProcessing
-    {
-        public string ImageFormat;
-        public void m_ProcessImage(ref ImageCam image) { throw new NotImplementedException(); }
-        public void m_NewAoIInSolnovo(int x, int y) { throw new NotImplementedException(); }
-    }
-}
