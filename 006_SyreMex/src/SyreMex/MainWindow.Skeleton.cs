@@ -77,7 +77,6 @@ namespace SyreMex
         private Bitmap colorBMP;
         private int ColorDisplayGain;
         private int Columnscanline;
-        private IContainer components;
         private bool ConstructorInProgress;
         private Copy_To_Sequencer_Window Copy_To_Sequence_wnd;
         private Bitmap CurrentBMP;
