@@ -518,8 +518,11 @@ namespace SyreMex
                 Cameras.m_Open((uint)CameraSelectedIndex);
                 CameraConnected = true;
                 Camera_Model = Camera_Supplier;
+                m_InitAcquisitionControls();
                 m_enable_Acquisition_Controls();
                 TriggerModes_GroupBox.Enabled = true;
+                groupBox12.Enabled = true;
+                FreerunStart_Button.Enabled = Licensed;
                 b_GetCameras.Enabled = true;
                 if (TraceOn) m_WriteTracefile("Camera opened : " + Camera_Supplier);
             }
