@@ -1564,7 +1564,7 @@ namespace SyreMex
         /// </summary>
         override public void m_Open(uint index)
         {
-            m_OpenCamera((int)index);
+            if (m_OpenCamera((int)index)) Open();
 
         }
         
