@@ -368,6 +368,7 @@ namespace SyreMex
             m_OpenFirstCamera();
 
             HistogramInProgress = true;
+            FormClosed += delegate { HistogramInProgress = false; };
             HistogramThread = new Thread(m_HistogramThread);
             HistogramThread.Name = "Histogram Thread";
             HistogramThread.IsBackground = true;
