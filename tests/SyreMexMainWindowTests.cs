@@ -39,7 +39,7 @@ namespace Tests
 
         static MainWindow Start(Ui.TempFolder dir, string supplier)
         {
-            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\n\n[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=0\n");
+            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\n");
             MainWindow w = new MainWindow();
             w.Show();
             return w;

@@ -434,18 +434,27 @@ namespace SyreMex
                 // compares it with DateTime ticks.
                 DisplayRefreshDelayInms = DisplayRefreshDelayInms * TimeSpan.TicksPerMillisecond;
 
-                // A value of "0" keeps the current value.
-                if (data["OpticConfiguration"]["Focal"] != "0")
-                    FocalLength = Int32.Parse(data["OpticConfiguration"]["Focal"]);
+                // A value of "0" (or no value) keeps the current value.
+                try
+                {
+                    if (data["OpticConfiguration"]["Focal"] != "0")
+                        FocalLength = Int32.Parse(data["OpticConfiguration"]["Focal"]);
+                }
+                catch { }
 
-                if (data["OpticConfiguration"]["Distance"] != "0")
-                    FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
+                try
+                {
+                    if (data["OpticConfiguration"]["Distance"] != "0")
+                        FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
+                }
+                catch { }
 
-                if (data["OpticConfiguration"]["PixelSize"] != "0")
+                string pixelSize = data.Sections.ContainsSection("OpticConfiguration") ? data["OpticConfiguration"]["PixelSize"] : null;
+                if (pixelSize != null && pixelSize != "0")
                 {
                     try
                     {
-                        PixelSize = float.Parse(data["OpticConfiguration"]["PixelSize"]);
+                        PixelSize = float.Parse(pixelSize);
                     }
                     catch
                     {
