@@ -354,6 +354,34 @@ namespace SyreMex
             }
         }
 
+        /// <summary>
+        /// The optics of the Optics combo from Optics.txt beside the program, one "name;aperture
+        /// in mm;F/D" line each; the first is selected.
+        /// </summary>
+        private void m_InitOpticsList()
+        {
+            try
+            {
+                string CurrentExecutingObjectPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                string[] Lines = System.IO.File.ReadAllLines(CurrentExecutingObjectPath + @"\" + "Optics.txt");
+                opticslist = new Optics[Lines.Length];
+                OpticsSelection_comboBox.Items.Clear();
+                for (int i = 0; i < Lines.Length; i++)
+                {
+                    string[] Fields = Lines[i].Split(';');
+                    opticslist[i].Name = Fields[0];
+                    opticslist[i].Aperture = float.Parse(Fields[1], System.Globalization.CultureInfo.InvariantCulture);
+                    opticslist[i].FD = float.Parse(Fields[2], System.Globalization.CultureInfo.InvariantCulture);
+                    OpticsSelection_comboBox.Items.Add(opticslist[i].Name);
+                }
+                OpticsSelection_comboBox.SelectedIndex = 0;
+            }
+            catch (Exception err)
+            {
+                ShowException(err, "Update ephemeris load optics file" + Cameras.GetLastErrorMessage());
+            }
+        }
+
         private void m_UpdateAltAz()
         {
             try

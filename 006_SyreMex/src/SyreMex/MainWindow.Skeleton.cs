@@ -367,6 +367,10 @@ namespace SyreMex
 
             m_OpenFirstCamera();
 
+            // The ephemeris tab: optics and Barlow lists, objects, figures for now at the ini's place.
+            m_InitOpticsList();
+            m_EphemerisInit();
+
             HistogramInProgress = true;
             FormClosed += delegate { HistogramInProgress = false; };
             HistogramThread = new Thread(m_HistogramThread);
@@ -446,6 +450,14 @@ namespace SyreMex
                 {
                     if (data["OpticConfiguration"]["Distance"] != "0")
                         FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
+                }
+                catch { }
+
+                // Observer's place for the ephemeris (degrees, north and east positive).
+                try
+                {
+                    Latitude = double.Parse(data["SiteConfiguration"]["Latitude"]);
+                    Longitude = double.Parse(data["SiteConfiguration"]["Longitude"]);
                 }
                 catch { }
 

@@ -54,11 +54,11 @@ namespace SyreMex
             TimeLib.Coord.ConvEquToHor(Latitude, HA, gDecl[Planet], ref Altitude, ref Azimuth);
         }
         /// <summary>
-        /// Copies f[0..7] to g[1..8]. This also copies the empty f[2] into g[3].
+        /// Copies f[0..8] to g[1..9]. This also copies the empty f[2] into g[3].
         /// </summary>
         private void GenerateSolnovoDataOrder()
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < 9; i++)
             {
                 gRA[i + 1] = fRA[i];
                 gDecl[i + 1] = fDecl[i];

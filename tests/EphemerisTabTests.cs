@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using HarmonyLib;
+using SyreMex;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// SyreMex's ephemeris tab in the main window started as Splash starts it, with the simulated
+    /// Basler camera, the place from SyreMex.ini and the Optics.txt / Barlow.txt beside the program.
+    /// </summary>
+    public class EphemerisTabTests
+    {
+        static DateTime s_Now;
+        static bool FixedNow(ref DateTime __result) { __result = s_Now.ToLocalTime(); return false; }
+
+        static MainWindow Start()
+        {
+            File.WriteAllText("SyreMex.ini", "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nPixelSize=3.75\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n");
+            MainWindow w = new MainWindow();
+            w.Show();
+            return w;
+        }
+
+        static void End(MainWindow w)
+        {
+            typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+            w.Close();
+        }
+
+        static string Row(MainWindow w, int i)
+        {
+            return Ui.Find<ListView>(w, "Ephemeris_Listview").Items[i].SubItems[1].Text;
+        }
+
+        [Fact]
+        public void ChoosingSaturnShowsItsFiguresForParisOn2026Jan10At22hUtc()
+        {
+            // PyEphem 4.1.4 for Paris 48.8566 N 2.3522 E, no refraction: Saturn at 9.8703 AU,
+            // altitude 0.91, azimuth 263.92; the tab's apparent diameter (radius 60200 km) is 16.82".
+            s_Now = new DateTime(2026, 1, 10, 22, 0, 0, DateTimeKind.Utc);
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Start();
+                var harmony = new Harmony("tests.ephemeristab");
+                harmony.Patch(AccessTools.PropertyGetter(typeof(DateTime), nameof(DateTime.Now)),
+                    prefix: new HarmonyMethod(typeof(EphemerisTabTests).GetMethod(nameof(FixedNow), BindingFlags.Static | BindingFlags.NonPublic)));
+                try
+                {
+                    Ui.Find<ComboBox>(w, "Ephemeris_ObjectcomboBox").SelectedIndex = 6;
+                    Assert.InRange(double.Parse(Row(w, 5)), 9.8703 - 0.01, 9.8703 + 0.01);
+                    Assert.InRange(double.Parse(Row(w, 3)), 16.82 - 0.05, 16.82 + 0.05);
+                    Assert.InRange(double.Parse(Ui.Find<Label>(w, "Alt_label").Text.TrimEnd('°')), 0.91 - 0.2, 0.91 + 0.2);
+                    Assert.InRange(double.Parse(Ui.Find<Label>(w, "Az_label").Text.TrimEnd('°')), 263.92 - 0.2, 263.92 + 0.2);
+                }
+                finally
+                {
+                    harmony.UnpatchAll("tests.ephemeristab");
+                    End(w);
+                }
+            }
+        }
+
+        [Fact]
+        public void BarlowMultipliesTheFocalLengthOfTheSampling()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Start();
+                try
+                {
+                    // The first optic of Optics.txt, C14: 356 mm at F/D 11; sampling = 206 * pixel / (Barlow * F/D * D).
+                    Assert.Equal("0.20", Row(w, 2));
+                    ComboBox barlow = Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox");
+                    barlow.SelectedIndex = barlow.Items.IndexOf("Powermate 2.5x");
+                    float sampling = (float)typeof(MainWindow).GetField("DigitalSampling", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
+                    Assert.Equal(206f * 3.75f / (2.5f * 11f * 356f), sampling, 5);
+                    Assert.Equal("0.08", Row(w, 2));
+                }
+                finally
+                {
+                    End(w);
+                }
+            }
+        }
+
+        [Fact]
+        public void BarlowFileLineWithoutAValueIsReportedAndLeavesNoBarlow()
+        {
+            string barlowFile = Path.Combine(Path.GetDirectoryName(typeof(MainWindow).Assembly.Location), "Barlow.txt");
+            string shipped = File.ReadAllText(barlowFile);
+            using (var dir = new Ui.TempFolder())
+            {
+                File.WriteAllText(barlowFile, "Barlow 2x;2\nBarlow 3x\n");
+                MainWindow w = Start();
+                try
+                {
+                    Assert.Empty(Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox").Items);
+                    Assert.Contains("Barlow 3x", File.ReadAllText("exceptions_log.txt"));
+                    Assert.Equal("0.20", Row(w, 2));
+                }
+                finally
+                {
+                    End(w);
+                    File.WriteAllText(barlowFile, shipped);
+                }
+            }
+        }
+    }
+}
