@@ -6,17 +6,15 @@ using System.Runtime.InteropServices;
 namespace SyreMex
 {
     /// <summary>
-    /// Display bitmaps from frame buffers (8-bit indexed with the chosen palette for mono
-    /// frames, 24-bit for colour ones) and the buffer conversions of the fireball detection.
+    /// Display bitmaps built from camera buffers. Mono frames (one byte per pixel) go into an
+    /// 8-bit indexed bitmap whose palette is chosen by the palette number; colour frames (three
+    /// bytes per pixel, blue green red) into a 24-bit bitmap.
     /// </summary>
-    public static class BitmapFactory
+    static class BitmapFactory
     {
-        /// <summary>
-        /// New bitmap of the frame's size. Mono frames get an 8-bit palette: 0 black and white,
-        /// 1 colour ramp, 2 inverted (white to black), 3 logarithmic.
-        /// </summary>
         public static void CreateBitmap(ref Bitmap bmp, int width, int height, bool color, int palette)
         {
+            if (bmp != null) bmp.Dispose();
             if (color)
             {
                 bmp = new Bitmap(width, height, PixelFormat.Format24bppRgb);
@@ -28,17 +26,17 @@ namespace SyreMex
             {
                 switch (palette)
                 {
-                    case 1:
-                        pal.Entries[i] = m_Ramp(i);
+                    case 1: // false-colour ramp, blue through green to red
+                        pal.Entries[i] = Color.FromArgb(i < 128 ? 0 : (i - 128) * 2, i < 128 ? i * 2 : (255 - i) * 2, i < 128 ? 255 - i * 2 : 0);
                         break;
-                    case 2:
+                    case 2: // inverted (white background)
                         pal.Entries[i] = Color.FromArgb(255 - i, 255 - i, 255 - i);
                         break;
-                    case 3:
-                        int l = (int)Math.Round(255 * Math.Log(1 + i) / Math.Log(256));
-                        pal.Entries[i] = Color.FromArgb(l, l, l);
+                    case 3: // logarithmic stretch
+                        int v = (int)(255 * Math.Log(1 + i) / Math.Log(256));
+                        pal.Entries[i] = Color.FromArgb(v, v, v);
                         break;
-                    default:
+                    default: // grey levels
                         pal.Entries[i] = Color.FromArgb(i, i, i);
                         break;
                 }
@@ -46,57 +44,25 @@ namespace SyreMex
             bmp.Palette = pal;
         }
 
-        // Black, blue, cyan, green, yellow, red, white in six equal steps.
-        private static Color m_Ramp(int i)
-        {
-            int[,] stops = { { 0, 0, 0 }, { 0, 0, 255 }, { 0, 255, 255 }, { 0, 255, 0 }, { 255, 255, 0 }, { 255, 0, 0 }, { 255, 255, 255 } };
-            double pos = i * 6 / 255.0;
-            int k = Math.Min(5, (int)pos);
-            double f = pos - k;
-            return Color.FromArgb((int)(stops[k, 0] + f * (stops[k + 1, 0] - stops[k, 0])),
-                                  (int)(stops[k, 1] + f * (stops[k + 1, 1] - stops[k, 1])),
-                                  (int)(stops[k, 2] + f * (stops[k + 1, 2] - stops[k, 2])));
-        }
-
-        /// <summary>True when bmp can take a frame of this size and kind.</summary>
         public static bool IsCompatible(Bitmap bmp, int width, int height, bool color)
         {
-            return bmp != null && bmp.Width == width && bmp.Height == height &&
-                   bmp.PixelFormat == (color ? PixelFormat.Format24bppRgb : PixelFormat.Format8bppIndexed);
+            return bmp != null && bmp.Width == width && bmp.Height == height
+                && bmp.PixelFormat == (color ? PixelFormat.Format24bppRgb : PixelFormat.Format8bppIndexed);
         }
 
-        /// <summary>
-        /// Copies a frame into the bitmap: one byte per pixel for mono, three (B, G, R) or four
-        /// (B, G, R, A) for colour.
-        /// </summary>
         public static void UpdateBitmap(Bitmap bmp, byte[] buffer, int width, int height, bool color)
         {
+            int rowBytes = width * (color ? 3 : 1);
             BitmapData data = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bmp.PixelFormat);
-            if (!color)
+            try
             {
-                for (int j = 0; j < height; j++)
-                    Marshal.Copy(buffer, j * width, data.Scan0 + j * data.Stride, width);
+                for (int y = 0; y < height; y++)
+                    Marshal.Copy(buffer, y * rowBytes, data.Scan0 + y * data.Stride, rowBytes);
             }
-            else
+            finally
             {
-                int bpp = buffer.Length / (width * height);
-                byte[] row = new byte[width * 3];
-                for (int j = 0; j < height; j++)
-                {
-                    if (bpp == 3)
-                        Buffer.BlockCopy(buffer, j * width * 3, row, 0, width * 3);
-                    else
-                        for (int i = 0; i < width; i++)
-                        {
-                            int o = (j * width + i) * bpp;
-                            row[3 * i] = buffer[o];
-                            row[3 * i + 1] = buffer[o + 1];
-                            row[3 * i + 2] = buffer[o + 2];
-                        }
-                    Marshal.Copy(row, 0, data.Scan0 + j * data.Stride, width * 3);
-                }
+                bmp.UnlockBits(data);
             }
-            bmp.UnlockBits(data);
         }
 
         /// <summary>The fireball map into its window bitmap and its full-screen bitmap.</summary>

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FlyCapture2Managed;
 using System.Threading;
 using System.Runtime.InteropServices;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Text;
 
 namespace SyreMex
@@ -1565,7 +1564,7 @@ namespace SyreMex
         /// </summary>
         override public void m_Open(uint index)
         {
-            m_OpenCamera((int)index);
+            if (m_OpenCamera((int)index)) Open();
 
         }
         
