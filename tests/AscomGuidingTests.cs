@@ -1,6 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using ASCOM.DriverAccess;
 using SyreMex;
 using Xunit;
@@ -152,6 +156,78 @@ namespace Tests
             Bitmap currentArea = Calculations.m_ExtractFFTBMPFromBMP(secondBmp, markX - 256, markY - 256);
             Calculations.m_PhaseCorrelationShift(referenceArea, currentArea, ref dx, ref dy);
             Assert.Equal(new[] { -6, 4 }, new[] { dx, dy });
+        }
+    
+        static FieldInfo Field(string name)
+        {
+            return typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
+        static void MenuClick(MainWindow w, string name)
+        {
+            var item = (ToolStripItem)Field(name).GetValue(w);
+            typeof(ToolStripItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+        }
+
+        static bool PumpUntil(Func<bool> done, int ms = 10000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        /// <summary>
+        /// In the running program: mount chosen and connected from its menu, live preview,
+        /// centre-of-gravity guiding started from its checkbox. Once the reference is taken it is
+        /// moved 10 pixels right (the star now lies 10 pixels left of it): the guiding thread sends
+        /// RA+ pulses (west, 667 ms at 1"/pixel) and no Dec pulse.
+        /// </summary>
+        [Fact]
+        public void GuidingSendsThePulseThatCorrectsTheShift()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\n");
+                MainWindow w = new MainWindow();
+                w.Show();
+                CheckBox preview = Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox");
+                CheckBox guide = Ui.Find<CheckBox>(w, "Autoguide_checkBox");
+                try
+                {
+                    preview.Checked = true;
+                    MenuClick(w, "chooseMountToolStripMenuItem");
+                    MenuClick(w, "connectMountToolStripMenuItem");
+                    Assert.Equal("Mount connected : ASCOM.Simulator.Telescope", Ui.Find<Label>(w, "StatusMountConnected_name_Label").Text);
+                    Assert.True(guide.Enabled);
+                    var scope = new Telescope("ASCOM.Simulator.Telescope");
+                    double ra = scope.RightAscension, dec = scope.Declination;
+
+                    Field("DigitalSampling").SetValue(w, 1f);
+                    Field("ASCOMMinimumGuiding").SetValue(w, true);
+                    guide.Checked = true;
+                    Assert.True(PumpUntil(() => !(bool)Field("NeedFirstCoGforGuiding").GetValue(w)), "no reference taken");
+                    Assert.NotEqual(0, (int)Field("StartGuidingXCoordinate").GetValue(w));
+                    Field("StartGuidingXCoordinate").SetValue(w, (int)Field("StartGuidingXCoordinate").GetValue(w) + 10);
+                    Assert.True(PumpUntil(() => scope.RightAscension < ra - 0.5 / 3600), "no west pulse");
+                    Assert.Equal(dec, scope.Declination, 9);
+                }
+                finally
+                {
+                    guide.Checked = false;
+                    // The last pulse ends before the next test uses the mount.
+                    var thread = (Thread)Field("GuidingThread").GetValue(w);
+                    if (thread != null) thread.Join(5000);
+                    var cog = (Form)Field("CoG_GuidingWin").GetValue(w);
+                    if (cog != null) cog.Close();
+                    preview.Checked = false;
+                    typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+                    w.Close();
+                }
+            }
         }
     }
 }
