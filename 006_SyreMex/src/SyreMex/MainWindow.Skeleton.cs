@@ -35,11 +35,11 @@ namespace SyreMex
         private int AOISelectionOffsetX;
         private int AOISelectionOffsetY;
         private double ApparentDiameter;
-        private AscomFilterwheel Ascom_Filterwheel;
+        private AscomFilterWheel Ascom_Filterwheel = new AscomFilterWheel();
         private bool Ascom_Foc_Connected;
-        private AscomFocuser Ascom_Focuser;
+        private AscomFocuser Ascom_Focuser = new AscomFocuser();
         private bool Ascom_FW_Connected;
-        private AscomMount Ascom_Mount;
+        private AscomMount Ascom_Mount = new AscomMount();
         private bool Ascom_Mount_Connected;
         private bool ASCOMMinimumGuiding;
         private byte[] AutocenterBuf;
