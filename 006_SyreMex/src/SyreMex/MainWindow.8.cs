@@ -204,7 +204,7 @@ namespace SyreMex
             }
             catch (Exception exp)
             {
-                ShowException(exp, " ASCOM choose filter wheel" + Ascom_Filterwheel.LastException + "");
+                ShowException(exp, " ASCOM choose mount" + Ascom_Mount.LastException + "");
             }
         }
 
