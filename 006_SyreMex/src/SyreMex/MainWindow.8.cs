@@ -1,8 +1,6 @@
 using System;
-using System.Resources;
 using System.Windows.Forms;
 using System.Threading;
-using System.Windows;
 
 
 namespace SyreMex
@@ -206,7 +204,7 @@ namespace SyreMex
             }
             catch (Exception exp)
             {
-                ShowException(exp, " ASCOM choose filter wheel" + Ascom_Filterwheel.LastException + "");
+                ShowException(exp, " ASCOM choose mount" + Ascom_Mount.LastException + "");
             }
         }
 
