@@ -1,136 +1,206 @@
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BitMiracle.LibTiff.Classic;
 using SyreMex;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// A free run recorded in each file format as the buttons run it (format radio, Freerun start:
+    /// m_PrepareSave and the save thread's m_SaveImage, Freerun stop: m_CloseSave), with the Pylon
+    /// stand-in's simulated camera (Mono8) and Licensed set by the test; the file is then read back.
+    /// </summary>
     public class RecordingWritersTests
     {
-        /// <summary>
-        /// GNK as m_InitializeGNK / m_SaveImage / m_CloseSave drive it: parameters, two Mono12
-        /// frames, close; the file FileName + ".gnk" holds the count, geometry and each frame with
-        /// its ticks and source.
-        /// </summary>
-        [Fact]
-        public void GnkHoldsFramesAndTimestamps()
+        static object Field(MainWindow w, string name)
         {
-            using (var dir = new Ui.TempFolder())
-            {
-                var GNK = new gnk();
-                GNK.m_SetParameters(3, 2, "Mono12", dir.Path, false, 0, 120, 7.5f, 2000);
-                var t0 = new DateTime(2026, 12, 14, 21, 5, 7, 42);
-                for (int k = 0; k < 2; k++)
-                {
-                    DateTime t = t0.AddMilliseconds(40 * k);
-                    byte[] frame = new byte[3 * 2 * 2];
-                    for (int i = 0; i < frame.Length; i++) frame[i] = (byte)(10 * k + i);
-                    GNK.m_WriteFrame(frame, (byte)k, t.Day.ToString("00"), t.Month.ToString("00"), t.Year.ToString("0000"), t.Hour.ToString("00"),
-                        t.Minute.ToString("00"), t.Second.ToString("00"), t.Millisecond.ToString("0000"), t.Ticks.ToString(), "", "", "");
-                }
-                GNK.m_CloseWriteFile();
+            return typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
+        }
 
-                Assert.Equal(dir.File("2026-12-14_T_21-05-07-0042") + ".gnk", GNK.FileName.Replace('\\', '/') + ".gnk");
-                using (var r = new BinaryReader(File.OpenRead(GNK.FileName + ".gnk")))
+        static bool PumpUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        /// <summary>
+        /// Records at least three frames in the format of the radio, with the stream preview on
+        /// if asked (AVI frames are the displayed bitmaps); returns the frames saved.
+        /// </summary>
+        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, bool preview = false)
+        {
+            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=" + dir.Path + "\n");
+            MainWindow w = new MainWindow();
+            w.Show();
+            try
+            {
+                typeof(MainWindow).GetField("Licensed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, true);
+                Ui.Find<RadioButton>(w, radio).Checked = true;
+                if (preview)
                 {
-                    Assert.Equal("GNK ", Encoding.ASCII.GetString(r.ReadBytes(4)));
-                    Assert.Equal(2, r.ReadInt32());
-                    Assert.Equal(12, r.ReadInt32());
-                    Assert.Equal(3, r.ReadInt32());
-                    Assert.Equal(2, r.ReadInt32());
-                    Assert.Equal("Mono12", r.ReadString());
-                    Assert.False(r.ReadBoolean());
-                    Assert.Equal(0, r.ReadInt32());
-                    Assert.Equal(120, r.ReadInt32());
-                    Assert.Equal(7.5f, r.ReadSingle());
-                    Assert.Equal(2000, r.ReadInt32());
-                    for (int k = 0; k < 2; k++)
-                    {
-                        Assert.Equal(t0.AddMilliseconds(40 * k).Ticks, r.ReadInt64());
-                        Assert.Equal(k, r.ReadByte());
-                        byte[] frame = r.ReadBytes(12);
-                        Assert.Equal(10 * k + 11, frame[11]);
-                    }
-                    Assert.Equal(r.BaseStream.Length, r.BaseStream.Position);
+                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
+                    Assert.True(PumpUntil(() => Ui.Find<PictureBox>(w, "PictureBox").Image != null), "no frame displayed");
                 }
+                Ui.Click(w, "FreerunStart_Button");
+                PumpUntil(() => (int)Field(w, "ImageSaved") >= 3);
+                // The preview is switched off first (the grab goes on while saving), else the stop
+                // restarts the preview grab, which zeroes ImageSaved.
+                Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
+                Ui.Click(w, "FreerunStop_Button");
+                int saved = (int)Field(w, "ImageSaved");
+                Assert.True(saved >= 3, "frames saved: " + saved + (File.Exists("exceptions_log.txt") ? File.ReadAllText("exceptions_log.txt") : ""));
+                readBack(w);
+                return saved;
+            }
+            finally
+            {
+                typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+                w.Close();
             }
         }
 
-        /// <summary>A Mono8 display bitmap: 8-bit indexed, grey palette, top row starting with the given levels.</summary>
-        static Bitmap Mono8(int w, int h, byte p0, byte p1)
+        static string Only(string folder, string pattern)
         {
-            var bmp = new Bitmap(w, h, PixelFormat.Format8bppIndexed);
-            ColorPalette pal = bmp.Palette;
-            for (int i = 0; i < 256; i++) pal.Entries[i] = Color.FromArgb(i, i, i);
-            bmp.Palette = pal;
-            BitmapData data = bmp.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
-            var pixels = new byte[data.Stride * h];
-            pixels[0] = p0; pixels[1] = p1;
-            System.Runtime.InteropServices.Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
-            bmp.UnlockBits(data);
-            return bmp;
+            return Directory.GetFiles(folder, pattern).Single();
         }
 
-        /// <summary>
-        /// AVI as m_SaveImage feeds it clones of m_bitmap: Mono8 through AddFrameY800 (8-bit DIB
-        /// with grey palette), colour through AddFrame (24-bit BGR); after Close the RIFF headers
-        /// carry the frame count and rate, movi holds that many bottom-up 00db frames and idx1
-        /// indexes them.
-        /// </summary>
-        [Theory]
-        [InlineData(8)]
-        [InlineData(24)]
-        public void AviHasHeaderAndAllFrames(int bits)
+        [Fact]
+        public void GnkRunHoldsItsFramesAndTimestamps()
         {
             using (var dir = new Ui.TempFolder())
             {
-                const int W = 5, H = 3, N = 4;
-                int stride = (W * bits / 8 + 3) & ~3;
-                var avi = new AviWriter(dir.File("run.avi"), W, H, 25);
-                for (int k = 0; k < N; k++)
+                string name = null;
+                int saved = Record(dir, "GNK_radio", w => name = ((gnk)Field(w, "GNK")).FileName);
+                using (var r = new BinaryReader(File.OpenRead(Only(dir.Path, "*.gnk"))))
                 {
-                    if (bits == 8) avi.AddFrameY800((Bitmap)Mono8(W, H, (byte)(10 * k), 117).Clone());
-                    else
+                    Assert.Equal("GNK ", Encoding.ASCII.GetString(r.ReadBytes(4)));
+                    Assert.Equal(saved, r.ReadInt32());
+                    int frameBytes = r.ReadInt32();
+                    Assert.Equal(r.ReadInt32() * r.ReadInt32(), frameBytes);
+                    Assert.Equal("Mono8", r.ReadString());
+                    r.ReadBytes(1 + 4 * 4);
+                    long previous = 0;
+                    for (int k = 0; k < saved; k++)
                     {
-                        var bmp = new Bitmap(W, H, PixelFormat.Format24bppRgb);
-                        bmp.SetPixel(0, 0, Color.FromArgb(10 * k, 10 * k, 10 * k));
-                        bmp.SetPixel(1, 0, Color.FromArgb(200, 100, 50));
-                        avi.AddFrame((Bitmap)bmp.Clone());
+                        long ticks = r.ReadInt64();
+                        Assert.True(ticks > previous && Math.Abs((new DateTime(ticks) - DateTime.UtcNow).TotalMinutes) < 1);
+                        previous = ticks;
+                        r.ReadByte();
+                        r.ReadBytes(frameBytes);
                     }
+                    Assert.Equal(r.BaseStream.Length, r.BaseStream.Position);
                 }
-                avi.Close();
+                Assert.True(new FileInfo(name.Replace('\\', '/') + ".txt").Length > 0);
+            }
+        }
 
-                byte[] f = File.ReadAllBytes(dir.File("run.avi"));
+        [Fact]
+        public void AviRunHasItsHeaderAndFrames()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                int saved = Record(dir, "FormatAVI_Radio", w => { }, true);
+                byte[] f = File.ReadAllBytes(Only(dir.Path, "*.avi"));
                 Func<int, string> cc = o => Encoding.ASCII.GetString(f, o, 4);
                 Func<int, int> i32 = o => BitConverter.ToInt32(f, o);
                 Assert.Equal("RIFF", cc(0)); Assert.Equal(f.Length - 8, i32(4)); Assert.Equal("AVI ", cc(8));
-                Assert.Equal("LIST", cc(12)); Assert.Equal("hdrl", cc(20)); Assert.Equal("avih", cc(24));
-                Assert.Equal(40000, i32(32));                               // microseconds per frame
-                Assert.Equal(N, i32(48));                                   // total frames
+                Assert.Equal("hdrl", cc(20)); Assert.Equal("avih", cc(24));
+                Assert.Equal(saved, i32(48));                                // total frames
                 int strl = 32 + 56;
-                Assert.Equal("strl", cc(strl + 8)); Assert.Equal("strh", cc(strl + 12)); Assert.Equal("vids", cc(strl + 20));
-                Assert.Equal(25, i32(strl + 20 + 24) / i32(strl + 20 + 20)); // rate / scale
-                Assert.Equal(N, i32(strl + 20 + 32));                       // length
+                Assert.Equal("strh", cc(strl + 12)); Assert.Equal("vids", cc(strl + 20));
+                Assert.True(i32(strl + 20 + 24) > 0);                       // rate
+                Assert.Equal(saved, i32(strl + 20 + 32));                   // length
                 int strf = strl + 20 + 56;
                 Assert.Equal("strf", cc(strf));
-                Assert.Equal(W, i32(strf + 12)); Assert.Equal(H, i32(strf + 16));
-                Assert.Equal(bits, BitConverter.ToInt16(f, strf + 22));
+                int width = i32(strf + 12), height = i32(strf + 16);
+                Assert.Equal(8, BitConverter.ToInt16(f, strf + 22));         // Mono8: 8-bit grey DIB
                 int movi = strf + 8 + i32(strf + 4);
-                Assert.Equal("LIST", cc(movi)); Assert.Equal("movi", cc(movi + 8));
+                Assert.Equal("movi", cc(movi + 8));
                 int idx1 = movi + 8 + i32(movi + 4);
-                Assert.Equal("idx1", cc(idx1)); Assert.Equal(16 * N, i32(idx1 + 4));
-                Assert.Equal(f.Length, idx1 + 8 + 16 * N);
-                for (int k = 0; k < N; k++)
+                Assert.Equal("idx1", cc(idx1)); Assert.Equal(16 * saved, i32(idx1 + 4));
+                for (int k = 0; k < saved; k++)
                 {
                     int chunk = movi + 8 + i32(idx1 + 8 + 16 * k + 8);
-                    Assert.Equal("00db", cc(chunk)); Assert.Equal(stride * H, i32(chunk + 4));
-                    int top = chunk + 8 + (H - 1) * stride;                // bottom-up: the top row is last
-                    Assert.Equal(10 * k, f[top]);
-                    if (bits == 24) Assert.Equal(new byte[] { 50, 100, 200 }, new[] { f[top + 3], f[top + 4], f[top + 5] });
-                    else Assert.Equal(117, f[top + 1]);
+                    Assert.Equal("00db", cc(chunk)); Assert.Equal(((width + 3) & ~3) * height, i32(chunk + 4));
+                }
+                Assert.Equal(f.Length, idx1 + 8 + 16 * saved);
+            }
+        }
+
+        [Fact]
+        public void SerRunHasItsHeaderFramesAndTimestamps()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                string name = null;
+                int saved = Record(dir, "SER_Radio", w => name = ((SER)Field(w, "ser")).FileName.Replace('\\', '/'));
+                var ser = new SER { FileName = name + ".ser" };
+                ser.m_ReadHeader();
+                try
+                {
+                    Assert.Equal(saved, ser.ReadHeader.Count);
+                    Assert.Equal(8, ser.ReadHeader.PixelDepth);
+                    Assert.True(ser.m_ReadFrameTimestamp(saved - 1) > ser.m_ReadFrameTimestamp(0));
+                    Assert.Equal(178 + (long)saved * (ser.ReadHeader.Width * ser.ReadHeader.Height + 8), new FileInfo(name + ".ser").Length);
+                }
+                finally { ser.m_CloseReadFile(); }
+                Assert.True(new FileInfo(name + ".txt").Length > 0);
+            }
+        }
+
+        [Fact]
+        public void TiffRunWritesOnePagePerFrame()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                string folder = null;
+                int saved = Record(dir, "FormatTIFF_Radio", w => folder = ((string)Field(w, "Tiff_Directory")).Replace('\\', '/'));
+                string[] files = Directory.GetFiles(folder, "*.TIFF");
+                Assert.Equal(saved, files.Length);
+                using (Tiff tif = Tiff.Open(files[0], "r"))
+                {
+                    Assert.Equal(8, tif.GetField(TiffTag.BITSPERSAMPLE)[0].ToInt());
+                    Assert.True(tif.ReadScanline(new byte[tif.ScanlineSize()], tif.GetField(TiffTag.IMAGELENGTH)[0].ToInt() - 1));
+                }
+                Assert.True(new FileInfo(Path.Combine(folder, "Acquisition parameters.txt")).Length > 0);
+            }
+        }
+
+        [Fact]
+        public void AdvRunHoldsItsFrames()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                int saved = Record(dir, "FormatADV_radio", w => { });
+                // The AdvLib stand-in's plain layout (stubs/AdvLib/AdvRecorder.cs).
+                using (var r = new BinaryReader(File.OpenRead(Only(dir.Path, "*.adv"))))
+                {
+                    Assert.Equal("ADV-STANDIN", r.ReadString());
+                    r.ReadInt32();
+                    for (int i = r.ReadInt32() * 2; i > 0; i--) r.ReadString();
+                    int status = r.ReadInt32();
+                    for (int i = 0; i < status; i++) r.ReadString();
+                    int pixels = r.ReadUInt16() * r.ReadUInt16();
+                    r.ReadBytes(2);
+                    int frames = 0;
+                    for (; r.BaseStream.Position < r.BaseStream.Length; frames++)
+                    {
+                        int bytes = r.ReadByte();
+                        r.ReadBytes(8 + 4 + 4 * status + bytes * pixels);
+                    }
+                    Assert.Equal(saved, frames);
                 }
             }
         }
