@@ -24,7 +24,9 @@ namespace SyreMex
         public long AoI_PosY;
         public long AOI_X;
         public long AOI_Y;
-        public bool AoISupported;
+        // Both camera drivers take an AoI (Width/Height/OffsetX/OffsetY, Format7) and neither
+        // reads this flag from its device, so it starts true.
+        public bool AoISupported = true;
         public int AVTDepth;
         public long Bandwidth;
         public long BinningX;

@@ -509,6 +509,7 @@ namespace SyreMex
             // 
             this.reticleToolStripMenuItem.Name = "reticleToolStripMenuItem";
             this.reticleToolStripMenuItem.Text = "Reticle";
+            this.reticleToolStripMenuItem.CheckOnClick = true;
             this.reticleToolStripMenuItem.Click += new System.EventHandler(this.reticleToolStripMenuItem_Click);
             // 
             // alignementOptiqueToolStripMenuItem
@@ -610,27 +611,34 @@ namespace SyreMex
             this.PictureBox.Name = "PictureBox";
             this.PictureBox.Location = new System.Drawing.Point(0, 0);
             this.PictureBox.Size = new System.Drawing.Size(640, 480);
+            this.PictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.PictureBox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBox_MouseDown);
             this.PictureBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.PictureBox_MouseMove);
             this.PictureBox.MouseUp += new System.Windows.Forms.MouseEventHandler(this.PictureBox_MouseUp);
             this.PictureBox.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.PictureBox_MouseWheel);
+            // Wheel events go to the focused control: hovering gives the box focus, as
+            // PictureBoxDx_MouseHover does for the DirectX box.
+            this.PictureBox.MouseHover += delegate { this.PictureBox.Focus(); };
             // 
             // PictureBox1
             // 
             this.PictureBox1.Name = "PictureBox1";
             this.PictureBox1.Location = new System.Drawing.Point(0, 0);
             this.PictureBox1.Size = new System.Drawing.Size(640, 480);
+            this.PictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.PictureBox1.BackColor = System.Drawing.Color.Transparent;
             this.PictureBox1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseDown);
             this.PictureBox1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseMove);
             this.PictureBox1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseUp);
             this.PictureBox1.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseWheel);
+            this.PictureBox1.MouseHover += delegate { this.PictureBox1.Focus(); };
             // 
             // PictureBoxDx
             // 
             this.PictureBoxDx.Name = "PictureBoxDx";
             this.PictureBoxDx.Location = new System.Drawing.Point(0, 0);
             this.PictureBoxDx.Size = new System.Drawing.Size(640, 480);
+            this.PictureBoxDx.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.PictureBoxDx.Visible = false;
             this.PictureBoxDx.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxDx_MouseDown);
             this.PictureBoxDx.MouseHover += new System.EventHandler(this.PictureBoxDx_MouseHover);
@@ -1348,7 +1356,6 @@ namespace SyreMex
             this.CancelAoI_Button.Location = new System.Drawing.Point(8, 18);
             this.CancelAoI_Button.Size = new System.Drawing.Size(100, 24);
             this.CancelAoI_Button.Text = "Cancel AoI";
-            this.CancelAoI_Button.Enabled = false;
             this.CancelAoI_Button.Click += new System.EventHandler(this.CancelAoI_Button_Click);
             // 
             // CancelTAoI_Button

@@ -93,7 +93,7 @@ namespace SyreMex
         private bool DirectX;
         private bool DisplayBool;
         private AutoResetEvent DisplayEvent;
-        private DisplayProcessor.DisplayProcessing displayprocessor;
+        private DisplayProcessor.DisplayProcessing displayprocessor = new DisplayProcessor.DisplayProcessing();
         private bool displayprocessorActive;
         private long DisplayRefreshDelayInms = 25 * TimeSpan.TicksPerMillisecond;
         private long DisplayRefreshLastRefresh;
@@ -191,7 +191,7 @@ namespace SyreMex
         private ImageCam image;
         private bool Image_Ready;
         private ConcurrentQueue<ImageCam> ImageCollection = new ConcurrentQueue<ImageCam>();
-        private ImageProcessor.ImageProcessing imageprocessor;
+        private ImageProcessor.ImageProcessing imageprocessor = new ImageProcessor.ImageProcessing();
         private bool imageprocessorActive;
         private int ImageSaved;
         private Thread ImageSaveThread;
@@ -772,7 +772,9 @@ namespace SyreMex
 
         /// <summary>
         /// Draws the reticle (a cross through MarkX/MarkY, or the image centre when no mark is set)
-        /// on the transparent overlay when the reticle menu item is checked.
+        /// on the transparent overlay when the reticle menu item is checked, and the tracking area
+        /// (TAoI) as a frame while one is set; both in image pixels, the overlay box stretching
+        /// them with the zoom. A TAoI shows the overlay even with the reticle off.
         /// </summary>
         private void m_UpdateReticle()
         {
@@ -787,11 +789,22 @@ namespace SyreMex
                     g.DrawLine(Pens.Red, x, 0, x, GravityBMP.Height);
                     g.DrawLine(Pens.Red, 0, y, GravityBMP.Width, y);
                 }
+                if (TAOIData.TAOI)
+                    using (Pen frame = new Pen(Color.LightGreen, 2 / Zoom))
+                        g.DrawRectangle(frame, TAOIData.TAIOX, TAOIData.TAOIY, TAOIData.TAOIWidth - 1, TAOIData.TAOIHeight - 1);
             }
             if (DirectX)
+            {
                 PictureBoxDx.ImageOverlay = GravityBMP;
+                if (TAOIData.TAOI) PictureBoxDx.DisplayOverlay = true;
+                PictureBoxDx.Invalidate();
+            }
             else
+            {
                 PictureBox1.Image = GravityBMP;
+                if (TAOIData.TAOI) PictureBox1.Visible = true;
+                PictureBox1.Invalidate();
+            }
         }
 
         private void reticleToolStripMenuItem_Click(object sender, EventArgs e)
