@@ -15,18 +15,18 @@ namespace Tests
     /// </summary>
     public class SyreMexMainWindowTests
     {
-        static T Field<T>(MainWindow w, string name)
+        internal static T Field<T>(MainWindow w, string name)
         {
             return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
         }
 
-        static void Call(MainWindow w, string name)
+        internal static void Call(MainWindow w, string name)
         {
             typeof(MainWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
         }
 
         /// <summary>Pumps the UI thread (the camera events come in through BeginInvoke) until done.</summary>
-        static bool PumpUntil(Func<bool> done, int ms = 10000)
+        internal static bool PumpUntil(Func<bool> done, int ms = 10000)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < ms)
@@ -37,7 +37,7 @@ namespace Tests
             return done();
         }
 
-        static MainWindow Start(Ui.TempFolder dir, string supplier)
+        internal static MainWindow Start(Ui.TempFolder dir, string supplier)
         {
             File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\n");
             MainWindow w = new MainWindow();
@@ -45,7 +45,7 @@ namespace Tests
             return w;
         }
 
-        static void End(MainWindow w)
+        internal static void End(MainWindow w)
         {
             Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
             Call(w, "CloseTheImageProvider");
