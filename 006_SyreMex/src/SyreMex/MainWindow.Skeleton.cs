@@ -774,7 +774,8 @@ namespace SyreMex
         /// Draws the reticle (a cross through MarkX/MarkY, or the image centre when no mark is set)
         /// on the transparent overlay when the reticle menu item is checked, and the tracking area
         /// (TAoI) as a frame while one is set; both in image pixels, the overlay box stretching
-        /// them with the zoom. A TAoI shows the overlay even with the reticle off.
+        /// them with the zoom. Either one shows the overlay (the right-click mark checks the reticle
+        /// item without its click).
         /// </summary>
         private void m_UpdateReticle()
         {
@@ -786,8 +787,11 @@ namespace SyreMex
                 {
                     int x = MarkX != 0 ? MarkX : GravityBMP.Width / 2;
                     int y = MarkY != 0 ? MarkY : GravityBMP.Height / 2;
-                    g.DrawLine(Pens.Red, x, 0, x, GravityBMP.Height);
-                    g.DrawLine(Pens.Red, 0, y, GravityBMP.Width, y);
+                    using (Pen cross = new Pen(Color.Red, Math.Max(1, 1 / Zoom)))
+                    {
+                        g.DrawLine(cross, x, 0, x, GravityBMP.Height);
+                        g.DrawLine(cross, 0, y, GravityBMP.Width, y);
+                    }
                 }
                 if (TAOIData.TAOI)
                     using (Pen frame = new Pen(Color.LightGreen, 2 / Zoom))
@@ -796,13 +800,13 @@ namespace SyreMex
             if (DirectX)
             {
                 PictureBoxDx.ImageOverlay = GravityBMP;
-                if (TAOIData.TAOI) PictureBoxDx.DisplayOverlay = true;
+                if (reticleToolStripMenuItem.Checked || TAOIData.TAOI) PictureBoxDx.DisplayOverlay = true;
                 PictureBoxDx.Invalidate();
             }
             else
             {
                 PictureBox1.Image = GravityBMP;
-                if (TAOIData.TAOI) PictureBox1.Visible = true;
+                if (reticleToolStripMenuItem.Checked || TAOIData.TAOI) PictureBox1.Visible = true;
                 PictureBox1.Invalidate();
             }
         }
