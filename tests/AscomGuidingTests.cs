@@ -5,7 +5,9 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Linq;
 using ASCOM.DriverAccess;
+using HarmonyLib;
 using SyreMex;
 using Xunit;
 
@@ -223,6 +225,50 @@ namespace Tests
                     if (thread != null) thread.Join(5000);
                     var cog = (Form)Field("CoG_GuidingWin").GetValue(w);
                     if (cog != null) cog.Close();
+                    preview.Checked = false;
+                    typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+                    w.Close();
+                }
+            }
+        }
+
+        static bool NoBox(ref DialogResult __result) { __result = DialogResult.OK; return false; }
+
+        /// <summary>
+        /// Autofocus from its button on the live image, with the sweep from SyreMex.ini (3 steps)
+        /// and no output folder set, focuser polling on: the run file lands in the working folder's "sequences" with
+        /// one scored line per step and the fit. The "best focus" box is answered OK.
+        /// </summary>
+        [Fact]
+        public void AutofocusButtonWritesTheRunFileWithTheIniStepCount()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=3\nStepSize=50\nStackSize=2\n[ASCOMConfiguration]\nFocuserStats=On\n");
+                var harmony = new Harmony("tests.autofocus");
+                harmony.Patch(typeof(MessageBox).GetMethod("Show", new[] { typeof(string) }),
+                    prefix: new HarmonyMethod(typeof(AscomGuidingTests).GetMethod(nameof(NoBox), BindingFlags.Static | BindingFlags.NonPublic)));
+                MainWindow w = new MainWindow();
+                w.Show();
+                CheckBox preview = Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox");
+                try
+                {
+                    preview.Checked = true;
+                    MenuClick(w, "chooseFocuserToolStripMenuItem");
+                    MenuClick(w, "connectFocuserToolStripMenuItem");
+                    // The sweep is centred on the position the focuser polling last read.
+                    Assert.True(PumpUntil(() => (int)Field("FocuserCurrentPos").GetValue(w) != 0), "focuser position not polled");
+                    Ui.Click(w, "Autofocus_button");
+                    var thread = (Thread)Field("AutofocusThread").GetValue(w);
+                    Assert.True(PumpUntil(() => !thread.IsAlive, 30000), "autofocus still running");
+                    string[] lines = File.ReadAllLines(Directory.GetFiles(dir.File("sequences"), "AutofocusRun_*.txt").Single());
+                    Assert.Equal(3, lines.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d+ ; \d+$")));
+                    Assert.Contains(lines, l => l.StartsWith("Gaussian fit. Average : "));
+                }
+                finally
+                {
+                    harmony.UnpatchAll("tests.autofocus");
+                    MenuClick(w, "connectFocuserToolStripMenuItem");
                     preview.Checked = false;
                     typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
                     w.Close();

@@ -774,6 +774,8 @@ namespace SyreMex
                         // Pushed on every connection so the backlash setting applies to the newly
                         // connected driver.
                         Ascom_Focuser.BacklashComp = BacklashComp;
+                        // Set before the polling starts: its loop ends at once while this is false.
+                        Ascom_Foc_Connected = Ascom_Focuser.FocuserConnected;
                         if (GetFocuserStats)
                         {
                             FocuserTickThread = new Thread(FocuserGetPosTemp);
@@ -784,7 +786,6 @@ namespace SyreMex
                             FocuserTickThread.Start();
                         }
                     }
-                    Ascom_Foc_Connected = Ascom_Focuser.FocuserConnected;
                     focuserJogWindowToolStripMenuItem.Enabled = true;
                     if (Stream_Preview_Checkbox.Checked)
                         ContinuousShot();

@@ -53,9 +53,9 @@ namespace SyreMex
         private ImageCam AutofocusImageFinalStack;
         private double[] AutofocusImageStack;
         private double[,] AutofocusScores;
-        private int AutofocusStackSize;
-        private int AutofocusSteps;
-        private int AutofocusStepSize;
+        private int AutofocusStackSize = 3;
+        private int AutofocusSteps = 11;
+        private int AutofocusStepSize = 100;
         private Thread AutofocusThread;
         private bool AutomodeActive;
         private bool AutomodeEngaged;
@@ -413,9 +413,13 @@ namespace SyreMex
                 }
                 catch { }
 
-                // The fallback "sequences" folder is built from the current working directory.
+                // The fallback "sequences" folder is built from the current working directory, and
+                // made if missing, as the files written there (autofocus runs...) expect it.
                 if (string.IsNullOrEmpty(directory))
+                {
                     directory = Directory.GetCurrentDirectory() + @"\sequences";
+                    Directory.CreateDirectory(directory);
+                }
 
                 if (data["GeneralConfiguration"]["Trace"] == "On")
                     TraceOn = true;
@@ -450,6 +454,23 @@ namespace SyreMex
                 {
                     if (data["OpticConfiguration"]["Distance"] != "0")
                         FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
+                }
+                catch { }
+
+                // Autofocus sweep: number of focuser positions, focuser steps between them and
+                // frames stacked at each one.
+                try
+                {
+                    AutofocusSteps = Int32.Parse(data["AutofocusConfiguration"]["Steps"]);
+                    AutofocusStepSize = Int32.Parse(data["AutofocusConfiguration"]["StepSize"]);
+                    AutofocusStackSize = Int32.Parse(data["AutofocusConfiguration"]["StackSize"]);
+                }
+                catch { }
+
+                // "On" polls the connected focuser's position and temperature into the labels.
+                try
+                {
+                    GetFocuserStats = data["ASCOMConfiguration"]["FocuserStats"] == "On";
                 }
                 catch { }
 
