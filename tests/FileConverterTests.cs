@@ -179,11 +179,12 @@ namespace Tests
             {
                 if (licensed) File.WriteAllText(dir.File("MeldeVo.ini"), "");
                 var shown = new List<string>();
+                var before = Application.OpenForms.Cast<Form>().ToArray();
                 using (var timer = new Timer { Interval = 300 })
                 {
                     timer.Tick += (s, e) =>
                     {
-                        foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Except(before).ToArray())
                         {
                             // Mono's message box keeps its text in msgbox_text.
                             var text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);

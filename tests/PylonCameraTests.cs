@@ -61,6 +61,9 @@ namespace Tests
                 finally
                 {
                     cameras.Stop();
+                    // The simulated camera keeps its settings like a real one: give the next test the full sensor.
+                    cameras.m_Set_AOI_X(0, 1280);
+                    cameras.m_Set_AOI_Y(0, 960);
                     cameras.Close();
                 }
             }
