@@ -53,9 +53,9 @@ namespace SyreMex
         private ImageCam AutofocusImageFinalStack;
         private double[] AutofocusImageStack;
         private double[,] AutofocusScores;
-        private int AutofocusStackSize;
-        private int AutofocusSteps;
-        private int AutofocusStepSize;
+        private int AutofocusStackSize = 3;
+        private int AutofocusSteps = 11;
+        private int AutofocusStepSize = 100;
         private Thread AutofocusThread;
         private bool AutomodeActive;
         private bool AutomodeEngaged;
@@ -93,7 +93,7 @@ namespace SyreMex
         private bool DirectX;
         private bool DisplayBool;
         private AutoResetEvent DisplayEvent;
-        private DisplayProcessor.DisplayProcessing displayprocessor;
+        private DisplayProcessor.DisplayProcessing displayprocessor = new DisplayProcessor.DisplayProcessing();
         private bool displayprocessorActive;
         private long DisplayRefreshDelayInms = 25 * TimeSpan.TicksPerMillisecond;
         private long DisplayRefreshLastRefresh;
@@ -191,7 +191,7 @@ namespace SyreMex
         private ImageCam image;
         private bool Image_Ready;
         private ConcurrentQueue<ImageCam> ImageCollection = new ConcurrentQueue<ImageCam>();
-        private ImageProcessor.ImageProcessing imageprocessor;
+        private ImageProcessor.ImageProcessing imageprocessor = new ImageProcessor.ImageProcessing();
         private bool imageprocessorActive;
         private int ImageSaved;
         private Thread ImageSaveThread;
@@ -413,9 +413,13 @@ namespace SyreMex
                 }
                 catch { }
 
-                // The fallback "sequences" folder is built from the current working directory.
+                // The fallback "sequences" folder is built from the current working directory, and
+                // made if missing, as the files written there (autofocus runs...) expect it.
                 if (string.IsNullOrEmpty(directory))
+                {
                     directory = Directory.GetCurrentDirectory() + @"\sequences";
+                    Directory.CreateDirectory(directory);
+                }
 
                 if (data["GeneralConfiguration"]["Trace"] == "On")
                     TraceOn = true;
@@ -450,6 +454,23 @@ namespace SyreMex
                 {
                     if (data["OpticConfiguration"]["Distance"] != "0")
                         FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
+                }
+                catch { }
+
+                // Autofocus sweep: number of focuser positions, focuser steps between them and
+                // frames stacked at each one.
+                try
+                {
+                    AutofocusSteps = Int32.Parse(data["AutofocusConfiguration"]["Steps"]);
+                    AutofocusStepSize = Int32.Parse(data["AutofocusConfiguration"]["StepSize"]);
+                    AutofocusStackSize = Int32.Parse(data["AutofocusConfiguration"]["StackSize"]);
+                }
+                catch { }
+
+                // "On" polls the connected focuser's position and temperature into the labels.
+                try
+                {
+                    GetFocuserStats = data["ASCOMConfiguration"]["FocuserStats"] == "On";
                 }
                 catch { }
 
@@ -772,7 +793,10 @@ namespace SyreMex
 
         /// <summary>
         /// Draws the reticle (a cross through MarkX/MarkY, or the image centre when no mark is set)
-        /// on the transparent overlay when the reticle menu item is checked.
+        /// on the transparent overlay when the reticle menu item is checked, and the tracking area
+        /// (TAoI) as a frame while one is set; both in image pixels, the overlay box stretching
+        /// them with the zoom. Either one shows the overlay (the right-click mark checks the reticle
+        /// item without its click).
         /// </summary>
         private void m_UpdateReticle()
         {
@@ -784,14 +808,28 @@ namespace SyreMex
                 {
                     int x = MarkX != 0 ? MarkX : GravityBMP.Width / 2;
                     int y = MarkY != 0 ? MarkY : GravityBMP.Height / 2;
-                    g.DrawLine(Pens.Red, x, 0, x, GravityBMP.Height);
-                    g.DrawLine(Pens.Red, 0, y, GravityBMP.Width, y);
+                    using (Pen cross = new Pen(Color.Red, Math.Max(1, 1 / Zoom)))
+                    {
+                        g.DrawLine(cross, x, 0, x, GravityBMP.Height);
+                        g.DrawLine(cross, 0, y, GravityBMP.Width, y);
+                    }
                 }
+                if (TAOIData.TAOI)
+                    using (Pen frame = new Pen(Color.LightGreen, 2 / Zoom))
+                        g.DrawRectangle(frame, TAOIData.TAIOX, TAOIData.TAOIY, TAOIData.TAOIWidth - 1, TAOIData.TAOIHeight - 1);
             }
             if (DirectX)
+            {
                 PictureBoxDx.ImageOverlay = GravityBMP;
+                if (reticleToolStripMenuItem.Checked || TAOIData.TAOI) PictureBoxDx.DisplayOverlay = true;
+                PictureBoxDx.Invalidate();
+            }
             else
+            {
                 PictureBox1.Image = GravityBMP;
+                if (reticleToolStripMenuItem.Checked || TAOIData.TAOI) PictureBox1.Visible = true;
+                PictureBox1.Invalidate();
+            }
         }
 
         private void reticleToolStripMenuItem_Click(object sender, EventArgs e)
