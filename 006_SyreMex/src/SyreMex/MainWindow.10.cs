@@ -43,9 +43,13 @@ namespace SyreMex
                     if (TraceOn)
                     { m_WriteTracefile("Saving image Mono8, image ticks : " + Ticks + " Lapse delay reset to : " + Lapse_Last_Acquisition_Time.ToString()); }
                     // The AVI writer receives a clone, so it holds its own copy while m_bitmap is
-                    // overwritten by the next frame.
+                    // overwritten by the next frame. Without the preview nothing draws m_bitmap,
+                    // so it is built here from the saved buffer.
                     if (FormatAVI_Radio.Checked == true)
-                    { FichierAvi.AddFrameY800((Bitmap)m_bitmap.Clone()); }
+                    {
+                        if (!Stream_Preview_Checkbox.Checked) m_CreateBitmapFromBuffer(buffer, Width, Height, false, Palette);
+                        FichierAvi.AddFrameY800((Bitmap)m_bitmap.Clone());
+                    }
                     if (FormatTIFF_Radio.Checked == true)
                     {
                         if (Tiff_Directory_Exists == false)

@@ -598,9 +598,10 @@ namespace SyreMex
 
 								FreeRun_ElapsedTime = m_GetSysTime() - StartTime;
 								FreeRunElapsedTime_Label.Text = (FreeRun_ElapsedTime / 1000d).ToString();
-								// This divides by the elapsed milliseconds, so it relies on
-								// FreeRun_ElapsedTime being non-zero.
-								SaveFPS_Label.Text = (1000 * ImageSaved / FreeRun_ElapsedTime).ToString();
+								// Images per second from the elapsed milliseconds; the float
+								// division keeps a first frame at 0 ms from throwing (and losing
+								// that frame's save).
+								SaveFPS_Label.Text = String.Format("{0:0}", ImageSaved / (float)FreeRun_ElapsedTime * 1000);
 								//Asynchronous image saving (see CameraBufferPurger function if using GNK / SER / TIFF / AVI Format)
 
 								if ((GNK_radio.Checked) || (SER_Radio.Checked) || (FormatTIFF_Radio.Checked) || (FormatAVI_Radio.Checked) || (FormatADV_radio.Checked))

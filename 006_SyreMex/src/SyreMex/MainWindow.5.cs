@@ -190,7 +190,9 @@ namespace SyreMex
                 }
 
                 TimedInProgress = true;
-                NextSequenceStartTime = 0;
+                // With a start time entered, only the loop's time match starts the first
+                // sequence; without one, the next-sequence test starts it at once.
+                NextSequenceStartTime = Timed_Hour_Inputbox.Text == "" ? 0 : double.MaxValue;
                 StartTime = m_GetSysTime();
                 ImageSaved = 0;
                 SequenceNumber = 0;
@@ -207,9 +209,8 @@ namespace SyreMex
                     ImageSaveThread = new System.Threading.Thread(m_SaveImageLoop);
                     ImageSaveThread.Start();
                 }
-                // A SER writer is created only if SER_InProgress is already set, while a GNK
-                // writer depends on the radio button alone.
-                if (SER_Radio.Checked && SER_InProgress)
+                // Like the GNK writer, the SER writer depends on the radio button alone.
+                if (SER_Radio.Checked)
                 {
                     ser = new SER();
                     string Pix = Cameras.a_CameraParameters.PixelFormat;

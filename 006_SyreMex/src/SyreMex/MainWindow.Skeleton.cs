@@ -424,6 +424,10 @@ namespace SyreMex
                 if (data["GeneralConfiguration"]["Trace"] == "On")
                     TraceOn = true;
 
+                // "On" queues the frames in memory (m_InitFIFO) for the save thread to drain.
+                if (data["GeneralConfiguration"]["OutputFIFO"] == "On")
+                    UseOutputFIFO = true;
+
                 if (data["GeneralConfiguration"]["DirectX"] == "On")
                     DirectX = true;
                 else
