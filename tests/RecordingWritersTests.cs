@@ -24,10 +24,10 @@ namespace Tests
             return typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
         }
 
-        static bool PumpUntil(Func<bool> done)
+        static bool PumpUntil(Func<bool> done, int ms = 10000)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
+            while (!done() && watch.ElapsedMilliseconds < ms)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
@@ -36,17 +36,34 @@ namespace Tests
         }
 
         /// <summary>
-        /// Records at least three frames in the format of the radio, with the stream preview on
-        /// if asked (AVI frames are the displayed bitmaps); returns the frames saved.
+        /// The main window on the simulated camera, recording into the test folder (more ini
+        /// lines if given), with Licensed set by the test if asked.
         /// </summary>
-        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, bool preview = false)
+        static MainWindow Open(Ui.TempFolder dir, string ini = "", bool licensed = true)
         {
-            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=" + dir.Path + "\n");
+            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=" + dir.Path + "\n" + ini);
             MainWindow w = new MainWindow();
             w.Show();
+            typeof(MainWindow).GetField("Licensed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, licensed);
+            return w;
+        }
+
+        static void Close(MainWindow w)
+        {
+            typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+            w.Close();
+        }
+
+        /// <summary>
+        /// Records at least three frames in the format of the radio, with the stream preview on
+        /// if asked (AVI frames are then the displayed bitmaps) and what "during" does once they
+        /// are saved; returns the frames saved.
+        /// </summary>
+        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, bool preview = false, string ini = "", Action<MainWindow> during = null)
+        {
+            MainWindow w = Open(dir, ini);
             try
             {
-                typeof(MainWindow).GetField("Licensed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, true);
                 Ui.Find<RadioButton>(w, radio).Checked = true;
                 if (preview)
                 {
@@ -55,6 +72,7 @@ namespace Tests
                 }
                 Ui.Click(w, "FreerunStart_Button");
                 PumpUntil(() => (int)Field(w, "ImageSaved") >= 3);
+                if (during != null) during(w);
                 // The preview is switched off first (the grab goes on while saving), else the stop
                 // restarts the preview grab, which zeroes ImageSaved.
                 Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
@@ -64,11 +82,16 @@ namespace Tests
                 readBack(w);
                 return saved;
             }
-            finally
-            {
-                typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
-                w.Close();
-            }
+            finally { Close(w); }
+        }
+
+        /// <summary>The frame time stamps of the window's last SER file, read back with SER.</summary>
+        static long[] SerStamps(MainWindow w)
+        {
+            var ser = new SER { FileName = ((SER)Field(w, "ser")).FileName.Replace('\\', '/') + ".ser" };
+            ser.m_ReadHeader();
+            try { return Enumerable.Range(0, ser.ReadHeader.Count).Select(ser.m_ReadFrameTimestamp).ToArray(); }
+            finally { ser.m_CloseReadFile(); }
         }
 
         static string Only(string folder, string pattern)
@@ -202,6 +225,110 @@ namespace Tests
                     }
                     Assert.Equal(saved, frames);
                 }
+            }
+        }
+    
+
+        [Fact]
+        public void StartIsRefusedWhileNotLicensed()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Open(dir, licensed: false);
+                try { Assert.False(Ui.Find<Button>(w, "FreerunStart_Button").Enabled); }
+                finally { Close(w); }
+            }
+        }
+
+        [Fact]
+        public void PauseStopsWritingAndResumeContinues()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                long[] stamps = null;
+                int saved = Record(dir, "SER_Radio", w => stamps = SerStamps(w), during: w =>
+                {
+                    Ui.Click(w, "Pause_Button");
+                    PumpUntil(() => false, 200);
+                    int paused = (int)Field(w, "ImageSaved");
+                    PumpUntil(() => false, 800);
+                    Assert.Equal(paused, (int)Field(w, "ImageSaved"));
+                    Ui.Click(w, "Pause_Button");
+                    Assert.True(PumpUntil(() => (int)Field(w, "ImageSaved") >= paused + 3), "no frame saved after resume");
+                });
+                Assert.Equal(saved, stamps.Length);
+                Assert.True(Enumerable.Range(1, saved - 1).Max(k => stamps[k] - stamps[k - 1]) > 8 * TimeSpan.TicksPerSecond / 10);
+            }
+        }
+
+        [Fact]
+        public void FifoRunRecordsEveryFrameItSaved()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                long[] stamps = null;
+                string log = null;
+                int saved = Record(dir, "SER_Radio", w => { stamps = SerStamps(w); log = File.ReadAllText(((SER)Field(w, "ser")).FileName.Replace('\\', '/') + ".txt"); }, ini: "OutputFIFO=On\n");
+                Assert.Contains("FIFO writing mode", log);
+                Assert.Equal(saved, stamps.Length);
+                Assert.True(Enumerable.Range(1, saved - 1).All(k => stamps[k] > stamps[k - 1]));
+            }
+        }
+
+        [Fact]
+        public void LimiterStopsTheRunAfterItsNumberOfImages()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Open(dir);
+                try
+                {
+                    Ui.Find<RadioButton>(w, "SER_Radio").Checked = true;
+                    Ui.Click(w, "FreerunLimit_Checkbox");
+                    Ui.Find<TextBox>(w, "FreerunLimit_textbox").Text = "6";
+                    Ui.Find<ListBox>(w, "FreeRunLimiterMode_Listbox").SelectedIndex = 1;
+                    Ui.Click(w, "FreerunStart_Button");
+                    Assert.True(PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the run did not stop");
+                    // The limiter stops one image early; the frame then in flight is still saved.
+                    Assert.InRange(SerStamps(w).Length, 5, 6);
+                }
+                finally { Close(w); }
+            }
+        }
+
+        static void Enter(MainWindow w, string box, int value)
+        {
+            TextBox t = Ui.Find<TextBox>(w, box);
+            t.Text = value.ToString();
+            typeof(Control).GetMethod("OnLostFocus", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(t, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void TimedCaptureStartsAndStopsAtTheTimesEntered()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Open(dir);
+                try
+                {
+                    Ui.Find<RadioButton>(w, "SER_Radio").Checked = true;
+                    DateTime start = DateTime.Now.AddSeconds(3);
+                    start = start.AddTicks(-(start.Ticks % TimeSpan.TicksPerSecond));
+                    Enter(w, "Timed_Hour_Inputbox", start.Hour);
+                    Enter(w, "Timed_Minutes_InputBox", start.Minute);
+                    Enter(w, "timed_seconds_inputbox", start.Second);
+                    Enter(w, "Timed_duration_Inputbox", 1);
+                    Enter(w, "Timed_Repeat_Inputbox", 1);
+                    Ui.Click(w, "Timed_Start_Button");
+                    Assert.True(PumpUntil(() => !(bool)Field(w, "RunInProgress")), "the timed run did not end");
+                    long[] stamps = SerStamps(w);
+                    Assert.Equal((int)Field(w, "ImageSaved"), stamps.Length);
+                    // Frame stamps are UTC; the loop polls every 200 ms.
+                    long from = start.ToUniversalTime().Ticks;
+                    Assert.True(stamps.Length > 3 && stamps[0] > from - TimeSpan.TicksPerSecond / 5 && stamps[stamps.Length - 1] < from + 3 * TimeSpan.TicksPerSecond / 2,
+                        new DateTime(stamps[0]) + " - " + new DateTime(stamps[stamps.Length - 1]) + " for " + start.ToUniversalTime());
+                }
+                finally { Close(w); }
             }
         }
     }

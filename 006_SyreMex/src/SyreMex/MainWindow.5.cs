@@ -295,8 +295,8 @@ namespace SyreMex
                 else Timed_TimeCount_Label.Text = (((NowLong - InitSequence) / 1000.0)).ToString();
                 Thread.Sleep(200);
             }
-            // Once the loop ends, controls are re-enabled and any open writer is closed. A failure
-            // there is reported and not rethrown.
+            // Once the loop ends, controls are re-enabled, any open writer is closed and the save
+            // thread ends. A failure there is reported and not rethrown.
             if (Stream_Preview_Checkbox.InvokeRequired) Stream_Preview_Checkbox.BeginInvoke((MethodInvoker)delegate () { Stream_Preview_Checkbox.Enabled = true; HWTrigger_checkBox.Enabled = Cameras.a_CameraParameters.TriggerSupported; });
             else { Stream_Preview_Checkbox.Enabled = true; HWTrigger_checkBox.Enabled = Cameras.a_CameraParameters.TriggerSupported; }
             try
@@ -308,6 +308,7 @@ namespace SyreMex
             {
                 ShowException(except, Cameras.GetLastErrorMessage() + "Close GNK file");
             }
+            RunInProgress = false;
         }
         /// <summary>
         /// The control loop is joined before the camera stops and the files close, so it cannot

@@ -56,11 +56,17 @@ namespace SyreMex
             count++;
         }
 
+        /// <summary>
+        /// A timed run closes the file when its loop ends and again from its stop button; the
+        /// second close does nothing.
+        /// </summary>
         public void m_CloseWriteFile()
         {
+            if (GNK_Writer == null) return;
             GNK_Writer.Seek(4, SeekOrigin.Begin);
             GNK_Writer.Write(count);
             GNK_Writer.Close();
+            GNK_Writer = null;
         }
     }
 }
