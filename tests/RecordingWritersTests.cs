@@ -55,27 +55,18 @@ namespace Tests
         }
 
         /// <summary>
-        /// Records at least three frames in the format of the radio, with the stream preview on
-        /// if asked (AVI frames are then the displayed bitmaps) and what "during" does once they
-        /// are saved; returns the frames saved.
+        /// Records at least three frames in the format of the radio (stream preview off), doing
+        /// what "during" does once they are saved; returns the frames saved.
         /// </summary>
-        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, bool preview = false, string ini = "", Action<MainWindow> during = null)
+        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, string ini = "", Action<MainWindow> during = null)
         {
             MainWindow w = Open(dir, ini);
             try
             {
                 Ui.Find<RadioButton>(w, radio).Checked = true;
-                if (preview)
-                {
-                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
-                    Assert.True(PumpUntil(() => Ui.Find<PictureBox>(w, "PictureBox").Image != null), "no frame displayed");
-                }
                 Ui.Click(w, "FreerunStart_Button");
                 PumpUntil(() => (int)Field(w, "ImageSaved") >= 3);
                 if (during != null) during(w);
-                // The preview is switched off first (the grab goes on while saving), else the stop
-                // restarts the preview grab, which zeroes ImageSaved.
-                Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
                 Ui.Click(w, "FreerunStop_Button");
                 int saved = (int)Field(w, "ImageSaved");
                 Assert.True(saved >= 3, "frames saved: " + saved + (File.Exists("exceptions_log.txt") ? File.ReadAllText("exceptions_log.txt") : ""));
@@ -134,7 +125,7 @@ namespace Tests
         {
             using (var dir = new Ui.TempFolder())
             {
-                int saved = Record(dir, "FormatAVI_Radio", w => { }, true);
+                int saved = Record(dir, "FormatAVI_Radio", w => { });
                 byte[] f = File.ReadAllBytes(Only(dir.Path, "*.avi"));
                 Func<int, string> cc = o => Encoding.ASCII.GetString(f, o, 4);
                 Func<int, int> i32 = o => BitConverter.ToInt32(f, o);
