@@ -3,7 +3,7 @@
 // (state kept per device, shared by every driver object opened on it, as a local server does).
 // The mount moves when pulse-guided (IsPulseGuiding stays true for the pulse duration), the
 // focuser moves at a finite speed and reports a temperature, the wheel has names and focus
-// offsets. Written from the calls of SyreMex's wrappers, not from the vendor's platform.
+// offsets and turns to a slot in a time. Written from the calls of SyreMex's wrappers, not from the vendor's platform.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -154,7 +154,30 @@ namespace ASCOM.DriverAccess
         public bool Connected;
         public readonly string[] Names = { "L", "R", "G", "B", "Ha" };
         public readonly int[] FocusOffsets = { 0, 12, 8, 20, 35 };
-        public short Position = 0;
+        public const double SecondsPerSlot = 0.2;
+        short from = 0, target = 0;
+        double moveStart;
+
+        /// <summary>Slot the wheel stands at, -1 while it turns (SecondsPerSlot per slot).</summary>
+        public short Position
+        {
+            get
+            {
+                lock (this)
+                    return Simulators.Now - moveStart < Math.Abs(target - from) * SecondsPerSlot ? (short)-1 : target;
+            }
+            set
+            {
+                if (value < 0 || value >= Names.Length)
+                    throw new InvalidValueException("Filter position " + value + " outside 0.." + (Names.Length - 1));
+                lock (this)
+                {
+                    from = target;
+                    target = value;
+                    moveStart = Simulators.Now;
+                }
+            }
+        }
     }
 
     /// <summary>Base of the three drivers: connection state of the device.</summary>
@@ -262,6 +285,7 @@ namespace ASCOM.DriverAccess
 
         public string[] Names { get { CheckConnected(); return (string[])w.Names.Clone(); } }
         public int[] FocusOffsets { get { CheckConnected(); return (int[])w.FocusOffsets.Clone(); } }
-        public short Position { get { CheckConnected(); return w.Position; } }
+        /// <summary>Reading gives -1 while the wheel turns; setting starts a move and returns at once.</summary>
+        public short Position { get { CheckConnected(); return w.Position; } set { CheckConnected(); w.Position = value; } }
     }
 }

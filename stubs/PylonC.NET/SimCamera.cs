@@ -1,6 +1,7 @@
 // Part of the stand-in for Basler's pylon C .NET wrapper: the one simulated camera behind it,
 // a 1280 x 960 monochrome sensor with 12-bit readout, its node map and its acquisition thread,
-// which fills the stream grabber's queued buffers with generated frames.
+// which fills the stream grabber's queued buffers with generated frames; SimulatedSky adds
+// transients (meteors) to the next frame.
 using System;
 using System.Threading;
 
@@ -190,6 +191,7 @@ namespace PylonC.NET
             double gamma = m_gammaEnable.Value != 0 ? m_gamma.Value : 1;
             for (int v = 0; v < 4096; v++) lut[v] = (ushort)Math.Round(4095 * Math.Pow(v / 4095.0, gamma));
 
+            int[] flash = SimulatedSky.Next();
             uint rng = 2463534242u ^ (m_frameNumber * 2654435761u);
             byte[] a = buffer.Array;
             for (int y = 0; y < h; y++)
@@ -209,6 +211,7 @@ namespace PylonC.NET
                     }
                     noise = (noise - 2) * 1.7320508 * Math.Sqrt(signal + readNoise * readNoise);
                     int value = (int)Math.Round(signal + noise + black);
+                    if (flash != null && (sx - flash[0]) * (sx - flash[0]) + (sy - flash[1]) * (sy - flash[1]) < flash[2] * flash[2]) value = 4095;
                     int i = y * w + x;
                     if (i < 32) value = (m_frameNumber >> i & 1) != 0 ? 4095 : 0;
                     value = lut[value < 0 ? 0 : value > 4095 ? 4095 : value];
@@ -230,6 +233,26 @@ namespace PylonC.NET
                 m_exposure.Value = Math.Max(m_exposure.Min, Math.Min(m_exposure.Max, target));
                 if (m_exposureAuto.Value == 1) m_exposureAuto.Value = 0;
             }
+        }
+    }
+
+    /// <summary>
+    /// Transients in the simulated sky (a meteor crossing the field): each one queued shows on
+    /// the next frame exposed as a full-scale disc, then is gone.
+    /// </summary>
+    public static class SimulatedSky
+    {
+        private static readonly System.Collections.Generic.Queue<int[]> s_flashes = new System.Collections.Generic.Queue<int[]>();
+
+        /// <summary>A disc of the given radius at (x, y) sensor pixels from the sensor centre.</summary>
+        public static void Flash(int x, int y, int radius)
+        {
+            lock (s_flashes) s_flashes.Enqueue(new[] { x, y, radius });
+        }
+
+        internal static int[] Next()
+        {
+            lock (s_flashes) return s_flashes.Count > 0 ? s_flashes.Dequeue() : null;
         }
     }
 }

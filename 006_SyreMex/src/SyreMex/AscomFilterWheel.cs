@@ -112,6 +112,26 @@ namespace SyreMex
             }
         }
 
+        /// <summary>
+        /// Turns the wheel to a zero-based slot and waits until it stands there (the sequencer
+        /// records only after the move). False with the reason in LastException on failure.
+        /// </summary>
+        public bool MoveToPosition(short position)
+        {
+            try
+            {
+                m_Wheel.Position = position;
+                while (m_Wheel.Position == -1)
+                    System.Threading.Thread.Sleep(50);
+                return m_Wheel.Position == position;
+            }
+            catch (Exception e)
+            {
+                LastException = e.Message;
+                return false;
+            }
+        }
+
         public string GetPresentPositionName()
         {
             try

@@ -515,6 +515,7 @@ namespace SyreMex
             // 
             this.alignementOptiqueToolStripMenuItem.Name = "alignementOptiqueToolStripMenuItem";
             this.alignementOptiqueToolStripMenuItem.Text = "Alignement optique";
+            this.alignementOptiqueToolStripMenuItem.Click += new System.EventHandler(this.alignementOptiqueToolStripMenuItem_Click);
             // 
             // SSMToolStripMenuItem
             // 
@@ -1388,6 +1389,7 @@ namespace SyreMex
             this.Autocenter_checkBox.Location = new System.Drawing.Point(130, 46);
             this.Autocenter_checkBox.Size = new System.Drawing.Size(120, 22);
             this.Autocenter_checkBox.Text = "Autocenter";
+            this.Autocenter_checkBox.CheckedChanged += new System.EventHandler(this.Autocenter_checkBox_CheckedChanged);
             // 
             // groupBox12
             // 
@@ -1402,6 +1404,7 @@ namespace SyreMex
             this.Focus_Checkbox.Location = new System.Drawing.Point(8, 16);
             this.Focus_Checkbox.Size = new System.Drawing.Size(70, 22);
             this.Focus_Checkbox.Text = "Focus";
+            this.Focus_Checkbox.CheckedChanged += new System.EventHandler(this.Focus_Checkbox_CheckedChanged);
             // 
             // Focus_Threshold_Checkbox
             // 
@@ -1430,6 +1433,7 @@ namespace SyreMex
             this.darkframe_button.Location = new System.Drawing.Point(8, 42);
             this.darkframe_button.Size = new System.Drawing.Size(100, 24);
             this.darkframe_button.Text = "Create dark";
+            this.darkframe_button.Click += new System.EventHandler(this.darkframe_button_Click);
             // 
             // DarkFrameCount_Label
             // 
@@ -1454,6 +1458,7 @@ namespace SyreMex
             this.Stacking_Checkbox.Location = new System.Drawing.Point(8, 70);
             this.Stacking_Checkbox.Size = new System.Drawing.Size(100, 22);
             this.Stacking_Checkbox.Text = "Stacking";
+            this.Stacking_Checkbox.CheckedChanged += new System.EventHandler(this.Stacking_Checkbox_CheckedChanged);
             // 
             // Imagestackingtext_Label
             // 
@@ -2300,6 +2305,7 @@ namespace SyreMex
             this.Sequence_Start_Button.Size = new System.Drawing.Size(100, 26);
             this.Sequence_Start_Button.Text = "Start";
             this.Sequence_Start_Button.Enabled = false;
+            this.Sequence_Start_Button.Click += new System.EventHandler(this.Sequence_Start_Button_Click);
             // 
             // SequenceStop_Button
             // 

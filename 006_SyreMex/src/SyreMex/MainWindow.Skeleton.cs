@@ -366,6 +366,7 @@ namespace SyreMex
             DirectoryName_label.Text = directory;
 
             m_OpenFirstCamera();
+            m_InitPerFrameTools();
 
             // The ephemeris tab: optics and Barlow lists, objects, figures for now at the ini's place.
             m_InitOpticsList();
@@ -545,6 +546,7 @@ namespace SyreMex
                 TriggerModes_GroupBox.Enabled = true;
                 groupBox12.Enabled = true;
                 FreerunStart_Button.Enabled = Licensed;
+                Sequence_Start_Button.Enabled = Licensed;
                 b_GetCameras.Enabled = true;
                 if (TraceOn) m_WriteTracefile("Camera opened : " + Camera_Supplier);
             }
@@ -1129,7 +1131,7 @@ namespace SyreMex
             for (int i = 0; i <= 3; i++)
             {
                 active[i].Checked = Sequence[i].Activated;
-                exp[i].Text = Sequence[i].Exp.ToString();
+                exp[i].Text = string.Format("{0:0.00}", Sequence[i].Exp / 1000.0);
                 gain[i].Text = Sequence[i].Gain.ToString();
                 gamma[i].Text = Sequence[i].Gamma.ToString();
                 black[i].Text = Sequence[i].Black.ToString();
@@ -1137,11 +1139,16 @@ namespace SyreMex
                 bin[i].Text = Sequence[i].Binning.ToString();
                 if (Sequence[i].Filter_Number < filter[i].Items.Count) filter[i].SelectedIndex = Sequence[i].Filter_Number;
             }
+            Sequence_Repetition_Textbox.Text = Sequence_Repetition.ToString();
+            Sequence_DelayBetweenFilters_Textbox.Text = Sequence_Pause_between_Filters.ToString();
+            Sequence_DelayBetweenSequence_Textbox.Text = Sequence_DelayBetweenSequence.ToString();
         }
 
         /// <summary>
-        /// Stores the sequencer lines into Sequence. Returns true when an active line does not
-        /// parse (the sequence is then not saved), false when all went in.
+        /// Stores the sequencer lines, repetitions and delays into Sequence and its fields. Returns
+        /// true with the reason in errormsg when an active line does not parse (the sequence is
+        /// then neither saved nor started), false when all went in. The exposure is typed in ms
+        /// and kept in µs, as the camera takes it.
         /// </summary>
         private bool m_CheckAndStoreSequence()
         {
@@ -1159,7 +1166,7 @@ namespace SyreMex
                 if (!active[i].Checked) continue;
                 try
                 {
-                    Sequence[i].Exp = int.Parse(exp[i].Text);
+                    Sequence[i].Exp = (int)Math.Round(double.Parse(exp[i].Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture) * 1000);
                     Sequence[i].Gain = int.Parse(gain[i].Text);
                     Sequence[i].Gamma = float.Parse(gamma[i].Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                     Sequence[i].Black = int.Parse(black[i].Text);
@@ -1169,10 +1176,13 @@ namespace SyreMex
                 }
                 catch
                 {
-                    MessageBox.Show("Sequence line " + (i + 1) + " : incorrect value");
+                    errormsg = "Sequence line " + (i + 1) + " : incorrect value";
                     return true;
                 }
             }
+            int.TryParse(Sequence_Repetition_Textbox.Text, out Sequence_Repetition);
+            long.TryParse(Sequence_DelayBetweenFilters_Textbox.Text, out Sequence_Pause_between_Filters);
+            long.TryParse(Sequence_DelayBetweenSequence_Textbox.Text, out Sequence_DelayBetweenSequence);
             return false;
         }
 
