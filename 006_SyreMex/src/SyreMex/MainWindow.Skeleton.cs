@@ -366,6 +366,7 @@ namespace SyreMex
             DirectoryName_label.Text = directory;
 
             m_OpenFirstCamera();
+            m_GetFilterlistFromFile();
             m_InitPerFrameTools();
 
             // The ephemeris tab: optics and Barlow lists, objects, figures for now at the ini's place.
