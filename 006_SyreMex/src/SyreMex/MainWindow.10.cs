@@ -775,7 +775,12 @@ namespace SyreMex
                         {//SpecialFunction1 = FireBall
                             lock (image)
                             { 
-                                m_SaveImage(image.Rawbuffer, image.Width, image.Height, image.Day, image.Month, image.Year, image.Hour, image.Minute, image.Second, image.Millisecond, image.Ticks);
+                                // A Mono8 frame has no raw buffer (its 8-bit buffer became the
+                                // map): only the map is saved then.
+                                if (image.Rawbuffer != null)
+                                    m_SaveImage(image.Rawbuffer, image.Width, image.Height, image.Day, image.Month, image.Year, image.Hour, image.Minute, image.Second, image.Millisecond, image.Ticks);
+                                else if (Tiff_Directory_Exists == false)
+                                    m_TiffDirectoryCreate();
   
                                 // In FireBall mode, a half-size map is also saved from the
                                 // processed buffer, next to the raw frame.
