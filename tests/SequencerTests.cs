@@ -83,7 +83,14 @@ namespace Tests
             object dialog = dialogForm.GetField("owner", Any).GetValue(form);
             ComboBox name = (ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog);
             Button ok = (Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog);
-            form.Invoke((Action)delegate { name.Text = path; ok.PerformClick(); });
+            object view = typeof(FileDialog).GetField("mwfFileView", Any).GetValue(dialog);
+            MethodInfo changeDirectory = view.GetType().GetMethod("ChangeDirectory", Any | BindingFlags.Public, null, new[] { typeof(object), typeof(string) }, null);
+            form.Invoke((Action)delegate
+            {
+                changeDirectory.Invoke(view, new object[] { null, Path.GetDirectoryName(path) });
+                name.Text = Path.GetFileName(path);
+                ok.PerformClick();
+            });
         }
 
         [Fact]
