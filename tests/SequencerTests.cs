@@ -250,6 +250,8 @@ namespace Tests
                 }
                 finally
                 {
+                    Field<FireballWindow>(w, "FireballWindow").Close();
+                    Field<FullScreenWindow>(w, "FS").Close();
                     End(w);
                 }
             }
