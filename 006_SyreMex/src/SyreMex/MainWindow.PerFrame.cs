@@ -85,6 +85,8 @@ namespace SyreMex
         private void m_FullScreen()
         {
             if (TraceOn) m_WriteTracefile("Full screen mode");
+            // The screen the main window is on, whether or not a window manager maximizes it.
+            FS.Bounds = Screen.FromControl(this).Bounds;
             FS.Show();
             FS.BringToFront();
             FullScreenInProgress = true;
