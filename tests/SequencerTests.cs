@@ -201,7 +201,8 @@ namespace Tests
                     MenuClick(w, "SSMToolStripMenuItem");
                     monitor = Field<MonitorWindow>(w, "SSMWindow");
                     Ui.Click(w, "AutoStart_button");
-                    SSM.SeeingMonitor.Queue(3.5, 3.2, 1.5, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9, 3.9);
+                    SSM.SeeingMonitor.Queue(3.5, 3.2, 1.5);
+                    SSM.SeeingMonitor.Queue(Enumerable.Repeat(3.9, 30).ToArray());
                     Ui.Click(monitor, "Connect_Button");
 
                     Assert.True(PumpUntil(() => Field<bool>(w, "SavingInProgress")), Status(w));
@@ -213,8 +214,14 @@ namespace Tests
                 }
                 finally
                 {
-                    SSM.SeeingMonitor.Period = period;
                     if (monitor != null) monitor.Close();
+                    // Values left in the stand-in's queue would go to the next test: read them out.
+                    SSM.SeeingMonitor.Period = 1;
+                    var drain = new SSM.SeeingMonitor();
+                    drain.Open("drain");
+                    for (int i = 0; i < 40; i++) drain.ReadSeeing();
+                    drain.Close();
+                    SSM.SeeingMonitor.Period = period;
                     End(w);
                 }
             }
