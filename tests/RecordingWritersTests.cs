@@ -282,6 +282,13 @@ namespace Tests
                     Assert.True(PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the run did not stop");
                     // The limiter stops one image early; the frame then in flight is still saved.
                     Assert.InRange(SerStamps(w).Length, 5, 6);
+                    // The flat preset's number, typed once the preset is on, limits a flat run.
+                    Ui.Click(w, "SEROptionsIsFlat_Checkbox");
+                    Ui.Find<TextBox>(w, "FreerunLimit_textbox").Text = "4";
+                    Ui.Find<ListBox>(w, "FreeRunLimiterMode_Listbox").SelectedIndex = 1;
+                    Ui.Click(w, "FreerunStart_Button");
+                    Assert.True(PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the flat run did not stop");
+                    Assert.InRange(SerStamps(w).Length, 3, 4);
                 }
                 finally { Close(w); }
             }

@@ -692,13 +692,16 @@ namespace SyreMex
         {
             if (FreerunLimit_textbox.Text != "")
             {
+                // With a preset on, its number is also the active limit.
                 if (SEROptionsIsFlat_Checkbox.Checked == true)
                 {
                     FlatLimitNumber = int.Parse(FreerunLimit_textbox.Text);
+                    LimitNumber = FlatLimitNumber;
                 };
                 if (SEROptionsIsOffset_checkBox.Checked == true)
                 {
                     DarkLimitNumber = int.Parse(FreerunLimit_textbox.Text);
+                    LimitNumber = DarkLimitNumber;
                 };
 
                 if (
