@@ -78,8 +78,15 @@ namespace Tests
         static void AnswerFileDialog(string path)
         {
             Type dialogForm = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
+            // The dialog pumps on its own thread: this one waits without pumping meanwhile, as Mono's
+            // X11 driver crashes when two threads paint at once.
             Form form = null;
-            Assert.True(PumpUntil(() => (form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.GetType() == dialogForm && f.Visible)) != null), "no file dialog");
+            for (int i = 0; i < 200 && form == null; i++)
+            {
+                Thread.Sleep(50);
+                form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.GetType() == dialogForm && f.Visible);
+            }
+            Assert.True(form != null, "no file dialog");
             object dialog = dialogForm.GetField("owner", Any).GetValue(form);
             ComboBox name = (ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog);
             Button ok = (Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog);
@@ -91,6 +98,7 @@ namespace Tests
                 name.Text = Path.GetFileName(path);
                 ok.PerformClick();
             });
+            for (int i = 0; i < 200 && !form.IsDisposed && form.Visible; i++) Thread.Sleep(50);
         }
 
         [Fact]
