@@ -57,7 +57,7 @@ namespace Tests
         {
             MainWindow w = M.Start(dir, "Basler");
             Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
-            Assert.True(M.PumpUntil(() => Ui.Find<PictureBox>(w, "PictureBox").Image != null), "no frame displayed");
+            Assert.True(Ui.PumpUntil(() => Ui.Find<PictureBox>(w, "PictureBox").Image != null), "no frame displayed");
             return w;
         }
 
@@ -73,13 +73,13 @@ namespace Tests
                     // 350 x 400 at (349, 260); offsets and sizes go down to multiples of 16.
                     Assert.True(Drag(w, 349, 260, 699, 660, "AoI_Button"), "AoI not offered");
                     Assert.Equal(new long[] { 336, 256, 336, 400 }, DeviceAoI(w));
-                    Assert.True(M.PumpUntil(() => box.Image.Width == 336 && box.Image.Height == 400), "no frame of the AoI's size");
+                    Assert.True(Ui.PumpUntil(() => box.Image.Width == 336 && box.Image.Height == 400), "no frame of the AoI's size");
                     Assert.Equal(336, box.Width);
 
                     Assert.True(Ui.Find<Button>(w, "CancelAoI_Button").Enabled);
                     Ui.Click(w, "CancelAoI_Button");
                     Assert.Equal(new long[] { 0, 0, 1280, 960 }, DeviceAoI(w));
-                    Assert.True(M.PumpUntil(() => box.Image.Width == 1280 && box.Image.Height == 960), "no full frame");
+                    Assert.True(Ui.PumpUntil(() => box.Image.Width == 1280 && box.Image.Height == 960), "no full frame");
                 }
                 finally
                 {

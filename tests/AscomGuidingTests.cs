@@ -171,17 +171,6 @@ namespace Tests
             typeof(ToolStripItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
         }
 
-        static bool PumpUntil(Func<bool> done, int ms = 10000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         /// <summary>
         /// In the running program: mount chosen and connected from its menu, live preview,
         /// centre-of-gravity guiding started from its checkbox. Once the reference is taken it is
@@ -211,10 +200,10 @@ namespace Tests
                     Field("DigitalSampling").SetValue(w, 1f);
                     Field("ASCOMMinimumGuiding").SetValue(w, true);
                     guide.Checked = true;
-                    Assert.True(PumpUntil(() => !(bool)Field("NeedFirstCoGforGuiding").GetValue(w)), "no reference taken");
+                    Assert.True(Ui.PumpUntil(() => !(bool)Field("NeedFirstCoGforGuiding").GetValue(w)), "no reference taken");
                     Assert.NotEqual(0, (int)Field("StartGuidingXCoordinate").GetValue(w));
                     Field("StartGuidingXCoordinate").SetValue(w, (int)Field("StartGuidingXCoordinate").GetValue(w) + 10);
-                    Assert.True(PumpUntil(() => scope.RightAscension < ra - 0.5 / 3600), "no west pulse");
+                    Assert.True(Ui.PumpUntil(() => scope.RightAscension < ra - 0.5 / 3600), "no west pulse");
                     Assert.Equal(dec, scope.Declination, 9);
                 }
                 finally
@@ -257,10 +246,10 @@ namespace Tests
                     MenuClick(w, "chooseFocuserToolStripMenuItem");
                     MenuClick(w, "connectFocuserToolStripMenuItem");
                     // The sweep is centred on the position the focuser polling last read.
-                    Assert.True(PumpUntil(() => (int)Field("FocuserCurrentPos").GetValue(w) != 0), "focuser position not polled");
+                    Assert.True(Ui.PumpUntil(() => (int)Field("FocuserCurrentPos").GetValue(w) != 0), "focuser position not polled");
                     Ui.Click(w, "Autofocus_button");
                     var thread = (Thread)Field("AutofocusThread").GetValue(w);
-                    Assert.True(PumpUntil(() => !thread.IsAlive, 30000), "autofocus still running");
+                    Assert.True(Ui.PumpUntil(() => !thread.IsAlive, 30000), "autofocus still running");
                     string[] lines = File.ReadAllLines(Directory.GetFiles(dir.File("sequences"), "AutofocusRun_*.txt").Single());
                     Assert.Equal(3, lines.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d+ ; \d+$")));
                     Assert.Contains(lines, l => l.StartsWith("Gaussian fit. Average : "));

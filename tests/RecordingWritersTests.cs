@@ -24,17 +24,6 @@ namespace Tests
             return typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
         }
 
-        static bool PumpUntil(Func<bool> done, int ms = 10000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         /// <summary>
         /// The main window on the simulated camera, recording into the test folder (more ini
         /// lines if given), with Licensed set by the test if asked.
@@ -65,7 +54,7 @@ namespace Tests
             {
                 Ui.Find<RadioButton>(w, radio).Checked = true;
                 Ui.Click(w, "FreerunStart_Button");
-                PumpUntil(() => (int)Field(w, "ImageSaved") >= 3);
+                Ui.PumpUntil(() => (int)Field(w, "ImageSaved") >= 3);
                 if (during != null) during(w);
                 Ui.Click(w, "FreerunStop_Button");
                 int saved = (int)Field(w, "ImageSaved");
@@ -240,12 +229,12 @@ namespace Tests
                 int saved = Record(dir, "SER_Radio", w => stamps = SerStamps(w), during: w =>
                 {
                     Ui.Click(w, "Pause_Button");
-                    PumpUntil(() => false, 200);
+                    Ui.PumpUntil(() => false, 200);
                     int paused = (int)Field(w, "ImageSaved");
-                    PumpUntil(() => false, 800);
+                    Ui.PumpUntil(() => false, 800);
                     Assert.Equal(paused, (int)Field(w, "ImageSaved"));
                     Ui.Click(w, "Pause_Button");
-                    Assert.True(PumpUntil(() => (int)Field(w, "ImageSaved") >= paused + 3), "no frame saved after resume");
+                    Assert.True(Ui.PumpUntil(() => (int)Field(w, "ImageSaved") >= paused + 3), "no frame saved after resume");
                 });
                 Assert.Equal(saved, stamps.Length);
                 Assert.True(Enumerable.Range(1, saved - 1).Max(k => stamps[k] - stamps[k - 1]) > 8 * TimeSpan.TicksPerSecond / 10);
@@ -279,7 +268,7 @@ namespace Tests
                     Ui.Find<TextBox>(w, "FreerunLimit_textbox").Text = "6";
                     Ui.Find<ListBox>(w, "FreeRunLimiterMode_Listbox").SelectedIndex = 1;
                     Ui.Click(w, "FreerunStart_Button");
-                    Assert.True(PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the run did not stop");
+                    Assert.True(Ui.PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the run did not stop");
                     // The limiter stops one image early; the frame then in flight is still saved.
                     Assert.InRange(SerStamps(w).Length, 5, 6);
                     // The flat preset's number, typed once the preset is on, limits a flat run.
@@ -287,7 +276,7 @@ namespace Tests
                     Ui.Find<TextBox>(w, "FreerunLimit_textbox").Text = "4";
                     Ui.Find<ListBox>(w, "FreeRunLimiterMode_Listbox").SelectedIndex = 1;
                     Ui.Click(w, "FreerunStart_Button");
-                    Assert.True(PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the flat run did not stop");
+                    Assert.True(Ui.PumpUntil(() => !(bool)Field(w, "FreerunInProgress")), "the flat run did not stop");
                     Assert.InRange(SerStamps(w).Length, 3, 4);
                 }
                 finally { Close(w); }
@@ -318,7 +307,7 @@ namespace Tests
                     Enter(w, "Timed_duration_Inputbox", 1);
                     Enter(w, "Timed_Repeat_Inputbox", 1);
                     Ui.Click(w, "Timed_Start_Button");
-                    Assert.True(PumpUntil(() => !(bool)Field(w, "RunInProgress")), "the timed run did not end");
+                    Assert.True(Ui.PumpUntil(() => !(bool)Field(w, "RunInProgress")), "the timed run did not end");
                     long[] stamps = SerStamps(w);
                     Assert.Equal((int)Field(w, "ImageSaved"), stamps.Length);
                     // Frame stamps are UTC; the loop polls every 200 ms.

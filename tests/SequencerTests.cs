@@ -23,16 +23,7 @@ namespace Tests
         static void Call(MainWindow w, string name) { typeof(MainWindow).GetMethod(name, Any).Invoke(w, new object[] { null, EventArgs.Empty }); }
         static void MenuClick(MainWindow w, string name) { Field<ToolStripMenuItem>(w, name).PerformClick(); }
 
-        static bool PumpUntil(Func<bool> done, int ms = 15000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
+        static bool PumpUntil(Func<bool> done, int ms = 15000) { return Ui.PumpUntil(done, ms); }
 
         static void Pump(int ms) { PumpUntil(() => false, ms); }
 

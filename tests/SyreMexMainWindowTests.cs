@@ -25,18 +25,6 @@ namespace Tests
             typeof(MainWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
         }
 
-        /// <summary>Pumps the UI thread (the camera events come in through BeginInvoke) until done.</summary>
-        internal static bool PumpUntil(Func<bool> done, int ms = 10000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         internal static MainWindow Start(Ui.TempFolder dir, string supplier)
         {
             File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\n");
@@ -65,9 +53,9 @@ namespace Tests
                     Assert.True(preview.Enabled);
                     preview.Checked = true;
                     PictureBox display = Ui.Find<PictureBox>(w, "PictureBox");
-                    Assert.True(PumpUntil(() => display.Image != null), "no frame displayed");
+                    Assert.True(Ui.PumpUntil(() => display.Image != null), "no frame displayed");
                     Assert.Equal((int)Field<GenCamera>(w, "Cameras").a_CameraParameters.AOI_X, display.Image.Width);
-                    Assert.True(PumpUntil(() => Ui.Find<Label>(w, "ActualFPS_Label").Text != "0" && Ui.Find<Label>(w, "ActualFPS_Label").Text != ""), "fps not measured");
+                    Assert.True(Ui.PumpUntil(() => Ui.Find<Label>(w, "ActualFPS_Label").Text != "0" && Ui.Find<Label>(w, "ActualFPS_Label").Text != ""), "fps not measured");
 
                     // 40 ms typed into the millisecond box and Enter.
                     TextBox ms = Ui.Find<TextBox>(w, "Milliseconds_InputBox");

@@ -1,7 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -22,6 +24,18 @@ namespace Tests
         {
             Control c = root.Controls.Find(name, true).Single();
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Pumps the UI thread (camera events come in through BeginInvoke) until done, or ms have passed.</summary>
+        public static bool PumpUntil(Func<bool> done, int ms = 10000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
         }
 
         /// <summary>A new empty folder made the working folder; the old one comes back on Dispose.</summary>
