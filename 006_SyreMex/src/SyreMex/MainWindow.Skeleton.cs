@@ -1161,26 +1161,44 @@ namespace SyreMex
         #endregion
 
         #region sequence and filters
+        /// <summary>The controls of one sequencer line.</summary>
+        private class SequenceLineControls
+        {
+            public CheckBox Active;
+            public ComboBox Filter, Bin;
+            public TextBox Exp, Gain, Gamma, Black, Clock;
+        }
+
+        /// <summary>The controls of sequencer line i (0 to 3), found by their names ending in i + 1.</summary>
+        private SequenceLineControls m_SequenceLineControls(int i)
+        {
+            Func<string, Control> find = name => Controls.Find(name + (i + 1), true)[0];
+            return new SequenceLineControls
+            {
+                Active = (CheckBox)find("Activate_checkBox"),
+                Filter = (ComboBox)find("Filter_comboBox"),
+                Bin = (ComboBox)find("Bin_comboBox"),
+                Exp = (TextBox)find("Exp_textBox"),
+                Gain = (TextBox)find("Gain_textBox"),
+                Gamma = (TextBox)find("Gamma_textBox"),
+                Black = (TextBox)find("Black_textBox"),
+                Clock = (TextBox)find("Clock_textBox")
+            };
+        }
+
         private void m_CheckAndDisplaySequence()
         {
-            TextBox[] exp = { Exp_textBox1, Exp_textBox2, Exp_textBox3, Exp_textBox4 };
-            TextBox[] gain = { Gain_textBox1, Gain_textBox2, Gain_textBox3, Gain_textBox4 };
-            TextBox[] gamma = { Gamma_textBox1, Gamma_textBox2, Gamma_textBox3, Gamma_textBox4 };
-            TextBox[] black = { Black_textBox1, Black_textBox2, Black_textBox3, Black_textBox4 };
-            TextBox[] clock = { Clock_textBox1, Clock_textBox2, Clock_textBox3, Clock_textBox4 };
-            ComboBox[] bin = { Bin_comboBox1, Bin_comboBox2, Bin_comboBox3, Bin_comboBox4 };
-            ComboBox[] filter = { Filter_comboBox1, Filter_comboBox2, Filter_comboBox3, Filter_comboBox4 };
-            CheckBox[] active = { Activate_checkBox1, Activate_checkBox2, Activate_checkBox3, Activate_checkBox4 };
             for (int i = 0; i <= 3; i++)
             {
-                active[i].Checked = Sequence[i].Activated;
-                exp[i].Text = string.Format("{0:0.00}", Sequence[i].Exp / 1000.0);
-                gain[i].Text = Sequence[i].Gain.ToString();
-                gamma[i].Text = Sequence[i].Gamma.ToString();
-                black[i].Text = Sequence[i].Black.ToString();
-                clock[i].Text = Sequence[i].Clock.ToString();
-                bin[i].Text = Sequence[i].Binning.ToString();
-                if (Sequence[i].Filter_Number < filter[i].Items.Count) filter[i].SelectedIndex = Sequence[i].Filter_Number;
+                SequenceLineControls line = m_SequenceLineControls(i);
+                line.Active.Checked = Sequence[i].Activated;
+                line.Exp.Text = string.Format("{0:0.00}", Sequence[i].Exp / 1000.0);
+                line.Gain.Text = Sequence[i].Gain.ToString();
+                line.Gamma.Text = Sequence[i].Gamma.ToString();
+                line.Black.Text = Sequence[i].Black.ToString();
+                line.Clock.Text = Sequence[i].Clock.ToString();
+                line.Bin.Text = Sequence[i].Binning.ToString();
+                if (Sequence[i].Filter_Number < line.Filter.Items.Count) line.Filter.SelectedIndex = Sequence[i].Filter_Number;
             }
             Sequence_Repetition_Textbox.Text = Sequence_Repetition.ToString();
             Sequence_DelayBetweenFilters_Textbox.Text = Sequence_Pause_between_Filters.ToString();
@@ -1195,27 +1213,20 @@ namespace SyreMex
         /// </summary>
         private bool m_CheckAndStoreSequence()
         {
-            TextBox[] exp = { Exp_textBox1, Exp_textBox2, Exp_textBox3, Exp_textBox4 };
-            TextBox[] gain = { Gain_textBox1, Gain_textBox2, Gain_textBox3, Gain_textBox4 };
-            TextBox[] gamma = { Gamma_textBox1, Gamma_textBox2, Gamma_textBox3, Gamma_textBox4 };
-            TextBox[] black = { Black_textBox1, Black_textBox2, Black_textBox3, Black_textBox4 };
-            TextBox[] clock = { Clock_textBox1, Clock_textBox2, Clock_textBox3, Clock_textBox4 };
-            ComboBox[] bin = { Bin_comboBox1, Bin_comboBox2, Bin_comboBox3, Bin_comboBox4 };
-            ComboBox[] filter = { Filter_comboBox1, Filter_comboBox2, Filter_comboBox3, Filter_comboBox4 };
-            CheckBox[] active = { Activate_checkBox1, Activate_checkBox2, Activate_checkBox3, Activate_checkBox4 };
             for (int i = 0; i <= 3; i++)
             {
-                Sequence[i].Activated = active[i].Checked;
-                if (!active[i].Checked) continue;
+                SequenceLineControls line = m_SequenceLineControls(i);
+                Sequence[i].Activated = line.Active.Checked;
+                if (!line.Active.Checked) continue;
                 try
                 {
-                    Sequence[i].Exp = (int)Math.Round(double.Parse(exp[i].Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture) * 1000);
-                    Sequence[i].Gain = int.Parse(gain[i].Text);
-                    Sequence[i].Gamma = float.Parse(gamma[i].Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
-                    Sequence[i].Black = int.Parse(black[i].Text);
-                    Sequence[i].Clock = int.Parse(clock[i].Text);
-                    Sequence[i].Binning = int.Parse(bin[i].Text);
-                    Sequence[i].Filter_Number = filter[i].SelectedIndex;
+                    Sequence[i].Exp = (int)Math.Round(double.Parse(line.Exp.Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture) * 1000);
+                    Sequence[i].Gain = int.Parse(line.Gain.Text);
+                    Sequence[i].Gamma = float.Parse(line.Gamma.Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+                    Sequence[i].Black = int.Parse(line.Black.Text);
+                    Sequence[i].Clock = int.Parse(line.Clock.Text);
+                    Sequence[i].Binning = int.Parse(line.Bin.Text);
+                    Sequence[i].Filter_Number = line.Filter.SelectedIndex;
                 }
                 catch
                 {
