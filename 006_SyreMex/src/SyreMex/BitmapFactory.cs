@@ -85,17 +85,25 @@ namespace SyreMex
         /// <summary>Green level of every pixel of a 24- or 32-bit bitmap, row after row.</summary>
         public static byte[] m_ExtractGreenLayerBufferFromBMP(Bitmap bmp)
         {
-            int w = bmp.Width, h = bmp.Height;
-            int bpp = Image.GetPixelFormatSize(bmp.PixelFormat) / 8;
-            BitmapData data = bmp.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, bmp.PixelFormat);
-            byte[] raw = new byte[data.Stride * h];
-            Marshal.Copy(data.Scan0, raw, 0, raw.Length);
-            bmp.UnlockBits(data);
+            int w = bmp.Width, h = bmp.Height, stride, bpp;
+            byte[] raw = m_ReadBitmapBytes(bmp, out stride, out bpp);
             byte[] green = new byte[w * h];
             for (int j = 0; j < h; j++)
                 for (int i = 0; i < w; i++)
-                    green[j * w + i] = raw[j * data.Stride + i * bpp + 1];
+                    green[j * w + i] = raw[j * stride + i * bpp + 1];
             return green;
+        }
+
+        /// <summary>A copy of the bitmap's rows as stored (stride bytes a row, bpp bytes a pixel).</summary>
+        internal static byte[] m_ReadBitmapBytes(Bitmap bmp, out int stride, out int bpp)
+        {
+            bpp = Image.GetPixelFormatSize(bmp.PixelFormat) / 8;
+            BitmapData data = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, bmp.PixelFormat);
+            stride = data.Stride;
+            byte[] raw = new byte[stride * bmp.Height];
+            Marshal.Copy(data.Scan0, raw, 0, raw.Length);
+            bmp.UnlockBits(data);
+            return raw;
         }
 
         // The fireball detection works on half-resolution maps (one pixel of every 2 x 2). The

@@ -374,17 +374,13 @@ namespace SyreMex
         /// <summary>Grey level of every pixel of an 8-bit indexed (palette index), 24- or 32-bit bitmap.</summary>
         internal static byte[] m_GrayBuffer(Bitmap bmp)
         {
-            int w = bmp.Width, h = bmp.Height;
-            int bpp = Image.GetPixelFormatSize(bmp.PixelFormat) / 8;
-            BitmapData data = bmp.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, bmp.PixelFormat);
-            byte[] raw = new byte[data.Stride * h];
-            Marshal.Copy(data.Scan0, raw, 0, raw.Length);
-            bmp.UnlockBits(data);
+            int w = bmp.Width, h = bmp.Height, stride, bpp;
+            byte[] raw = BitmapFactory.m_ReadBitmapBytes(bmp, out stride, out bpp);
             byte[] gray = new byte[w * h];
             for (int j = 0; j < h; j++)
                 for (int i = 0; i < w; i++)
                 {
-                    int o = j * data.Stride + i * bpp;
+                    int o = j * stride + i * bpp;
                     gray[j * w + i] = bpp == 1 ? raw[o] : (byte)((raw[o] + raw[o + 1] + raw[o + 2]) / 3);
                 }
             return gray;
