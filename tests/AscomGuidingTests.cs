@@ -182,7 +182,7 @@ namespace Tests
         {
             using (var dir = new Ui.TempFolder())
             {
-                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\n");
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\n" + SyreMexMainWindowTests.Sections);
                 MainWindow w = new MainWindow();
                 w.Show();
                 CheckBox preview = Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox");
@@ -233,7 +233,7 @@ namespace Tests
         {
             using (var dir = new Ui.TempFolder())
             {
-                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=3\nStepSize=50\nStackSize=2\n[ASCOMConfiguration]\nFocuserStats=On\n");
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=3\nStepSize=50\nStackSize=2\n[ASCOMConfiguration]\nFocuserStats=On\n" + SyreMexMainWindowTests.Sections);
                 var harmony = new Harmony("tests.autofocus");
                 harmony.Patch(typeof(MessageBox).GetMethod("Show", new[] { typeof(string) }),
                     prefix: new HarmonyMethod(typeof(AscomGuidingTests).GetMethod(nameof(NoBox), BindingFlags.Static | BindingFlags.NonPublic)));

@@ -19,7 +19,7 @@ namespace Tests
 
         static MainWindow Start()
         {
-            File.WriteAllText("SyreMex.ini", "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nPixelSize=3.75\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n");
+            File.WriteAllText("SyreMex.ini", "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=3.75\n[CameraConfiguration]\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n");
             MainWindow w = new MainWindow();
             w.Show();
             return w;

@@ -30,7 +30,7 @@ namespace Tests
         /// </summary>
         static MainWindow Open(Ui.TempFolder dir, string ini = "", bool licensed = true)
         {
-            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=" + dir.Path + "\n" + ini);
+            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=" + dir.Path + "\n" + ini + SyreMexMainWindowTests.Sections);
             MainWindow w = new MainWindow();
             w.Show();
             typeof(MainWindow).GetField("Licensed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, licensed);

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using HarmonyLib;
 using SyreMex;
 using Xunit;
 
@@ -30,7 +32,7 @@ namespace Tests
         /// <summary>Main window in a folder of its own; the licence is given by the test's own call.</summary>
         static MainWindow Start(Ui.TempFolder dir, string supplier, string ini = "")
         {
-            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\nDirectory=" + dir.File("data") + "\n" + ini);
+            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\nDirectory=" + dir.File("data") + "\n" + ini + SyreMexMainWindowTests.Sections);
             File.WriteAllText(dir.File("FilterList.txt"), "L\nR\nG\nB\nHa\n");
             MainWindow w = new MainWindow();
             w.Show();
@@ -263,9 +265,14 @@ namespace Tests
             }
         }
 
+        static readonly List<string> s_Boxes = new List<string>();
+        static bool Box(string text, ref DialogResult __result) { s_Boxes.Add(text); __result = DialogResult.OK; return false; }
+
         /// <summary>
-        /// The dark taken with the dark button is subtracted from the following frames (Mono8,
-        /// clamped at 0): the planet of the dark is gone from the image, the sky stays black.
+        /// The dark button asks for the cap, averages Darkmaxcount frames, counting them in the
+        /// label, and reports the dark built (the boxes are answered OK). The dark is subtracted
+        /// from the following frames (Mono8, clamped at 0): the planet of the dark is gone from
+        /// the image, the sky stays black.
         /// </summary>
         [Fact]
         public void DarkButtonTakesADarkThatLaterFramesLoose()
@@ -273,6 +280,9 @@ namespace Tests
             using (var dir = new Ui.TempFolder())
             {
                 MainWindow w = Start(dir, "Basler");
+                var harmony = new Harmony("tests.dark");
+                harmony.Patch(typeof(MessageBox).GetMethod("Show", new[] { typeof(string) }), prefix: new HarmonyMethod(typeof(SequencerTests).GetMethod(nameof(Box), BindingFlags.Static | BindingFlags.NonPublic)));
+                s_Boxes.Clear();
                 try
                 {
                     Preview(w);
@@ -280,8 +290,14 @@ namespace Tests
                     int centre = frame.Width * frame.Height / 2 + frame.Width / 2;
                     Assert.InRange(frame.Buffer[centre], 100, 255);
 
+                    Label count = Ui.Find<Label>(w, "DarkFrameCount_Label");
+                    List<string> counted = new List<string>();
+                    count.TextChanged += delegate { counted.Add(count.Text); };
                     Ui.Click(w, "darkframe_button");
-                    Assert.True(PumpUntil(() => Ui.Find<Label>(w, "DarkFrameCount_Label").Text == "Done"));
+                    Assert.True(PumpUntil(() => count.Text == "Done"));
+                    int frames = Field<int>(w, "Darkmaxcount");
+                    Assert.Equal(new[] { "Wait...", "Exposing" }.Concat(Enumerable.Range(1, frames).Select(k => k.ToString())).Concat(new[] { "Done" }), counted);
+                    Assert.Equal(new[] { "Cover camera lens or sensor", "Dark constructed, you can remove cap" }, s_Boxes);
                     int[] dark = Field<int[]>(w, "darkframe");
                     Assert.Equal(frame.Width * frame.Height, dark.Length);
                     Assert.InRange(dark[centre], 100, 255);
@@ -297,6 +313,7 @@ namespace Tests
                 }
                 finally
                 {
+                    harmony.UnpatchAll("tests.dark");
                     End(w);
                 }
             }

@@ -25,9 +25,12 @@ namespace Tests
             typeof(MainWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
         }
 
+        /// <summary>The SyreMex.ini sections m_ReadIni needs besides [GeneralConfiguration].</summary>
+        internal const string Sections = "[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=0\n[CameraConfiguration]\n";
+
         internal static MainWindow Start(Ui.TempFolder dir, string supplier)
         {
-            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\n");
+            File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=" + supplier + "\n" + Sections);
             MainWindow w = new MainWindow();
             w.Show();
             return w;

@@ -1419,6 +1419,7 @@ namespace SyreMex
             this.Focus_Threshold_Checkbox.Location = new System.Drawing.Point(80, 16);
             this.Focus_Threshold_Checkbox.Size = new System.Drawing.Size(132, 22);
             this.Focus_Threshold_Checkbox.Text = "Focus threshold";
+            this.Focus_Threshold_Checkbox.CheckedChanged += new System.EventHandler(this.Focus_Threshold_Checkbox_CheckedChanged);
             // 
             // EntropyFocusMode_Checkbox
             // 
@@ -1426,6 +1427,7 @@ namespace SyreMex
             this.EntropyFocusMode_Checkbox.Location = new System.Drawing.Point(214, 16);
             this.EntropyFocusMode_Checkbox.Size = new System.Drawing.Size(112, 22);
             this.EntropyFocusMode_Checkbox.Text = "Entropy mode";
+            this.EntropyFocusMode_Checkbox.CheckedChanged += new System.EventHandler(this.EntropyFocusMode_Checkbox_CheckedChanged);
             // 
             // LineAnalysis_checkBox
             // 

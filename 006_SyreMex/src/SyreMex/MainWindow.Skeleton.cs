@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -67,6 +68,8 @@ namespace SyreMex
         private Bitmap BitmapFormat32bppPArgb;
         private Bitmap BitmapRGB32;
         private Brush Brush3;
+        private Brush BrushFocus = new SolidBrush(Color.Yellow);
+        private Brush BrushFocus2 = new SolidBrush(Color.Yellow);
         private bool CalculateFLInProgress;
         private string Camera_Model = "";
         private string Camera_Supplier;
@@ -82,9 +85,12 @@ namespace SyreMex
         private Bitmap CurrentBMP;
         private bool Darkexists;
         private int[] darkframe;
+        private int Darkcount;
         private bool Darkinprogress;
         private int DarkLimitMode;
         private int DarkLimitNumber;
+        // Frames averaged into one dark.
+        private int Darkmaxcount = 10;
         private bool Debayer;
         private int DequeuedFrame;
         private int Diameter;
@@ -133,12 +139,27 @@ namespace SyreMex
         private int FocalLength;
         private Bitmap FocusBMP;
         private Bitmap FocusBMP1;
+        private Bitmap FocusBMPZoom;
         private Bitmap FocusBMPZoom1;
+        /// <summary>
+        /// A Graphics object draws only into the image it was created from and holds a GDI+ handle
+        /// until it is disposed. If that image is replaced, a new Graphics has to be created for
+        /// the new one.
+        /// </summary>
+        private Graphics FocusGraph;
+        /// <summary>
+        /// Same rule as FocusGraph: it stays bound to the image it was created from.
+        /// </summary>
+        private Graphics FocusGraphZoom;
         private int FocuserCurrentPos;
         private double FocuserCurrentTemp;
         private string FocuserName;
         private Thread FocuserTickThread;
         private bool FocusInProgress;
+        private int focusmaximage;
+        private int FocusMaximageindex;  //index used to calculate mean max.
+        private bool FocusMode;  //double mode
+        private Font font1 = new Font(FontFamily.GenericSansSerif, 20f);
         private double fps;
         private FPS_Repartition FPS_Window;
         private int fpsaverage = 10;
@@ -175,6 +196,7 @@ namespace SyreMex
         private Thread GuidingThread;
         private Thread GuidingThread2;
         private Bitmap HistoBMP;
+        private int[,] Histogram;   // Histogram
         private AutoResetEvent HistogramEvent;
         private int HistogramHeight = 100;
         private bool HistogramInProgress;
@@ -222,7 +244,15 @@ namespace SyreMex
         private int LUTLow = 0;
         private int LUTMax = 255;
         private Bitmap m_bitmap;
+        /// <summary>
+        /// Each Bitmap holds unmanaged GDI+ memory. If a reference is replaced without calling
+        /// Dispose, that memory stays in use until the finalizer runs, not when the reference is
+        /// dropped.
+        /// </summary>
+        private Bitmap m_bitmapZoom;
         private Bitmap m_bitmapFocus;
+        private DateTime M1;
+        private DateTime M2;
         private int MarkX;
         private int MarkY;
         private int MaxHisto;
@@ -238,13 +268,18 @@ namespace SyreMex
         private double ObjectDiameterOnSensor;
         private double ObjectDistance;
         private string Observer;
+        private byte[] oldbuffer;  //image buffer;
         private float OpticalResolution;
         private Optics[] opticslist;
+        // Pixel step of the histogram and focus scans (4 and 2 above Perf_Threshold).
+        private int pad;
         private byte[] OverlayBuffer;
         private int Palette;
         private FileIniDataParser parser;
         private Pen pen2;
         private Pen pen3;
+        // Bandwidth (bytes/s) above which the histogram and focus scans sample fewer pixels.
+        private int Perf_Threshold;
         private bool PhaseCorrelation;
         private PhaseCorrGuiding_Window PhaseCorrGuidingWin;
         private int PhaseCorrX;
@@ -253,6 +288,7 @@ namespace SyreMex
         private bool PhotometryInProgress;
         private float PixelSize;
         private PlanetsDataCalculation PlanetData;
+        private bool PreviewInProgress;
         private float PSFSize;
         private Point ptLast;
         private Point ptOriginal;
@@ -316,6 +352,7 @@ namespace SyreMex
         private bool TraceOn;
         private bool TriggerInProgress;
         private bool UseOutputFIFO;
+        private bool ViewThresholdChecked;
         private string UserField;
         private bool Win32Save;
         private float Zoom = 1f;
@@ -374,7 +411,8 @@ namespace SyreMex
             m_EphemerisInit();
 
             HistogramInProgress = true;
-            FormClosed += delegate { HistogramInProgress = false; };
+            PreviewInProgress = true;
+            FormClosed += delegate { HistogramInProgress = false; PreviewInProgress = false; FocusInProgress = false; };
             HistogramThread = new Thread(m_HistogramThread);
             HistogramThread.Name = "Histogram Thread";
             HistogramThread.IsBackground = true;
@@ -391,14 +429,15 @@ namespace SyreMex
 
         #region ini file
         /// <summary>
-        /// Reads SyreMex.ini from the working folder (the same section and key names as MeldeVo's
-        /// m_ReadIni, only the keys SyreMex uses). Keys parsed in empty catches keep the field's
-        /// current value when missing or malformed.
+        /// Reads SyreMex.ini from the working folder. Most keys are parsed inside empty
+        /// catches, so a missing or malformed key keeps the field's current value. If the file is
+        /// absent, only the defaults and camera settings below are applied.
         /// </summary>
         private void m_ReadIni()
         {
             if (File.Exists("SyreMex.ini"))
             {
+
                 IniData data = parser.LoadFile("SyreMex.ini");
 
                 Camera_Supplier = data["GeneralConfiguration"]["Camera_Supplier"];
@@ -409,15 +448,30 @@ namespace SyreMex
                 }
                 catch { }
 
+
+
+                try
+                {
+                    Perf_Threshold = Int32.Parse(data["GeneralConfiguration"]["Perf_Threshold"]);
+                }
+                catch { }
+
+                // A zero threshold, whether read from the file or left from before, is replaced by
+                // 40000000.
+                if (Perf_Threshold == 0) Perf_Threshold = 40000000;
+
                 try
                 {
                     LapseNoAcquisition = Int32.Parse(data["GeneralConfiguration"]["LapseDelay"]);
                 }
                 catch { }
 
-                // The fallback "sequences" folder is built from the current working directory, and
-                // made if missing, as the files written there (autofocus runs...) expect it.
-                if (string.IsNullOrEmpty(directory))
+
+
+                // The fallback "sequences" folder is built from the current working directory, not
+                // the executable's folder. It is made if missing, as the files written there
+                // (autofocus runs...) expect it.
+                if (directory == "")
                 {
                     directory = Directory.GetCurrentDirectory() + @"\sequences";
                     Directory.CreateDirectory(directory);
@@ -435,78 +489,212 @@ namespace SyreMex
                 else
                     DirectX = false;
 
+
+                if (data["CameraConfiguration"]["HotPixelCorrection"] == "On")
+                    HotPixelCorrection = true;
+                else
+                    HotPixelCorrection = false;
+
+
+                // If the value does not parse, the stack size does not change.
+                try
+                {
+                    ImageStackingCount = Int32.Parse(data["CameraConfiguration"]["StackSize"]);
+                }
+                catch { }
+
                 try
                 {
                     DisplayRefreshDelayInms = Int64.Parse(data["GeneralConfiguration"]["DisplayRefresh"]);
                 }
-                catch { DisplayRefreshDelayInms = 0; }
+                catch { }
 
                 if (DisplayRefreshDelayInms == 0)
                     DisplayRefreshDelayInms = 25;
 
-                // From here on DisplayRefreshDelayInms holds ticks, as OnImageReadyEventCallback
-                // compares it with DateTime ticks.
+                // From here on DisplayRefreshDelayInms holds ticks, not milliseconds. The zero
+                // default must come before this multiply: the 25 ms default becomes 25 × 10000 =
+                // 250000 ticks.
                 DisplayRefreshDelayInms = DisplayRefreshDelayInms * TimeSpan.TicksPerMillisecond;
 
-                // A value of "0" (or no value) keeps the current value.
-                try
-                {
-                    if (data["OpticConfiguration"]["Focal"] != "0")
-                        FocalLength = Int32.Parse(data["OpticConfiguration"]["Focal"]);
-                }
-                catch { }
 
-                try
-                {
-                    if (data["OpticConfiguration"]["Distance"] != "0")
-                        FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
-                }
-                catch { }
+                // A value of "0" keeps the current focal length. The same rule applies to
+                // Distance and PixelSize below.
+                if (data["OpticConfiguration"]["Focal"] != "0")
+                    FocalLength = Int32.Parse(data["OpticConfiguration"]["Focal"]);
 
-                // Autofocus sweep: number of focuser positions, focuser steps between them and
-                // frames stacked at each one.
-                try
-                {
-                    AutofocusSteps = Int32.Parse(data["AutofocusConfiguration"]["Steps"]);
-                    AutofocusStepSize = Int32.Parse(data["AutofocusConfiguration"]["StepSize"]);
-                    AutofocusStackSize = Int32.Parse(data["AutofocusConfiguration"]["StackSize"]);
-                }
-                catch { }
+                if (data["OpticConfiguration"]["Distance"] != "0")
+                    FocalizationDistance = Int32.Parse(data["OpticConfiguration"]["Distance"]);
 
-                // "On" polls the connected focuser's position and temperature into the labels.
-                try
-                {
-                    GetFocuserStats = data["ASCOMConfiguration"]["FocuserStats"] == "On";
-                }
-                catch { }
-
-                // Observer's place for the ephemeris (degrees, north and east positive).
-                try
-                {
-                    Latitude = double.Parse(data["SiteConfiguration"]["Latitude"]);
-                    Longitude = double.Parse(data["SiteConfiguration"]["Longitude"]);
-                }
-                catch { }
-
-                string pixelSize = data.Sections.ContainsSection("OpticConfiguration") ? data["OpticConfiguration"]["PixelSize"] : null;
-                if (pixelSize != null && pixelSize != "0")
+                if (data["OpticConfiguration"]["PixelSize"] != "0")
                 {
                     try
                     {
-                        PixelSize = float.Parse(pixelSize);
+                        // float.Parse follows the current culture, so a decimal separator that
+                        // differs from the system locale fails here.
+                        PixelSize = float.Parse(data["OpticConfiguration"]["PixelSize"]);
                     }
                     catch
                     {
                         MessageBox.Show("Incorrect value for Pixel Size, separator issue ?");
                     }
                 }
+
+
+                // "FireBall" turns on the meteor mode: map window, full screen saving of the
+                // detections.
+                SpecialFunction1 = data["GeneralConfiguration"]["SpecialFunction1"];
+
+                // Levels above the background for autocenter and FireBall.
+                if (data["GeneralConfiguration"]["StabilizationThreshold"] != null)
+                {
+                    try
+                    {
+                        StabilizationThreshold = Int32.Parse(data["GeneralConfiguration"]["StabilizationThreshold"]);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for StabilizationThreshold");
+                    }
+                }
+
+                // "On": the camera time stamps are UTC, as both camera classes stamp them, and
+                // are written so in the SER header and the acquisition log.
+                if (data["GeneralConfiguration"]["IsUTC"] == "On")
+                    IsUTC = true;
+                else
+                    IsUTC = false;
+
+                // The other sections are optional: a missing key keeps the field's current
+                // value, a malformed one is reported. Decimals take a point, whatever the culture.
+
+                // Autofocus sweep: number of focuser positions, focuser steps between them and
+                // frames stacked at each one.
+                if (m_IniValue(data, "AutofocusConfiguration", "Steps") != null)
+                {
+                    try
+                    {
+                        AutofocusSteps = Int32.Parse(data["AutofocusConfiguration"]["Steps"]);
+                        AutofocusStepSize = Int32.Parse(data["AutofocusConfiguration"]["StepSize"]);
+                        AutofocusStackSize = Int32.Parse(data["AutofocusConfiguration"]["StackSize"]);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for autofocus Steps, StepSize or StackSize");
+                    }
+                }
+
+                // "On" polls the connected focuser's position and temperature into the labels.
+                if (m_IniValue(data, "ASCOMConfiguration", "FocuserStats") == "On")
+                    GetFocuserStats = true;
+                else
+                    GetFocuserStats = false;
+
+                // Observer's place for the ephemeris (degrees, north and east positive).
+                if (m_IniValue(data, "SiteConfiguration", "Latitude") != null)
+                {
+                    try
+                    {
+                        Latitude = double.Parse(data["SiteConfiguration"]["Latitude"], CultureInfo.InvariantCulture);
+                        Longitude = double.Parse(data["SiteConfiguration"]["Longitude"], CultureInfo.InvariantCulture);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for Latitude or Longitude");
+                    }
+                }
+
+                // Seeing monitor: seeing in arcseconds at or below which auto mode starts a run,
+                // and the free gigabytes the disk must keep.
+                if (m_IniValue(data, "SSMConfiguration", "Threshold") != null)
+                {
+                    try
+                    {
+                        SSM_Threshold = double.Parse(data["SSMConfiguration"]["Threshold"], CultureInfo.InvariantCulture);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for SSM Threshold");
+                    }
+                }
+
+                if (m_IniValue(data, "SSMConfiguration", "HDD") != null)
+                {
+                    try
+                    {
+                        SSM_HDD = Int32.Parse(data["SSMConfiguration"]["HDD"]);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for SSM HDD");
+                    }
+                }
+
+                // Guiding: phase correlation in place of the centre of gravity, its window, the
+                // delays (ms) between two corrections and between two phase correlation
+                // references, no pulse under 200 ms, and the mount's axes reversed.
+                if (m_IniValue(data, "GuidingConfiguration", "PhaseCorrelation") == "On")
+                    PhaseCorrelation = true;
+                else
+                    PhaseCorrelation = false;
+
+                if (m_IniValue(data, "GuidingConfiguration", "ShowPhaseCorrWindow") == "On")
+                    ShowPhaseCorrWindow = true;
+                else
+                    ShowPhaseCorrWindow = false;
+
+                if (m_IniValue(data, "GuidingConfiguration", "TimeBetweenGuiding") != null)
+                {
+                    try
+                    {
+                        TimeBetweenGuiding = Int64.Parse(data["GuidingConfiguration"]["TimeBetweenGuiding"]) * TimeSpan.TicksPerMillisecond;
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for TimeBetweenGuiding");
+                    }
+                }
+
+                if (m_IniValue(data, "GuidingConfiguration", "TimeBetweenPhaseCorrGuiding") != null)
+                {
+                    try
+                    {
+                        TimeBetweenPhaseCorrGuiding = Int64.Parse(data["GuidingConfiguration"]["TimeBetweenPhaseCorrGuiding"]) * TimeSpan.TicksPerMillisecond;
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Incorrect value for TimeBetweenPhaseCorrGuiding");
+                    }
+                }
+
+                if (m_IniValue(data, "GuidingConfiguration", "ASCOMMinimumGuiding") == "On")
+                    ASCOMMinimumGuiding = true;
+                else
+                    ASCOMMinimumGuiding = false;
+
+                if (m_IniValue(data, "GuidingConfiguration", "MountReverseRA") == "On")
+                    MountReverseRA = true;
+                else
+                    MountReverseRA = false;
+
+                if (m_IniValue(data, "GuidingConfiguration", "MountReverseDec") == "On")
+                    MountReverseDec = true;
+                else
+                    MountReverseDec = false;
+
             }
 
+            //verifier si Camera_Supplier existe sinon patin
             if (Camera_Supplier == null)
                 Camera_Supplier = "Basler";
 
+
+
+            // Any trace writer already open is flushed and closed first, because this method runs
+            // again after the option dialog.
             if (TraceOn)
             {
+
                 try
                 {
                     if (TraceFile != null)
@@ -515,10 +703,30 @@ namespace SyreMex
                         TraceFile.Close();
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    ShowException(ex, Cameras.GetLastErrorMessage() + " Trace flush");
+                }
+
+
+                // This removes a plain "Trace.txt", not the timestamped files created below.
+                if (File.Exists("Trace.txt"))
+                {
+                    try
+                    {
+                        System.IO.File.Delete("Trace.txt");
+                    }
+                    catch { }
+
+                }
+
+
 
                 try
                 {
+                    // The date and time parts are not zero-padded, so a month of 3 gives "3"
+                    // rather than "03". The names therefore do not sort in time order as text. The
+                    // file goes to the current working directory.
                     string filename = "Trace " + DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString() + " - " + DateTime.Now.Hour.ToString() + "-" + DateTime.Now.Minute.ToString() + "-" + DateTime.Now.Second.ToString() + ".txt";
                     TraceFile = new StreamWriter(filename);
                 }
@@ -526,7 +734,19 @@ namespace SyreMex
                 {
                     MessageBox.Show("Cannot create trace file, is it opened by another application ?", "Trace file creation");
                 }
+
+
+
             }
+
+            // Hot pixel settings go to the selected camera only when a camera object exists.
+            if (Cameras != null)
+            {
+                // The 0 third argument is passed to the correction call as given.
+                Cameras.m_SetHotPixelCorrection(CameraSelectedIndex, HotPixelCorrection, 0);
+
+            }
+
         }
         #endregion
 
@@ -650,46 +870,92 @@ namespace SyreMex
 
         #region display
         /// <summary>
-        /// Display loop: each DisplayEvent set by the image callback runs m_DisplayProcessing on
-        /// the UI thread. The 500 ms timeout only lets the loop re-check the grab state.
+        /// Display loop that runs while PreviewInProgress is true. The 500 ms wait means the flag
+        /// is rechecked at least that often. On a timeout, the last image is drawn again.
         /// </summary>
         private void m_DisplayThread()
         {
-            while (!IsDisposed)
+
+            while (PreviewInProgress)
             {
-                if (!DisplayEvent.WaitOne(500)) continue;
+                // The event lets a new frame wake the loop before the timeout.
+                DisplayEvent.WaitOne(500);
+
                 try
                 {
-                    if (image != null && IsGrabActive)
-                        this.UIThreadInvoke(m_DisplayProcessing);
+
+                    if (image != null)
+                    {
+
+                        // Bitmap creation and display run through UIThread, and their errors are
+                        // reported here so the loop keeps running.
+                        this.UIThread(() =>
+                        {
+                            try
+                            {
+                                m_DisplayProcessing();
+                            }
+                            catch (Exception ex)
+                            {
+                                ShowException(ex, Cameras.GetLastErrorMessage() + " display thread loop create bitmap");
+                            }
+                            return;
+                        });
+
+                    }
                 }
                 catch (Exception ex)
                 {
-                    if (!IsDisposed) ShowException(ex, "Display thread loop " + Cameras.GetLastErrorMessage());
+                    ShowException(ex, Cameras.GetLastErrorMessage() + " display thread loop");
                 }
+
             }
+
+
+
         }
 
+        /// <summary>
+        /// Create or update the display bitmap from the image
+        /// </summary>
+        /// <param name="image"></param>
         private void m_CreateBitmaps(ImageCam image, int Palette)
         {
             try
             {
-                byte[] buffer = image.DisplayBuffer ?? image.Buffer;
+                //
+                // Create a bitmap from the converted buffer to display
+                //
                 if (BitmapFactory.IsCompatible(m_bitmap, image.Width, image.Height, image.Color))
                 {
-                    BitmapFactory.UpdateBitmap(m_bitmap, buffer, image.Width, image.Height, image.Color);
+                    BitmapFactory.UpdateBitmap(m_bitmap, image.Buffer, image.Width, image.Height, image.Color);
+                    if (TraceOn)
+                    {
+                        m_WriteTracefile("Bitmap updated ");
+                    }
                 }
                 else
                 {
-                    BitmapFactory.CreateBitmap(ref m_bitmap, image.Width, image.Height, image.Color, Palette);
-                    BitmapFactory.UpdateBitmap(m_bitmap, buffer, image.Width, image.Height, image.Color);
-                    if (TraceOn) m_WriteTracefile("Bitmap created and updated ");
+                    BitmapFactory.CreateBitmap(ref m_bitmap, image.Width, image.Height, image.Color, this.Palette);
+                    BitmapFactory.UpdateBitmap(m_bitmap, image.Buffer, image.Width, image.Height, image.Color);
+                    if (TraceOn)
+                    {
+                        m_WriteTracefile("Bitmap created and updated ");
+                    }
                 }
+                // A full blocking collection runs on every call, so its cost falls on each
+                // displayed frame.
+                GC.Collect();
+
+
             }
             catch (Exception Err)
             {
                 ShowException(Err, Cameras.GetLastErrorMessage() + " Create bitmaps");
+
             }
+
+
         }
 
         private void m_CreateBitmapsFocus(ImageCam image, int Palette)
@@ -706,43 +972,96 @@ namespace SyreMex
             }
         }
 
+        /// <summary>
+        /// Any zoom other than 1 takes priority, so full screen is only fed at zoom 1.
+        /// </summary>
         private void m_Display()
         {
-            try
-            {
-                this.UIThread(() =>
+            //Display images
+
+                try
                 {
-                    if (FullScreenInProgress)
+                    if (Zoom != 1)
                     {
-                        FS.FullScreen_PictureBox.Image = m_bitmap;
-                        FS.FullScreen_PictureBox.Invalidate();
+
+                        this.UIThread(() =>
+                        {
+
+                            if (!DirectX)
+                            {
+                                Graphics ZGraph = Graphics.FromImage(m_bitmapZoom);
+                                // Nearest neighbour scaling keeps each camera pixel as a sharp
+                                // block instead of blending neighbours.
+                                ZGraph.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+
+
+                                // The draw target is the PictureBox size, which the zoom handlers
+                                // set to camera size × Zoom, matching m_bitmapZoom.
+                                ZGraph.DrawImage(m_bitmap, 0, 0, PictureBox.Width, PictureBox.Height);
+
+                                PictureBox.Image = m_bitmapZoom;
+
+                            }
+                            else
+                            {
+                                if (reticleToolStripMenuItem.Checked)
+                                {
+                                    // Both branches pass the unscaled bitmap to the DirectX box.
+                                    PictureBoxDx.Image = m_bitmap;
+                                }
+                                else
+                                {
+                                    PictureBoxDx.Image = m_bitmap;
+                                }
+
+                                PictureBoxDx.Invalidate();
+
+                            }
+
+                        });
+
+
                     }
-                    else if (DirectX)
+                    else if (FullScreenInProgress)
                     {
-                        PictureBoxDx.Image = m_bitmap;
-                        PictureBoxDx.Invalidate();
+
+                        this.UIThread(() =>
+                        {
+                            FS.FullScreen_PictureBox.Image = m_bitmap;
+                        });
+
                     }
                     else
                     {
-                        PictureBox.Image = m_bitmap;
-                        PictureBox.Invalidate();
+                        this.UIThread(() =>
+                        {
+                            if (!DirectX)
+                            {
+                                PictureBox.Image = m_bitmap;
+                            }
+                            else
+                            {
+                                PictureBoxDx.Image = m_bitmap;
+                                PictureBoxDx.Invalidate();
+                            }
+
+                        });
+
                     }
-                });
-            }
-            catch (Exception ex)
-            {
-                ShowException(ex, Cameras.GetLastErrorMessage() + " m_display");
-            }
+                }
+                catch (Exception ex)
+                {
+                    ShowException(ex, Cameras.GetLastErrorMessage() + " m_display");
+                }
         }
 
-        /// <summary>
-        /// Sizes the picture boxes to the camera image times Zoom; in DirectX mode only the DirectX
-        /// box is shown.
-        /// </summary>
         private void m_SetPictureBoxVisibilityAndSize()
         {
             try
             {
+
+                // In DirectX mode the bitmap stays at native size while only the box is scaled.
+                // The GDI boxes are hidden so only one view draws.
                 if (DirectX)
                 {
                     PictureBoxDx.Visible = true;
@@ -750,17 +1069,30 @@ namespace SyreMex
                     PictureBox.Visible = false;
                     PictureBoxDx.Width = (int)(Cameras.a_CameraParameters.Width * Zoom);
                     PictureBoxDx.Height = (int)(Cameras.a_CameraParameters.Height * Zoom);
-                    PictureBoxDx.DisplayOverlay = reticleToolStripMenuItem.Checked || FocusInProgress;
+                    m_bitmapZoom = new Bitmap(
+                        (int)Cameras.a_CameraParameters.Width,
+                        (int)Cameras.a_CameraParameters.Height);
+                    // The overlay must stay on while focusing even with the reticle off, because
+                    // the focus mask is drawn through it.
+                    if (reticleToolStripMenuItem.Checked || FocusInProgress)
+                    {
+                        PictureBoxDx.DisplayOverlay = true;
+                    }
+                    else
+                    {
+                        PictureBoxDx.DisplayOverlay = false;
+                    }
                 }
                 else
                 {
                     PictureBoxDx.Visible = false;
+                    PictureBox1.Visible = true;
                     PictureBox.Visible = true;
-                    PictureBox1.Visible = reticleToolStripMenuItem.Checked;
                     PictureBox.Width = (int)(Cameras.a_CameraParameters.Width * Zoom);
                     PictureBox.Height = (int)(Cameras.a_CameraParameters.Height * Zoom);
-                    PictureBox1.Width = PictureBox.Width;
-                    PictureBox1.Height = PictureBox.Height;
+                    PictureBox1.Width = (int)(Cameras.a_CameraParameters.Width * Zoom);
+                    PictureBox1.Height = (int)(Cameras.a_CameraParameters.Height * Zoom);
+                    m_bitmapZoom = new Bitmap((int)(Cameras.a_CameraParameters.Width * Zoom), (int)(Cameras.a_CameraParameters.Height * Zoom));
                 }
                 m_UpdateReticle();
             }
@@ -770,10 +1102,7 @@ namespace SyreMex
             }
         }
 
-        /// <summary>
-        /// Sizes the display from the camera parameters, rebuilds the overlay bitmaps and resets
-        /// the analysis area to the whole frame.
-        /// </summary>
+        // display m_bitmap images, adapted to the center of gravity GUI
         private void m_ResizePictureBox()
         {
             try
@@ -781,16 +1110,47 @@ namespace SyreMex
                 long width = Cameras.a_CameraParameters.Width;
                 long height = Cameras.a_CameraParameters.Height;
 
-                m_SetPictureBoxVisibilityAndSize();
 
-                GravityBMPZoom = new Bitmap(Math.Max(1, PictureBox.Width), Math.Max(1, PictureBox.Height));
-                FocusBMPZoom1 = new Bitmap(Math.Max(1, PictureBox.Width), Math.Max(1, PictureBox.Height));
-                PhotometryBMP = new Bitmap((int)width, (int)height);
+                // dmk41bu02 bug : the driver set up MAX width and height values automatically, for this camera, in ColorFormat mode
+                if (Camera_Supplier == "AVT")
+                {
+                    width = Cameras.a_CameraParameters.AOI_X;
+                    height = Cameras.a_CameraParameters.AOI_Y;
+                    Cameras.a_CameraParameters.Width = width;
+                    Cameras.a_CameraParameters.Height = height;
+                }
+
+
+                PictureBox.Width = (int)(width * Zoom);
+                PictureBox.Height = (int)(height * Zoom);
+
+                PictureBox1.Width = (int)(width * Zoom);
+                PictureBox1.Height = (int)(height * Zoom);
+
+                m_bitmapZoom = new Bitmap(PictureBox.Width, PictureBox.Height);
+                // The gravity and focus bitmaps are half width and half height, a quarter of the
+                // pixels.
+                GravityBMPZoom = new Bitmap((int)(width * 0.5f), (int)(height * 0.5f));
+                FocusBMPZoom = new Bitmap((int)(width * 0.5f), (int)(height * 0.5f));
+                FocusBMPZoom1 = new Bitmap((int)(width * 0.5f), (int)(height * 0.5f));
 
                 m_Init_Bitmaps();
-                m_TAOI_Reset();
 
-                if (TraceOn) m_WriteTracefile("Picture boxes resized : " + PictureBox.Width.ToString() + "/" + PictureBox.Height.ToString());
+                // The analysis AOI is reset to the whole frame. TAOMax becomes Height * Width, the
+                // full buffer. 640×480 gives 307200.
+                TAOIData.TAOI = false;
+                TAOIData.TAIOX = 0;
+                TAOIData.TAOIY = 0;
+                TAOIData.TAOIWidth = Cameras.a_CameraParameters.Width;
+                TAOIData.TAOIHeight = Cameras.a_CameraParameters.Height;
+                TAOIData.TAOMax = TAOIData.TAOIY * Cameras.a_CameraParameters.Width + TAOIData.TAIOX + TAOIData.TAOIHeight * Cameras.a_CameraParameters.Width;
+                if (reticleToolStripMenuItem.Checked) m_UpdateReticle();
+
+                if (TraceOn == true)
+                {
+                    m_WriteTracefile("Picture boxes resized : " + PictureBox.Width.ToString() + "/" + PictureBox.Height.ToString());
+                }
+
             }
             catch (Exception exc)
             {
@@ -846,16 +1206,13 @@ namespace SyreMex
             m_UpdateReticle();
         }
 
-        /// <summary>
-        /// SyreMex has no preset zoom menu items; only the trace notes the zoom.
-        /// </summary>
         private void m_UncheckAllZoomItem()
         {
+            // SyreMex has no preset zoom menu items to uncheck.
         }
-
         private void m_UpdateZoomLabel()
         {
-            if (TraceOn) m_WriteTracefile("Zoom " + Math.Truncate(Zoom * 100) + "%");
+            // SyreMex has no zoom label: the zoom shows in the picture boxes' size only.
         }
 
         private void m_InitLUTLimits()
@@ -906,92 +1263,125 @@ namespace SyreMex
         #endregion
 
         #region histogram
-        /// <summary>
-        /// Counts the 8-bit buffer into [channel, bin]: a colour buffer (three bytes per pixel,
-        /// blue green red) fills rows 2, 1 and 0, a mono buffer row 0. Also sets MinHisto,
-        /// MaxHisto, the median and HistoValeurMax, and the min/max labels.
-        /// </summary>
         private int[,] m_FillHistogram(byte[] buffer)
         {
-            int[,] Histogram = new int[3, 256];
-            int pixels = image.Width * image.Height;
-            bool color = pixels > 0 && buffer.Length >= pixels * 3;
-            HistoValeurMax = 1;
-            if (color)
+            
+            int Count = 0;
+            pad = 1;
+            bool MedianTaken = false;
+            Histogram = new int[3, 256];
+            MinHisto = 0;
+            MaxHisto = 255;
+            HistoValeurMax = 0;
+            int bufferLength = buffer.GetLength(0);
+
+            // With no AOI and high bandwidth, only every fourth pixel is sampled. The median
+            // threshold below divides by the same pad.
+            if (Bandwidth > Perf_Threshold && !TAOIData.TAOI)
             {
-                for (int p = 0; p < pixels; p++)
-                {
-                    Histogram[2, buffer[3 * p]]++;
-                    Histogram[1, buffer[3 * p + 1]]++;
-                    Histogram[0, buffer[3 * p + 2]]++;
-                }
+               
+                pad = 4;
             }
-            else
+            // calcule de l'histogramme
+            TAOIData.TAOIcount = 0;
+            try
             {
-                for (int p = 0; p < buffer.Length; p++)
-                    Histogram[0, buffer[p]]++;
-                pixels = buffer.Length;
-            }
-            MinHisto = 255;
-            MaxHisto = 0;
-            int count = 0;
-            bool medianTaken = false;
-            for (int i = 0; i < 256; i++)
-            {
-                int total = Histogram[0, i] + Histogram[1, i] + Histogram[2, i];
-                for (int c = 0; c < 3; c++)
-                    if (Histogram[c, i] > HistoValeurMax) HistoValeurMax = Histogram[c, i];
-                if (total != 0)
+
+                // The scan runs from the AOI's first pixel to TAOMax. TAOIcount counts samples in
+                // the current row, and after TAOIWidth of them pl jumps ahead by TAOIStride.
+                for (int pl = (int)(TAOIData.TAIOX + (TAOIData.TAOIY) * Cameras.a_CameraParameters.Width); pl < TAOIData.TAOMax; pl += pad)
                 {
-                    if (i < MinHisto) MinHisto = i;
-                    MaxHisto = i;
+                    Histogram[0, ((int)buffer[pl])]++;
+                    
+                    if (Histogram[0, ((int)buffer[pl])] > HistoValeurMax) HistoValeurMax = Histogram[0, ((int)buffer[pl])];
+
+                    TAOIData.TAOIcount++;
+                    if (TAOIData.TAOIcount > TAOIData.TAOIWidth - 1)
+                    {
+                        pl = (pl + TAOIData.TAOIStride);
+                        TAOIData.TAOIcount = 0;
+                    }
                 }
-                count += color ? Histogram[1, i] : Histogram[0, i];
-                if (!medianTaken && count > pixels / 2)
+                for (int i = 0; i < 256; i++)
                 {
-                    Histomediane = i;
-                    medianTaken = true;
+                    //// min value
+                    if (MinHisto == 0 && Histogram[0, i] != 0)
+                    {
+                        MinHisto = i;
+                    }
+                    // max value, if no further pixels, calculation is stopped
+                    if (MinHisto != 0 && Histogram[0, i] == 0 && MaxHisto == (255))
+                    {
+                        MaxHisto = i;
+                    }
+                    // eventuellement, s'il n'y a plus de pixels, on réinitialise le calcul max
+                    if (MaxHisto != (255) && Histogram[0, i] != 0)
+                    {
+                        MaxHisto = (255);
+                    }
+                    Count = Count + Histogram[0, i];
+                    // The median is the first bin where the running count passes half the sampled
+                    // pixels. For 640×480 with pad 4 the threshold is 307200 / 8 = 38400.
+                    if (Count > (Cameras.a_CameraParameters.Width * Cameras.a_CameraParameters.Height / (2 * pad)) && !MedianTaken)
+                    {
+                        Histomediane = i;
+                        MedianTaken = true;
+                    }
                 }
-            }
-            this.UIThread(delegate
-            {
                 MinHisto_Label.Text = MinHisto.ToString();
                 MaxHisto_Label.Text = MaxHisto.ToString();
-            });
-            return Histogram;
-        }
 
-        /// <summary>
-        /// Mono histogram: row 0 only, drawn like the colour one.
-        /// </summary>
+                if (TraceOn == true)
+                {
+                    m_WriteTracefile("Histogram done : " + MinHisto.ToString() + "/" + Histomediane.ToString() + "/" + MaxHisto.ToString());
+                }
+
+
+                return Histogram;
+            }
+            catch (Exception exc)
+            {
+                ShowException(exc, Cameras.GetLastErrorMessage() + " Histogram");
+            }
+            return null;
+        }
+        // to display histogram
         private void m_CreateHistogramBitmap(int[,] Histogram)
         {
             try
             {
-                this.UIThread(delegate
+                Graphics HistoGraph = System.Drawing.Graphics.FromImage(HistoBMP);
+                //Cadre
+                Rectangle rec = new Rectangle(0, 0, 258, 100);
+                SolidBrush sb = new SolidBrush(Color.LightGray);
+                HistoGraph.Clear(Color.LightGray);
+                if (HistogramLogMode)
                 {
-                    Graphics g = Graphics.FromImage(HistoBMP);
-                    g.Clear(Color.LightGray);
-                    for (int i = 0; i < 256; i++)
+                    for (int plop = 0; plop < 256; plop++)
                     {
-                        if (HistogramLogMode)
-                            g.DrawLine(Histopen3, i, (float)(HistogramHeight - Math.Pow(Math.Log(Histogram[0, i] + 1) / Math.Log(HistoValeurMax + 1), 2) * HistogramHeight), i, HistogramHeight);
-                        else
-                            g.DrawLine(Histopen3, i, HistogramHeight - (float)Histogram[0, i] / HistoValeurMax * HistogramHeight, i, HistogramHeight);
+                        HistoGraph.DrawLine(
+                            Histopen3, plop, (float)(100 - (System.Math.Pow((System.Math.Log(((double)(Histogram[0, plop] + 1)))) / ((System.Math.Log((double)HistoValeurMax + 1))), 2) * 100)), plop, 100);
                     }
-                    g.DrawLine(pen2, MinHisto, 0, MinHisto, HistogramHeight);
-                    g.DrawLine(pen2, MaxHisto, 0, MaxHisto, HistogramHeight);
-                    g.DrawLine(pen3, Histomediane, 0, Histomediane, HistogramHeight);
-                    g.Dispose();
-                    Histogram_PictureBox.Image = HistoBMP;
-                    Histogram2_PictureBox.Image = HistoBMP;
-                    Histogram_PictureBox.Invalidate();
-                    Histogram2_PictureBox.Invalidate();
-                });
+                }
+                else
+                {
+                    for (int plop = 0; plop < 256; plop++)
+                    {
+                        HistoGraph.DrawLine(
+                        Histopen3, plop, 100 - (float)Histogram[0, plop] / ((float)HistoValeurMax) * 100, plop, 100);
+                    }
+                }
+                // Markers for min and max use pen2 and the median uses pen3. Bin index equals x,
+                // so values map straight to pixel columns 0 to 255.
+                HistoGraph.DrawLine(pen2, MinHisto, 0, MinHisto, 100);
+                HistoGraph.DrawLine(pen2, MaxHisto, 0, MaxHisto, 100);
+                HistoGraph.DrawLine(pen3, Histomediane, 0, Histomediane, 100);
+
+                Histogram_PictureBox.Image = HistoBMP;
             }
-            catch (Exception Ex)
+            catch (Exception exc)
             {
-                ShowException(Ex, "Create Histogram Bitmap " + Cameras.GetLastErrorMessage());
+                ShowException(exc, Cameras.GetLastErrorMessage() + " Create Histogram bitmaps");
             }
         }
         #endregion
@@ -1035,21 +1425,67 @@ namespace SyreMex
             Timed_TimeCount_Label.Text = "0";
         }
 
-        private void m_Darkframe(byte[] buffer)
+        private void m_CreateDarkFrameBuffer()
+        {
+            // Mono8 uses one sum per pixel. Other formats are sized at twice the pixel count to
+            // match the two-byte-per-pixel buffer used when averaging.
+            if (Cameras.a_CameraParameters.PixelFormat == "Mono8")
+            {
+                darkframe = new int[Cameras.a_CameraParameters.Width * Cameras.a_CameraParameters.Height];
+            }
+            else
+            {
+                darkframe = new int[Cameras.a_CameraParameters.Width * Cameras.a_CameraParameters.Height * 2];
+            }
+        }
+        private void m_Darkframe(Byte[] buffer)
         {
             try
             {
-                // One frame makes the dark: Mono8 one value per pixel, other formats one 16-bit
-                // value (low byte first) per pixel, as the subtraction in the image callback reads.
-                bool mono8 = Cameras.a_CameraParameters.PixelFormat == "Mono8";
-                int pixels = mono8 ? buffer.Length : buffer.Length / 2;
-                darkframe = new int[pixels];
-                for (int i = 0; i < pixels; i++)
-                    darkframe[i] = mono8 ? buffer[i] : buffer[2 * i + 1] * 256 + buffer[2 * i];
-                Darkinprogress = false;
-                Darkexists = true;
-                this.UIThread(delegate { DarkFrameCount_Label.Text = "Done"; });
-                if (TraceOn) m_WriteTracefile("Dark built ");
+                if (Darkcount < Darkmaxcount)
+                {
+                    for (int i = 0; i < (Cameras.a_CameraParameters.Height * Cameras.a_CameraParameters.Width); i++)
+                    {
+                        if (Cameras.a_CameraParameters.PixelFormat == "Mono8")
+                        {
+                            darkframe[i] = darkframe[i] + (int)(buffer[i]);
+                        }
+                        else
+                        {
+                            // Two bytes per pixel, low byte first. Bytes 0x34, 0x12 give 0x1234 =
+                            // 4660. An int sum of full-scale 16-bit values stays in range for up
+                            // to 32768 frames.
+                            darkframe[i] = (darkframe[i] + (int)((int)(buffer[2 * i + 1]) * 256 + (int)(buffer[2 * i])));
+                        }
+                    }
+                    Darkcount++;
+                    DarkFrameCount_Label.Text = Darkcount.ToString();
+                    if (TraceOn == true)
+                    {
+                        m_WriteTracefile("Dark frame acquired : " + Darkcount.ToString());
+                    }
+                    // Integer division truncates: a sum of 1003 over 10 frames gives 100.
+                    // Darkcount is reset so the next capture starts counting from zero.
+                    if (Darkcount == Darkmaxcount)
+                    {
+                        for (int i = 0; i < buffer.Length; i++)
+                        {
+                            darkframe[i] = darkframe[i] / Darkmaxcount;
+                        }
+                        Darkinprogress = false;
+                        Darkcount = 0;
+                        Darkexists = true;
+
+                        if (!Stream_Preview_Checkbox.Checked) Stop();
+                        MessageBox.Show("Dark constructed, you can remove cap");
+                        DarkFrameCount_Label.Text = "Done";
+                        darkframe_button.Text = "cancel dark";
+                        if (TraceOn == true)
+                        {
+                            m_WriteTracefile("Dark built ");
+                        }
+                    }
+                }
             }
             catch (Exception exc)
             {
@@ -1278,11 +1714,10 @@ namespace SyreMex
         {
             try
             {
-                lock (TraceFile)
-                {
-                    TraceFile.WriteLine(DateTime.Now.Hour.ToString() + ":" + DateTime.Now.Minute.ToString() + ":" + DateTime.Now.Second.ToString() + "." + DateTime.Now.Millisecond.ToString() + "  " + trace);
-                    TraceFile.Flush();
-                }
+                // Fields are not zero-padded: 09:05:03.007 is written as "9:5:3.7".
+                TraceFile.WriteLine(System.DateTime.Now.Hour.ToString() + ":" + System.DateTime.Now.Minute.ToString() + ":" + System.DateTime.Now.Second.ToString() + "." + System.DateTime.Now.Millisecond.ToString() + "  " + trace);
+                // Flushing every line keeps the trace complete if the program stops abruptly.
+                TraceFile.Flush();
             }
             catch
             {
@@ -1290,26 +1725,79 @@ namespace SyreMex
         }
 
         /// <summary>
-        /// Time of day in ms (hour*3600000 + minute*60000 + second*1000 + millisecond).
+        /// Returns hour*3600000 + minute*60000 + second*1000 + millisecond. Example: 13:05:07.250
+        /// gives 47,107,250. It also stores the sampled time in M2.
         /// </summary>
-        private long m_ConvertTime(DateTime Now)
+        private long ConverSysTime()
         {
-            return Now.Hour * 3600000L + Now.Minute * 60000L + Now.Second * 1000L + Now.Millisecond;
+            M2 = System.DateTime.Now;   // recupère la date système
+            long day, hours;
+            day = M2.Day;
+            // hours is reassigned on the next step, so only the time of day reaches the result.
+            // The value restarts at midnight, and a difference taken across midnight comes out
+            // negative.
+            hours = day * 3600000 * 24;
+            day = M2.Hour;
+            hours = day * 3600000;
+            day = M2.Minute;
+            hours += day * 60000;
+            day = M2.Second;
+            hours += day * 1000;
+            day = M2.Millisecond;
+            hours += day;
+            return ((long)hours);
+        }
+        private long ConverSysTimeSave()
+        {
+            // Same conversion as ConverSysTime, but it keeps the sampled time in M1 instead of M2.
+            M1 = System.DateTime.Now;   // recupère la date système
+            long day, hours;
+            day = M1.Day;
+            hours = day * 3600000 * 24;
+            day = M1.Hour;
+            hours = day * 3600000;
+            day = M1.Minute;
+            hours += day * 60000;
+            day = M1.Second;
+            hours += day * 1000;
+            day = M1.Millisecond;
+            hours += day;
+            return ((long)hours);
         }
 
         private long m_GetSysTime()
         {
-            return m_ConvertTime(DateTime.Now);
+            long day, hours;
+            // Same conversion on a local sample with no field updated. m_ConvertTime applies it to
+            // a given time.
+            DateTime Batch=System.DateTime.Now;
+            day = Batch.Day;
+            hours = day * 3600000 * 24;
+            day = Batch.Hour;
+            hours = day * 3600000;
+            day = Batch.Minute;
+            hours += day * 60000;
+            day = Batch.Second;
+            hours += day * 1000;
+            day = Batch.Millisecond;
+            hours += day;
+            return ((long)hours);
         }
-
-        private long ConverSysTime()
+        private long m_ConvertTime(DateTime Now)
         {
-            return m_ConvertTime(DateTime.Now);
-        }
-
-        private long ConverSysTimeSave()
-        {
-            return m_ConvertTime(DateTime.Now);
+            
+            long day, hours;
+            day = Now.Day;
+            hours = day * 3600000 * 24;
+            day = Now.Hour;
+            hours = day * 3600000;
+            day = Now.Minute;
+            hours += day * 60000;
+            day = Now.Second;
+            hours += day * 1000;
+            day = Now.Millisecond;
+            hours += day;
+            return ((long)hours);
         }
         #endregion
     }
