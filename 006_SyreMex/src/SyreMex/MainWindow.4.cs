@@ -232,11 +232,11 @@ namespace SyreMex
                 }
                 else
                 {
-                    tw.WriteLine("Start UTC time : " + StartTimeDT.ToString());
-                    tw.WriteLine("End UTC time   : " + DateTime.Now.ToString());
+                    tw.WriteLine("Start UTC time : " + StartTimeDT_UTC.ToString());
+                    tw.WriteLine("End UTC time   : " + DateTime.UtcNow.ToString());
                     // This branch moves the StartTimeDT field itself to the midpoint, so any later
                     // reader of the field sees the midpoint rather than the start.
-                    StartTimeDT = StartTimeDT.AddMilliseconds(AcquisitionLength * 1000 / 2);
+                    StartTimeDT = StartTimeDT_UTC.AddMilliseconds(AcquisitionLength * 1000 / 2);
                     tw.WriteLine("SER file mid acquisition time UTC (Winjupos hh:mm.mm) : " + StartTimeDT.Year + "/" + String.Format("{0:00}", StartTimeDT.Month) + "/" + String.Format("{0:00}", StartTimeDT.Day) + " " + String.Format("{0:00}", StartTimeDT.Hour) + ":" + String.Format("{0:00.00}", StartTimeDT.Minute + StartTimeDT.Second / 60f));
                 }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Globalization;
-using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using IniParser.Model;
@@ -12,8 +10,7 @@ namespace SyreMex
     /// <summary>
     /// The per-frame tools' switches: the checkboxes, buttons and menu items whose flags
     /// OnImageReadyEventCallback and the display thread read (focus aid, dark frame, stacking,
-    /// autocenter, optical alignment), the FireBall mode with its windows, and the SyreMex.ini
-    /// keys these tools and the seeing monitor's auto start take their settings from.
+    /// autocenter, optical alignment) and the FireBall mode with its windows.
     /// </summary>
     public partial class MainWindow
     {

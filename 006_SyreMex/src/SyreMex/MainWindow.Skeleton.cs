@@ -101,7 +101,7 @@ namespace SyreMex
         private AutoResetEvent DisplayEvent;
         private DisplayProcessor.DisplayProcessing displayprocessor = new DisplayProcessor.DisplayProcessing();
         private bool displayprocessorActive;
-        private long DisplayRefreshDelayInms = 25 * TimeSpan.TicksPerMillisecond;
+        private long DisplayRefreshDelayInms;
         private long DisplayRefreshLastRefresh;
         private string DistanceUnit;
         private Ephemeris ephemeris;
@@ -429,9 +429,10 @@ namespace SyreMex
 
         #region ini file
         /// <summary>
-        /// Reads SyreMex.ini from the working folder. Most keys are parsed inside empty
-        /// catches, so a missing or malformed key keeps the field's current value. If the file is
-        /// absent, only the defaults and camera settings below are applied.
+        /// Reads SyreMex.ini from the working folder. The general and camera keys are parsed inside
+        /// empty catches, so a missing or malformed key keeps the field's current value; a
+        /// malformed value in the other sections is reported. If the file is absent, only the
+        /// defaults and camera settings below are applied.
         /// </summary>
         private void m_ReadIni()
         {
