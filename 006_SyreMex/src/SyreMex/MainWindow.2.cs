@@ -434,6 +434,10 @@ namespace SyreMex
             if (TraceOn) m_WriteTracefile("On device opened event callback : Get Camera parameters finished");
             
             m_ResizePictureBox();
+            if (DirectX)
+            {
+                m_SetPictureBoxVisibilityAndSize();
+            }
 
             Stream_Preview_Checkbox.Enabled = true;
 

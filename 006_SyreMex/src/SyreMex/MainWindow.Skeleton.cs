@@ -1379,6 +1379,7 @@ namespace SyreMex
                 HistoGraph.DrawLine(pen3, Histomediane, 0, Histomediane, 100);
 
                 Histogram_PictureBox.Image = HistoBMP;
+                Histogram2_PictureBox.Image = HistoBMP;
             }
             catch (Exception exc)
             {
