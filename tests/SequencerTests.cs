@@ -227,15 +227,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// FireBall mode, map full screen and saving on: quiet frames are not saved, the frame
-        /// with a bright transient (a meteor in the simulated sky) is.
+        /// FireBall mode, map full screen (at the screen's corner) and saving on, every frame
+        /// displayed: quiet frames are not saved, the frame with a bright transient (a meteor in
+        /// the simulated sky) is, and its display logs no error.
         /// </summary>
         [Fact]
         public void FireBallSavesTheFrameWithATransientOnly()
         {
             using (var dir = new Ui.TempFolder())
             {
-                MainWindow w = Start(dir, "Basler", "SpecialFunction1=FireBall\nStabilizationThreshold=20\n");
+                MainWindow w = Start(dir, "Basler", "SpecialFunction1=FireBall\nStabilizationThreshold=20\nDisplayRefresh=1\n");
                 try
                 {
                     Ui.Find<RadioButton>(w, "FormatTIFF_Radio").Checked = true;
@@ -243,6 +244,7 @@ namespace Tests
                     PictureBox map = Field<FireballWindow>(w, "FireballWindow").pictureBox;
                     typeof(Control).GetMethod("OnDoubleClick", Any).Invoke(map, new object[] { EventArgs.Empty });
                     Assert.True(Field<bool>(w, "FullScreenInProgress"));
+                    Assert.Equal(Screen.PrimaryScreen.Bounds, Field<FullScreenWindow>(w, "FS").Bounds);
                     Ui.Click(w, "FreerunStart_Button");
 
                     Pump(2000);
@@ -252,6 +254,7 @@ namespace Tests
                     Assert.True(PumpUntil(() => Directory.Exists(dir.File("data")) && Directory.GetFiles(dir.File("data"), "*_TIFF_Map_*", SearchOption.AllDirectories).Length > 0), "transient not saved");
                     Pump(1500);
                     Assert.Single(Directory.GetFiles(dir.File("data"), "*.TIFF", SearchOption.AllDirectories));
+                    Assert.False(File.Exists(dir.File("exceptions_log.txt")), "error logged");
                     Ui.Click(w, "FreerunStop_Button");
                 }
                 finally

@@ -16,6 +16,7 @@ namespace SyreMex
             Text = "Full screen";
             FormBorderStyle = FormBorderStyle.None;
             WindowState = FormWindowState.Maximized;
+            StartPosition = FormStartPosition.Manual;
             BackColor = Color.Black;
             KeyPreview = true;
             FullScreen_PictureBox = new PictureBox { Name = "FullScreen_PictureBox", Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.StretchImage, BackColor = Color.Black };

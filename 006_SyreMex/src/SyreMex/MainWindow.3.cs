@@ -255,8 +255,10 @@ namespace SyreMex
 										if ((D > 0) && (FireBallSaveInProgress == true))
 										{
 											// For a detected event, the difference map is saved in
-											// place of the camera frame.
+											// place of the camera frame; the frame, its 8-bit buffer
+											// now the half-size map, is not displayed.
 											image.Buffer = FireBallMap;
+											DisplayBool = false;
 											if (UseOutputFIFO == false)
 											{
 												if (Image_Ready)
