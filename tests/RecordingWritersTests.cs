@@ -306,6 +306,13 @@ namespace Tests
                     Enter(w, "timed_seconds_inputbox", start.Second);
                     Enter(w, "Timed_duration_Inputbox", 1);
                     Enter(w, "Timed_Repeat_Inputbox", 1);
+                    // Backspace passes the boxes' digit filters.
+                    foreach (string box in new[] { "Timed_Hour_Inputbox", "Timed_Minutes_InputBox", "timed_seconds_inputbox", "Timed_duration_Inputbox", "Timed_Pause_Inputbox", "Timed_Repeat_Inputbox" })
+                    {
+                        var backspace = new KeyPressEventArgs('\b');
+                        typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Find<TextBox>(w, box), new object[] { backspace });
+                        Assert.False(backspace.Handled, box);
+                    }
                     Ui.Click(w, "Timed_Start_Button");
                     Assert.True(Ui.PumpUntil(() => !(bool)Field(w, "RunInProgress")), "the timed run did not end");
                     long[] stamps = SerStamps(w);

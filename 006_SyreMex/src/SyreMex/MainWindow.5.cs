@@ -31,7 +31,7 @@ namespace SyreMex
         private void Timed_Hour_Inputbox_KeyPress(object sender, KeyPressEventArgs e)
         {
 
-            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")))
+            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")) && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
@@ -56,7 +56,7 @@ namespace SyreMex
         }
         private void Timed_Minutes_InputBox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")))
+            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")) && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
@@ -81,7 +81,7 @@ namespace SyreMex
         }
         private void timed_seconds_inputbox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")))
+            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")) && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
@@ -105,7 +105,7 @@ namespace SyreMex
         }
         private void Timed_duration_Inputbox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")))
+            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")) && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
@@ -129,7 +129,7 @@ namespace SyreMex
 
         private void Timed_Pause_Inputbox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")))
+            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")) && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
@@ -145,7 +145,7 @@ namespace SyreMex
         }
         private void Timed_Repeat_Inputbox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")))
+            if (!(Regex.IsMatch(e.KeyChar.ToString(), @"\d+")) && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
