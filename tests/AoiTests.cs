@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -109,7 +110,12 @@ namespace Tests
                     var taoi = M.Field<MainWindow.TAOIStruct>(w, "TAOIData");
                     Assert.True(taoi.TAOI);
                     Assert.Equal(new long[] { 101, 51, 101, 101, 1280 - 101 }, new long[] { taoi.TAIOX, taoi.TAOIY, taoi.TAOIWidth, taoi.TAOIHeight, taoi.TAOIStride });
-                    Assert.True(Ui.Find<PictureBox>(w, "PictureBox1").Visible, "tracking area not shown");
+                    PictureBox reticle = Ui.Find<PictureBox>(w, "PictureBox1");
+                    Assert.True(reticle.Visible, "tracking area not shown");
+                    // One notch on the tracking area (PictureBox's child), as the window system delivers it: one step.
+                    Message notch = Message.Create(reticle.Handle, 0x020A, (IntPtr)(120 << 16), IntPtr.Zero);
+                    typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(reticle, new object[] { notch });
+                    Assert.Equal(0.76, M.Field<float>(w, "Zoom"), 3);
                     Assert.Equal(new long[] { 0, 0, 1280, 960 }, DeviceAoI(w));
 
                     Ui.Click(w, "CancelTAoI_Button");
