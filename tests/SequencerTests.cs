@@ -135,8 +135,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// Two lines: each turns the wheel to its filter, then records with its exposure; the
-        /// recordings come in line order, each with the filter the wheel stood on.
+        /// Two lines: each turns the wheel to its filter, then records with its exposure and
+        /// binning (2, then 1 on the full sensor); the recordings come in line order, each with
+        /// the filter the wheel stood on.
         /// </summary>
         [Fact]
         public void SequenceTurnsTheWheelThenRecordsEachLineInTurn()
@@ -154,6 +155,7 @@ namespace Tests
                     Preview(w);
                     Line(w, 1, 1, "5", "0", "1");
                     Line(w, 2, 3, "12.5", "3", "1");
+                    Ui.Find<ComboBox>(w, "Bin_comboBox1").SelectedIndex = 1;
 
                     Ui.Click(w, "Sequence_Start_Button");
                     Assert.True(PumpUntil(() => Status(w).Contains("End of sequence"), 20000), Status(w));
@@ -166,7 +168,11 @@ namespace Tests
                     Assert.True(PumpUntil(() => runs.All(r => File.Exists(Path.Combine(r, "Acquisition parameters.txt")))));
                     Assert.Contains("Active filter : R", File.ReadAllText(Path.Combine(runs[0], "Acquisition parameters.txt")));
                     Assert.Contains("Active filter : B", File.ReadAllText(Path.Combine(runs[1], "Acquisition parameters.txt")));
-                    Assert.All(runs, r => Assert.NotEmpty(Directory.GetFiles(r, "*.TIFF")));
+                    Assert.Equal(new[] { 480, 960 }, runs.Select(r =>
+                    {
+                        using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(Directory.GetFiles(r, "*.TIFF").First(), "r"))
+                            return tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt();
+                    }));
                     Assert.Equal(3, wheel.GetPresentPosition());
                     Assert.Equal(12500, Field<GenCamera>(w, "Cameras").a_CameraParameters.ExposureTimeAbs, 0);
                 }

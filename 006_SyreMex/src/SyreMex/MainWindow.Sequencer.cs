@@ -102,12 +102,18 @@ namespace SyreMex
             Cameras.m_SetGamma(CameraSelectedIndex, line.Gamma);
             if (line.Binning > 0 && line.Binning != Cameras.a_CameraParameters.BinningX)
             {
-                // A new binning changes the frame size: grab stopped, display resized.
+                // A new binning changes the frame size: grab stopped, the full sensor set back as
+                // the AoI, display resized.
                 this.UIThreadInvoke(() =>
                 {
                     Stop();
                     Cameras.m_Set_BinningX(CameraSelectedIndex, line.Binning);
                     Cameras.m_Set_BinningY(CameraSelectedIndex, line.Binning);
+                    Cameras.a_CameraParameters.AoI_PosX = 0;
+                    Cameras.a_CameraParameters.AoI_PosY = 0;
+                    Cameras.a_CameraParameters.AOI_X = Cameras.a_CameraParameters.WidthMax;
+                    Cameras.a_CameraParameters.AOI_Y = Cameras.a_CameraParameters.HeightMax;
+                    Cameras.m_Set_AOI_Rectangle();
                     Cameras.m_GetCameraParameters(CameraSelectedIndex);
                     m_ResizePictureBox();
                     Darkexists = false;
