@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using HarmonyLib;
 using SyreMex;
 using Xunit;
+using M = Tests.SyreMexMainWindowTests;
 
 namespace Tests
 {
@@ -82,6 +83,38 @@ namespace Tests
                 }
                 finally
                 {
+                    End(w);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Calculate focal on the live planet of the simulated camera (a disc of 384 pixels of
+        /// 3.75 µm): the focal length is shown in the status box; the ephemeris' diameter on the
+        /// sensor (pixels) stays.
+        /// </summary>
+        [Fact]
+        public void CalculateFocalShowsTheFocalLengthFromTheDiscOnTheSensor()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Start();
+                try
+                {
+                    Ui.Find<ComboBox>(w, "Ephemeris_ObjectcomboBox").SelectedIndex = 6;
+                    double pixels = M.Field<double>(w, "ObjectDiameterOnSensor"), angle = M.Field<double>(w, "ApparentDiameter") / 3600 * Math.PI / 180;
+                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
+                    Assert.True(Ui.PumpUntil(() => M.Field<int>(w, "MaxHisto") > 0), "no histogram");
+                    Ui.Click(w, "CalculateFocal_button");
+                    TextBox status = Ui.Find<TextBox>(w, "Seq_Status_TextBox");
+                    Assert.True(Ui.PumpUntil(() => status.Text.Contains("Focal length : ")), status.Text);
+                    double focal = double.Parse(status.Text.Substring(status.Text.IndexOf("Focal length : ") + 15).Split(' ')[0]);
+                    Assert.InRange(focal, 0.95 * 384 * 0.00375 / Math.Tan(angle), 1.02 * 384 * 0.00375 / Math.Tan(angle));
+                    Assert.Equal(pixels, M.Field<double>(w, "ObjectDiameterOnSensor"));
+                }
+                finally
+                {
+                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
                     End(w);
                 }
             }

@@ -1078,7 +1078,7 @@ namespace SyreMex
         /// <summary>
         /// Focal length from the apparent diameter of the object on the sensor: the object's
         /// diameter in pixels (histogram threshold across the middle row) times the pixel size,
-        /// over the apparent angle.
+        /// over the apparent angle; shown in the status box.
         /// </summary>
         private void m_CalculateFL()
         {
@@ -1096,10 +1096,12 @@ namespace SyreMex
                 }
             }
             if (first < 0 || ApparentDiameter <= 0) return;
-            ObjectDiameterOnSensor = (last - first + 1) * PixelSize * Cameras.a_CameraParameters.BinningX / 1000.0;
+            double diameter = (last - first + 1) * PixelSize * Cameras.a_CameraParameters.BinningX / 1000.0;
             double angle = ApparentDiameter / 3600.0 * Math.PI / 180.0;
-            FocalLength = (int)Math.Round(ObjectDiameterOnSensor / Math.Tan(angle));
+            FocalLength = (int)Math.Round(diameter / Math.Tan(angle));
             if (TraceOn) m_WriteTracefile("Focal length calculated : " + FocalLength);
+            Sequence_Status_UpdateMessage = "Focal length : " + FocalLength + " mm";
+            UpdateStatusEvent();
         }
 
         [System.Runtime.InteropServices.DllImport("kernel32.dll")]
