@@ -44,20 +44,23 @@ namespace Tests
         }
 
         /// <summary>
-        /// Records at least three frames in the format of the radio (stream preview off), doing
-        /// what "during" does once they are saved; returns the frames saved.
+        /// Records at least three frames in the format of the radio (stream preview off unless
+        /// asked), doing what "during" does once they are saved; returns the frames saved.
         /// </summary>
-        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, string ini = "", Action<MainWindow> during = null)
+        static int Record(Ui.TempFolder dir, string radio, Action<MainWindow> readBack, string ini = "", Action<MainWindow> during = null, bool preview = false)
         {
             MainWindow w = Open(dir, ini);
             try
             {
+                Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = preview;
+                Assert.True(Ui.PumpUntil(() => !preview || Ui.Find<PictureBox>(w, "PictureBox").Image != null), "no frame displayed");
                 Ui.Find<RadioButton>(w, radio).Checked = true;
                 Ui.Click(w, "FreerunStart_Button");
                 Ui.PumpUntil(() => (int)Field(w, "ImageSaved") >= 3);
                 if (during != null) during(w);
                 Ui.Click(w, "FreerunStop_Button");
-                int saved = (int)Field(w, "ImageSaved");
+                // The count the stop reports: a preview, restarted by the stop, sets ImageSaved back to 0.
+                int saved = int.Parse(System.Text.RegularExpressions.Regex.Match(Ui.Find<TextBox>(w, "Seq_Status_TextBox").Text, @"Images acquired : (\d+)").Groups[1].Value);
                 Assert.True(saved >= 3, "frames saved: " + saved + (File.Exists("exceptions_log.txt") ? File.ReadAllText("exceptions_log.txt") : ""));
                 readBack(w);
                 return saved;
@@ -109,12 +112,16 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// With the preview on; each frame is the one saved, read by the frame number the
+        /// simulated camera writes in its first 32 pixels (numbers rise, none repeats).
+        /// </summary>
         [Fact]
         public void AviRunHasItsHeaderAndFrames()
         {
             using (var dir = new Ui.TempFolder())
             {
-                int saved = Record(dir, "FormatAVI_Radio", w => { });
+                int saved = Record(dir, "FormatAVI_Radio", w => { }, preview: true);
                 byte[] f = File.ReadAllBytes(Only(dir.Path, "*.avi"));
                 Func<int, string> cc = o => Encoding.ASCII.GetString(f, o, 4);
                 Func<int, int> i32 = o => BitConverter.ToInt32(f, o);
@@ -133,10 +140,15 @@ namespace Tests
                 Assert.Equal("movi", cc(movi + 8));
                 int idx1 = movi + 8 + i32(movi + 4);
                 Assert.Equal("idx1", cc(idx1)); Assert.Equal(16 * saved, i32(idx1 + 4));
+                long previous = -1;
                 for (int k = 0; k < saved; k++)
                 {
                     int chunk = movi + 8 + i32(idx1 + 8 + 16 * k + 8);
                     Assert.Equal("00db", cc(chunk)); Assert.Equal(((width + 3) & ~3) * height, i32(chunk + 4));
+                    int top = chunk + 8 + (height - 1) * ((width + 3) & ~3);   // bottom-up rows
+                    long number = Enumerable.Range(0, 32).Sum(i => f[top + i] > 127 ? 1L << i : 0);
+                    Assert.True(number > previous, "frame " + k + " is number " + number + " after " + previous);
+                    previous = number;
                 }
                 Assert.Equal(f.Length, idx1 + 8 + 16 * saved);
             }

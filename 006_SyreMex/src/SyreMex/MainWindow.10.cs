@@ -42,13 +42,14 @@ namespace SyreMex
                 case "Mono8":
                     if (TraceOn)
                     { m_WriteTracefile("Saving image Mono8, image ticks : " + Ticks + " Lapse delay reset to : " + Lapse_Last_Acquisition_Time.ToString()); }
-                    // The AVI writer receives a clone, so it holds its own copy while m_bitmap is
-                    // overwritten by the next frame. Without the preview nothing draws m_bitmap,
-                    // so it is built here from the saved buffer.
+                    // The AVI frame is built from the saved buffer in a bitmap of its own (the
+                    // display thread draws m_bitmap at its own pace); the writer disposes it.
                     if (FormatAVI_Radio.Checked == true)
                     {
-                        if (!Stream_Preview_Checkbox.Checked) m_CreateBitmapFromBuffer(buffer, Width, Height, false, Palette);
-                        FichierAvi.AddFrameY800((Bitmap)m_bitmap.Clone());
+                        Bitmap AviFrame = null;
+                        BitmapFactory.CreateBitmap(ref AviFrame, Width, Height, false, Palette);
+                        BitmapFactory.UpdateBitmap(AviFrame, buffer, Width, Height, false);
+                        FichierAvi.AddFrameY800(AviFrame);
                     }
                     if (FormatTIFF_Radio.Checked == true)
                     {
