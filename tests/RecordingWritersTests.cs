@@ -193,30 +193,44 @@ namespace Tests
             }
         }
 
+        /// <summary>In a time zone east of UTC (Paris), each frame's stamp is the UTC time it was taken.</summary>
         [Fact]
         public void AdvRunHoldsItsFrames()
         {
-            using (var dir = new Ui.TempFolder())
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Paris");
+            TimeZoneInfo.ClearCachedData();
+            try
             {
-                int saved = Record(dir, "FormatADV_radio", w => { });
-                // The AdvLib stand-in's plain layout (stubs/AdvLib/AdvRecorder.cs).
-                using (var r = new BinaryReader(File.OpenRead(Only(dir.Path, "*.adv"))))
+                using (var dir = new Ui.TempFolder())
                 {
-                    Assert.Equal("ADV-STANDIN", r.ReadString());
-                    r.ReadInt32();
-                    for (int i = r.ReadInt32() * 2; i > 0; i--) r.ReadString();
-                    int status = r.ReadInt32();
-                    for (int i = 0; i < status; i++) r.ReadString();
-                    int pixels = r.ReadUInt16() * r.ReadUInt16();
-                    r.ReadBytes(2);
-                    int frames = 0;
-                    for (; r.BaseStream.Position < r.BaseStream.Length; frames++)
+                    long from = DateTime.UtcNow.Ticks;
+                    int saved = Record(dir, "FormatADV_radio", w => { });
+                    // The AdvLib stand-in's plain layout (stubs/AdvLib/AdvRecorder.cs).
+                    using (var r = new BinaryReader(File.OpenRead(Only(dir.Path, "*.adv"))))
                     {
-                        int bytes = r.ReadByte();
-                        r.ReadBytes(8 + 4 + 4 * status + bytes * pixels);
+                        Assert.Equal("ADV-STANDIN", r.ReadString());
+                        r.ReadInt32();
+                        for (int i = r.ReadInt32() * 2; i > 0; i--) r.ReadString();
+                        int status = r.ReadInt32();
+                        for (int i = 0; i < status; i++) r.ReadString();
+                        int pixels = r.ReadUInt16() * r.ReadUInt16();
+                        r.ReadBytes(2);
+                        int frames = 0;
+                        for (; r.BaseStream.Position < r.BaseStream.Length; frames++)
+                        {
+                            int bytes = r.ReadByte();
+                            Assert.InRange(r.ReadInt64(), from, DateTime.UtcNow.Ticks);
+                            r.ReadBytes(4 + 4 * status + bytes * pixels);
+                        }
+                        Assert.Equal(saved, frames);
                     }
-                    Assert.Equal(saved, frames);
                 }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
             }
         }
     

@@ -81,9 +81,9 @@ namespace SyreMex
                     if (FormatADV_radio.Checked == true)
                     {
                         ADV_InProgress = true;
-                        // ADV frames are stamped with a DateTime built from the same tick count
+                        // ADV frames are stamped with a DateTime built from the same (UTC) tick count
                         // used for the lapse delay.
-                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks));
+                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks), DateTimeKind.Utc);
                         ADVwriter.m_AddFrame(buffer, Ticktime2);
                     }
 
@@ -183,7 +183,7 @@ namespace SyreMex
                     if (FormatADV_radio.Checked == true)
                     {
                         ADV_InProgress = true;
-                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks));
+                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks), DateTimeKind.Utc);
                         ADVwriter.m_AddFrame(buffer, Ticktime2);
                     }
                     ImageSaved = ImageSaved + 1;
@@ -261,7 +261,7 @@ namespace SyreMex
                     if (FormatADV_radio.Checked == true)
                     {
                         ADV_InProgress = true;
-                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks));
+                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks), DateTimeKind.Utc);
                         ADVwriter.m_AddFrame(buffer, Ticktime2);
                     }
                     ImageSaved = ImageSaved + 1;
@@ -298,7 +298,7 @@ namespace SyreMex
                     if (FormatADV_radio.Checked == true)
                     {
                         ADV_InProgress = true;
-                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks));
+                        DateTime Ticktime2 = new DateTime(Int64.Parse(Ticks), DateTimeKind.Utc);
                         ADVwriter.m_AddFrame(buffer, Ticktime2);
                     }
                     ImageSaved = ImageSaved + 1;
