@@ -55,6 +55,7 @@ namespace Tests
             Assert.NotEqual("", focuser.ChooseFocuser());
             Assert.True(focuser.ConnectionFocuser());
             Assert.True(focuser.IsConnectedFocuser() && focuser.FocuserAbsolute);
+            int start = focuser.GetFocuserPresentPosition();
             focuser.BacklashComp = 50;
 
             Assert.True(focuser.MoveFocuserToPositionAbsolute(30000));
@@ -65,6 +66,8 @@ namespace Tests
             // Out of the focuser's range: false, and the driver's message is kept
             Assert.False(focuser.MoveFocuserToPositionAbsolute(200000));
             Assert.Contains("200000", focuser.LastException);
+            // Back where it was: the simulated camera's sky is focused by this focuser.
+            Assert.True(focuser.MoveFocuserToPositionAbsolute(start));
 
             Assert.True(focuser.DeconnectionFocuser());
             Assert.False(focuser.FocuserConnected || focuser.IsConnectedFocuser());
@@ -224,16 +227,18 @@ namespace Tests
         static bool NoBox(ref DialogResult __result) { __result = DialogResult.OK; return false; }
 
         /// <summary>
-        /// Autofocus from its button on the live image, with the sweep from SyreMex.ini (3 steps)
-        /// and no output folder set, focuser polling on: the run file lands in the working folder's "sequences" with
-        /// one scored line per step and the fit. The "best focus" box is answered OK.
+        /// Autofocus from its button on the live image, with the sweep from SyreMex.ini (5 steps
+        /// of 100 from 60 past the simulated sky's best focus) and no output folder set, focuser
+        /// polling on: the run file lands in the working folder's "sequences" with one scored
+        /// line per step and the fit, and the focuser ends within a step of best focus. The "best
+        /// focus" box is answered OK.
         /// </summary>
         [Fact]
-        public void AutofocusButtonWritesTheRunFileWithTheIniStepCount()
+        public void AutofocusButtonFindsTheBestFocusAndWritesTheRunFile()
         {
             using (var dir = new Ui.TempFolder())
             {
-                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=3\nStepSize=50\nStackSize=2\n[ASCOMConfiguration]\nFocuserStats=On\n");
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=5\nStepSize=100\nStackSize=2\n[ASCOMConfiguration]\nFocuserStats=On\n");
                 var harmony = new Harmony("tests.autofocus");
                 harmony.Patch(typeof(MessageBox).GetMethod("Show", new[] { typeof(string) }),
                     prefix: new HarmonyMethod(typeof(AscomGuidingTests).GetMethod(nameof(NoBox), BindingFlags.Static | BindingFlags.NonPublic)));
@@ -245,19 +250,33 @@ namespace Tests
                     preview.Checked = true;
                     MenuClick(w, "chooseFocuserToolStripMenuItem");
                     MenuClick(w, "connectFocuserToolStripMenuItem");
+                    var focuser = (AscomFocuser)Field("Ascom_Focuser").GetValue(w);
+                    int best = PylonC.NET.SimulatedSky.BestFocus;
+                    Assert.True(focuser.MoveFocuserToPositionAbsolute(best + 60));
                     // The sweep is centred on the position the focuser polling last read.
-                    Assert.True(Ui.PumpUntil(() => (int)Field("FocuserCurrentPos").GetValue(w) != 0), "focuser position not polled");
+                    Assert.True(Ui.PumpUntil(() => (int)Field("FocuserCurrentPos").GetValue(w) == best + 60), "focuser position not polled");
                     Ui.Click(w, "Autofocus_button");
                     var thread = (Thread)Field("AutofocusThread").GetValue(w);
                     Assert.True(Ui.PumpUntil(() => !thread.IsAlive, 30000), "autofocus still running");
                     string[] lines = File.ReadAllLines(Directory.GetFiles(dir.File("sequences"), "AutofocusRun_*.txt").Single());
-                    Assert.Equal(3, lines.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d+ ; \d+$")));
+                    int[][] scored = lines.Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d+ ; \d+$")).Select(l => l.Split(';').Select(int.Parse).ToArray()).ToArray();
+                    Assert.Equal(5, scored.Length);
                     Assert.Contains(lines, l => l.StartsWith("Gaussian fit. Average : "));
+                    // The scores peak, and the focuser ends, within a step of the sky's best focus.
+                    Assert.InRange(scored.OrderByDescending(p => p[1]).First()[0], best - 100, best + 100);
+                    Assert.InRange(focuser.GetFocuserPresentPosition(), best - 100, best + 100);
+
+                    // Disconnected: the polling thread's next reads answer 0 (the failure kept in
+                    // LastException) instead of throwing out of the thread, and the thread ends.
+                    MenuClick(w, "connectFocuserToolStripMenuItem");
+                    Assert.True(((Thread)Field("FocuserTickThread").GetValue(w)).Join(5000), "focuser polling still running");
+                    Assert.Equal(0, (int)Field("FocuserCurrentPos").GetValue(w));
+                    Assert.NotEqual("", focuser.LastException);
                 }
                 finally
                 {
                     harmony.UnpatchAll("tests.autofocus");
-                    MenuClick(w, "connectFocuserToolStripMenuItem");
+                    if (((AscomFocuser)Field("Ascom_Focuser").GetValue(w)).FocuserConnected) MenuClick(w, "connectFocuserToolStripMenuItem");
                     preview.Checked = false;
                     typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
                     w.Close();

@@ -3,7 +3,8 @@
 // (state kept per device, shared by every driver object opened on it, as a local server does).
 // The mount moves when pulse-guided (IsPulseGuiding stays true for the pulse duration), the
 // focuser moves at a finite speed and reports a temperature, the wheel has names and focus
-// offsets and turns to a slot in a time. Written from the calls of SyreMex's wrappers, not from the vendor's platform.
+// offsets and turns to a slot in a time. The Pylon stand-in's sky reads the focuser's position
+// (Simulators.Focuser) to focus its disc. Written from the calls of SyreMex's wrappers, not from the vendor's platform.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

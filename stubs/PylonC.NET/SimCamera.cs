@@ -1,7 +1,8 @@
 // Part of the stand-in for Basler's pylon C .NET wrapper: the one simulated camera behind it,
 // a 1280 x 960 monochrome sensor with 12-bit readout, its node map and its acquisition thread,
 // which fills the stream grabber's queued buffers with generated frames; SimulatedSky adds
-// transients (meteors) to the next frame.
+// transients (meteors) to the next frame and blurs the disc with the distance of the ASCOM
+// stand-in's focuser from its best focus.
 using System;
 using System.Threading;
 
@@ -170,11 +171,12 @@ namespace PylonC.NET
         }
 
         /// <summary>
-        /// Fills the buffer with one frame: a limb-darkened planet disc on a faint sky, in
-        /// 12-bit numbers proportional to exposure and gain, with photon and read noise, black
-        /// level and gamma, then written in the pixel format; the first 32 pixels carry the
-        /// frame number in binary (bit 0 first, full scale for 1). Auto exposure then aims the
-        /// disc centre at 3000 of 4095.
+        /// Fills the buffer with one frame: a limb-darkened planet disc on a faint sky (its edge
+        /// spread over one pixel of seeing, and a pixel per 50 steps of the focuser from
+        /// SimulatedSky.BestFocus), in 12-bit numbers proportional to exposure and gain, with
+        /// photon and read noise, black level and gamma, then written in the pixel format; the
+        /// first 32 pixels carry the frame number in binary (bit 0 first, full scale for 1). Auto
+        /// exposure then aims the disc centre at 3000 of 4095.
         /// </summary>
         private void Expose(PylonBuffer<byte> buffer)
         {
@@ -186,6 +188,8 @@ namespace PylonC.NET
             double discRate = 0.2, skyRate = 0.002, readNoise = 3; // per sensor pixel, digital numbers per µs at gain 0
             double cx = SensorW / 2.0, cy = SensorH / 2.0, radius = 0.2 * Math.Min(SensorW, SensorH);
             double black = m_black.Value;
+            double defocus = (ASCOM.DriverAccess.Simulators.Focuser.Position - SimulatedSky.BestFocus) / 50.0;
+            double blur = Math.Sqrt(1 + defocus * defocus);
 
             ushort[] lut = new ushort[4096];
             double gamma = m_gammaEnable.Value != 0 ? m_gamma.Value : 1;
@@ -200,8 +204,10 @@ namespace PylonC.NET
                 for (int x = 0; x < w; x++)
                 {
                     double sx = (ox + x + 0.5) * bx - cx;
-                    double r2 = (sx * sx + sy * sy) / (radius * radius);
-                    double rate = r2 < 1 ? discRate * (0.4 + 0.6 * Math.Sqrt(1 - r2)) : skyRate;
+                    double r = Math.Sqrt(sx * sx + sy * sy);
+                    double inside = Math.Max(0, Math.Min(1, (radius - r) / blur + 0.5));
+                    double r2 = Math.Min(1, r * r / (radius * radius));
+                    double rate = skyRate + inside * (discRate * (0.4 + 0.6 * Math.Sqrt(1 - r2)) - skyRate);
                     double signal = rate * exposure * gain;
                     double noise = 0;
                     for (int k = 0; k < 4; k++)
@@ -238,10 +244,14 @@ namespace PylonC.NET
 
     /// <summary>
     /// Transients in the simulated sky (a meteor crossing the field): each one queued shows on
-    /// the next frame exposed as a full-scale disc, then is gone.
+    /// the next frame exposed as a full-scale disc, then is gone. The planet is in focus at
+    /// BestFocus.
     /// </summary>
     public static class SimulatedSky
     {
+        /// <summary>Focuser position (of the ASCOM stand-in's focuser) at which the disc is sharp.</summary>
+        public const int BestFocus = 25300;
+
         private static readonly System.Collections.Generic.Queue<int[]> s_flashes = new System.Collections.Generic.Queue<int[]>();
 
         /// <summary>A disc of the given radius at (x, y) sensor pixels from the sensor centre.</summary>

@@ -91,6 +91,7 @@ namespace SyreMex
             }
         }
 
+        /// <summary>0 on failure (no driver after a disconnect, say).</summary>
         public int GetFocuserPresentPosition()
         {
             try
@@ -100,10 +101,11 @@ namespace SyreMex
             catch (Exception e)
             {
                 LastException = e.Message;
-                throw;
+                return 0;
             }
         }
 
+        /// <summary>0 on failure.</summary>
         public double GetFocusertemp()
         {
             try
@@ -113,7 +115,7 @@ namespace SyreMex
             catch (Exception e)
             {
                 LastException = e.Message;
-                throw;
+                return 0;
             }
         }
 
