@@ -245,6 +245,10 @@ namespace SyreMex
 									if (FullScreenInProgress)
 									{
 										FS.FullScreen_PictureBox.Image = FireballBMP;
+										// The full screen shows the map: the frame is not sent to the
+										// display, which would draw it from an 8-bit buffer that a
+										// detection below turns into the half-size map.
+										DisplayBool = false;
 										// Both the trigger output and saving a detected event only
 										// happen while full screen is active.
 										if ((D > 0) && (FireBallTriggerOutActive == false))
@@ -255,10 +259,8 @@ namespace SyreMex
 										if ((D > 0) && (FireBallSaveInProgress == true))
 										{
 											// For a detected event, the difference map is saved in
-											// place of the camera frame; the frame, its 8-bit buffer
-											// now the half-size map, is not displayed.
+											// place of the camera frame.
 											image.Buffer = FireBallMap;
-											DisplayBool = false;
 											if (UseOutputFIFO == false)
 											{
 												if (Image_Ready)
