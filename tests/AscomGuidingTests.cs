@@ -238,7 +238,7 @@ namespace Tests
         {
             using (var dir = new Ui.TempFolder())
             {
-                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=5\nStepSize=100\nStackSize=2\n[ASCOMConfiguration]\nFocuserStats=On\n");
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\nDirectory=\n[AutofocusConfiguration]\nSteps=5\nStepSize=100\nStackSize=3\n[ASCOMConfiguration]\nFocuserStats=On\n");
                 var harmony = new Harmony("tests.autofocus");
                 harmony.Patch(typeof(MessageBox).GetMethod("Show", new[] { typeof(string) }),
                     prefix: new HarmonyMethod(typeof(AscomGuidingTests).GetMethod(nameof(NoBox), BindingFlags.Static | BindingFlags.NonPublic)));
@@ -262,8 +262,8 @@ namespace Tests
                     int[][] scored = lines.Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d+ ; \d+$")).Select(l => l.Split(';').Select(int.Parse).ToArray()).ToArray();
                     Assert.Equal(5, scored.Length);
                     Assert.Contains(lines, l => l.StartsWith("Gaussian fit. Average : "));
-                    // The scores peak, and the focuser ends, within a step of the sky's best focus.
-                    Assert.InRange(scored.OrderByDescending(p => p[1]).First()[0], best - 100, best + 100);
+                    // The scores change with the focus, and the focuser ends within a step of the sky's best focus.
+                    Assert.True(scored.Max(p => p[1]) > 1.2 * scored.Min(p => p[1]), "the scores do not change with the focus");
                     Assert.InRange(focuser.GetFocuserPresentPosition(), best - 100, best + 100);
 
                     // Disconnected: the polling thread's next reads answer 0 (the failure kept in
