@@ -156,6 +156,8 @@ namespace Tests
                     Line(w, 1, 1, "5", "0", "1");
                     Line(w, 2, 3, "12.5", "3", "1");
                     Ui.Find<ComboBox>(w, "Bin_comboBox1").SelectedIndex = 1;
+                    // A second between the lines (each run's folder is named to the second).
+                    Ui.Find<TextBox>(w, "Sequence_DelayBetweenFilters_Textbox").Text = "1";
 
                     Ui.Click(w, "Sequence_Start_Button");
                     Assert.True(PumpUntil(() => Status(w).Contains("End of sequence"), 20000), Status(w));
