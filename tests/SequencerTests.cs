@@ -137,8 +137,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// Two lines: each turns the wheel to its filter, then records with its exposure; the
-        /// recordings come in line order, each with the filter the wheel stood on.
+        /// Two lines: each turns the wheel to its filter, then records with its exposure and
+        /// binning (2, then 1 on the full sensor); the recordings come in line order, each with
+        /// the filter the wheel stood on.
         /// </summary>
         [Fact]
         public void SequenceTurnsTheWheelThenRecordsEachLineInTurn()
@@ -156,6 +157,9 @@ namespace Tests
                     Preview(w);
                     Line(w, 1, 1, "5", "0", "1");
                     Line(w, 2, 3, "12.5", "3", "1");
+                    Ui.Find<ComboBox>(w, "Bin_comboBox1").SelectedIndex = 1;
+                    // A second between the lines (each run's folder is named to the second).
+                    Ui.Find<TextBox>(w, "Sequence_DelayBetweenFilters_Textbox").Text = "1";
 
                     Ui.Click(w, "Sequence_Start_Button");
                     Assert.True(PumpUntil(() => Status(w).Contains("End of sequence"), 20000), Status(w));
@@ -168,7 +172,11 @@ namespace Tests
                     Assert.True(PumpUntil(() => runs.All(r => File.Exists(Path.Combine(r, "Acquisition parameters.txt")))));
                     Assert.Contains("Active filter : R", File.ReadAllText(Path.Combine(runs[0], "Acquisition parameters.txt")));
                     Assert.Contains("Active filter : B", File.ReadAllText(Path.Combine(runs[1], "Acquisition parameters.txt")));
-                    Assert.All(runs, r => Assert.NotEmpty(Directory.GetFiles(r, "*.TIFF")));
+                    Assert.Equal(new[] { 480, 960 }, runs.Select(r =>
+                    {
+                        using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(Directory.GetFiles(r, "*.TIFF").First(), "r"))
+                            return tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt();
+                    }));
                     Assert.Equal(3, wheel.GetPresentPosition());
                     Assert.Equal(12500, Field<GenCamera>(w, "Cameras").a_CameraParameters.ExposureTimeAbs, 0);
                 }
@@ -229,15 +237,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// FireBall mode, map full screen and saving on: quiet frames are not saved, the frame
-        /// with a bright transient (a meteor in the simulated sky) is.
+        /// FireBall mode, map full screen (at the screen's corner) and saving on, every frame
+        /// displayed: quiet frames are not saved, the frame with a bright transient (a meteor in
+        /// the simulated sky) is, and its display logs no error.
         /// </summary>
         [Fact]
         public void FireBallSavesTheFrameWithATransientOnly()
         {
             using (var dir = new Ui.TempFolder())
             {
-                MainWindow w = Start(dir, "Basler", "SpecialFunction1=FireBall\nStabilizationThreshold=20\n");
+                MainWindow w = Start(dir, "Basler", "SpecialFunction1=FireBall\nStabilizationThreshold=20\nDisplayRefresh=1\n");
                 try
                 {
                     Ui.Find<RadioButton>(w, "FormatTIFF_Radio").Checked = true;
@@ -245,6 +254,7 @@ namespace Tests
                     PictureBox map = Field<FireballWindow>(w, "FireballWindow").pictureBox;
                     typeof(Control).GetMethod("OnDoubleClick", Any).Invoke(map, new object[] { EventArgs.Empty });
                     Assert.True(Field<bool>(w, "FullScreenInProgress"));
+                    Assert.Equal(Screen.PrimaryScreen.Bounds, Field<FullScreenWindow>(w, "FS").Bounds);
                     Ui.Click(w, "FreerunStart_Button");
 
                     Pump(2000);
@@ -254,6 +264,7 @@ namespace Tests
                     Assert.True(PumpUntil(() => Directory.Exists(dir.File("data")) && Directory.GetFiles(dir.File("data"), "*_TIFF_Map_*", SearchOption.AllDirectories).Length > 0), "transient not saved");
                     Pump(1500);
                     Assert.Single(Directory.GetFiles(dir.File("data"), "*.TIFF", SearchOption.AllDirectories));
+                    Assert.False(File.Exists(dir.File("exceptions_log.txt")), "error logged");
                     Ui.Click(w, "FreerunStop_Button");
                 }
                 finally
