@@ -65,33 +65,6 @@ namespace Tests
             Ui.Find<ComboBox>(w, "Bin_comboBox" + n).SelectedIndex = 0;
         }
 
-        /// <summary>Answers the file dialog a handler opened on its own thread, as the user would.</summary>
-        static void AnswerFileDialog(string path)
-        {
-            Type dialogForm = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
-            // The dialog pumps on its own thread: this one waits without pumping meanwhile, as Mono's
-            // X11 driver crashes when two threads paint at once.
-            Form form = null;
-            for (int i = 0; i < 200 && form == null; i++)
-            {
-                Thread.Sleep(50);
-                form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.GetType() == dialogForm && f.Visible);
-            }
-            Assert.True(form != null, "no file dialog");
-            object dialog = dialogForm.GetField("owner", Any).GetValue(form);
-            ComboBox name = (ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog);
-            Button ok = (Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog);
-            object view = typeof(FileDialog).GetField("mwfFileView", Any).GetValue(dialog);
-            MethodInfo changeDirectory = view.GetType().GetMethod("ChangeDirectory", Any | BindingFlags.Public, null, new[] { typeof(object), typeof(string) }, null);
-            form.Invoke((Action)delegate
-            {
-                changeDirectory.Invoke(view, new object[] { null, Path.GetDirectoryName(path) });
-                name.Text = Path.GetFileName(path);
-                ok.PerformClick();
-            });
-            for (int i = 0; i < 200 && !form.IsDisposed && form.Visible; i++) Thread.Sleep(50);
-        }
-
         [Fact]
         public void SequenceSavedToASeqFileLoadsBackIntoTheLines()
         {
@@ -107,14 +80,14 @@ namespace Tests
                     Ui.Find<TextBox>(w, "Sequence_DelayBetweenSequence_Textbox").Text = "30";
                     string file = dir.File("two.seq");
                     Ui.Click(w, "SequenceSave_Button");
-                    AnswerFileDialog(file);
+                    Ui.AnswerFileDialog(file);
                     Assert.True(PumpUntil(() => File.Exists(file) && new FileInfo(file).Length == 152), "not saved");
 
                     Ui.Find<CheckBox>(w, "Activate_checkBox3").Checked = false;
                     Ui.Find<TextBox>(w, "Exp_textBox1").Text = "99";
                     Ui.Find<TextBox>(w, "Sequence_Repetition_Textbox").Text = "";
                     Ui.Click(w, "SequenceLoad_Button");
-                    AnswerFileDialog(file);
+                    Ui.AnswerFileDialog(file);
                     Assert.True(PumpUntil(() => Ui.Find<CheckBox>(w, "Activate_checkBox3").Checked), "not loaded");
 
                     Assert.Equal("5.00", Ui.Find<TextBox>(w, "Exp_textBox1").Text);

@@ -38,6 +38,35 @@ namespace Tests
             return done();
         }
 
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        /// <summary>Answers the file dialog a handler opened on its own thread, as the user would.</summary>
+        public static void AnswerFileDialog(string path)
+        {
+            Type dialogForm = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
+            // The dialog pumps on its own thread: this one waits without pumping meanwhile, as Mono's
+            // X11 driver crashes when two threads paint at once.
+            Form form = null;
+            for (int i = 0; i < 200 && form == null; i++)
+            {
+                Thread.Sleep(50);
+                form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.GetType() == dialogForm && f.Visible);
+            }
+            Assert.True(form != null, "no file dialog");
+            object dialog = dialogForm.GetField("owner", Any).GetValue(form);
+            ComboBox name = (ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog);
+            Button ok = (Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog);
+            object view = typeof(FileDialog).GetField("mwfFileView", Any).GetValue(dialog);
+            MethodInfo changeDirectory = view.GetType().GetMethod("ChangeDirectory", Any | BindingFlags.Public, null, new[] { typeof(object), typeof(string) }, null);
+            form.Invoke((Action)delegate
+            {
+                changeDirectory.Invoke(view, new object[] { null, Path.GetDirectoryName(path) });
+                name.Text = Path.GetFileName(path);
+                ok.PerformClick();
+            });
+            for (int i = 0; i < 200 && !form.IsDisposed && form.Visible; i++) Thread.Sleep(50);
+        }
+
         /// <summary>A new empty folder made the working folder; the old one comes back on Dispose.</summary>
         public sealed class TempFolder : IDisposable
         {

@@ -751,8 +751,7 @@ namespace SyreMex
                 th.SetApartmentState(ApartmentState.STA);
                 th.Start();
             }
-
-            if (FilepathName != "")
+            else if (FilepathName != "")
             {
                 // A given path gets the fixed suffix appended. Example: "run1" becomes
                 // "run1_Camera_Conf.bas".

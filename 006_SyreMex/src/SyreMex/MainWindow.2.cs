@@ -188,7 +188,9 @@ namespace SyreMex
         {
             try
             {
-
+                // As b_GetCameras_Click: the camera is closed before it is opened again.
+                Stop();
+                CloseTheImageProvider();
                 m_Disable_Acquisition_Controls();
                 TriggerModes_GroupBox.Enabled = false;
                 m_OpenFirstCamera();
@@ -219,6 +221,338 @@ namespace SyreMex
                 ContinuousShot();
             }
         }
+
+        #region "camera controls"
+        // The unit radios choose which box and track bar take the exposure; the others are
+        // greyed, as m_InitExposureControls does for the unit of the current exposure.
+        private void Microseconds_Radio_CheckedChanged(object sender, EventArgs e)
+        {
+            if (Microseconds_Radio.Checked == true)
+            {
+                Microseconds_InputBox.Enabled = true;
+                Microseconds_Trackbar.Enabled = true;
+                Milliseconds_InputBox.Enabled = false;
+                Milliseconds_Trackbar.Enabled = false;
+                Seconds_Trackbar.Enabled = false;
+            }
+        }
+
+        private void Millisecond_Radio_CheckedChanged(object sender, EventArgs e)
+        {
+            if (Millisecond_Radio.Checked == true)
+            {
+                Microseconds_InputBox.Enabled = false;
+                Microseconds_Trackbar.Enabled = false;
+                Milliseconds_InputBox.Enabled = true;
+                Milliseconds_Trackbar.Enabled = true;
+                Seconds_Trackbar.Enabled = false;
+            }
+        }
+
+        private void Seconds_Radio_CheckedChanged(object sender, EventArgs e)
+        {
+            if (Seconds_Radio.Checked == true)
+            {
+                Microseconds_InputBox.Enabled = false;
+                Microseconds_Trackbar.Enabled = false;
+                Milliseconds_InputBox.Enabled = false;
+                Milliseconds_Trackbar.Enabled = false;
+                Seconds_Trackbar.Enabled = true;
+            }
+        }
+
+        // The track bars set the exposure (in µs for the camera) as the input boxes do, and the
+        // exposure controls are then re-read from the camera parameters.
+        private void Microseconds_Trackbar_Scroll(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetExposure(CameraSelectedIndex, Microseconds_Trackbar.Value);
+                m_InitExposureControls();
+            }
+            catch (Exception ex) { ShowException(ex, "Exposure track bar " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void Milliseconds_Trackbar_Scroll(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetExposure(CameraSelectedIndex, Milliseconds_Trackbar.Value * 1000f);
+                m_InitExposureControls();
+            }
+            catch (Exception ex) { ShowException(ex, "Exposure track bar " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void Seconds_Trackbar_Scroll(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetExposure(CameraSelectedIndex, Seconds_Trackbar.Value * 1000000f);
+                m_InitExposureControls();
+            }
+            catch (Exception ex) { ShowException(ex, "Exposure track bar " + Cameras.GetLastErrorMessage()); }
+        }
+
+        /// <summary>
+        /// The camera's auto exposure on or off; the parameters are then read back, so the
+        /// manual exposure controls follow the camera's mode and the exposure it arrived at.
+        /// </summary>
+        private void AutoExposure_Checkbox_CheckedChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                if (AutoExposure_Checkbox.Checked == true)
+                    Cameras.m_SetEnableExposureAuto(CameraSelectedIndex);
+                else
+                    Cameras.m_SetDisableExposureAuto(CameraSelectedIndex);
+                Cameras.m_GetCameraParameters(CameraSelectedIndex);
+                if (Cameras.a_CameraParameters.ExposureAuto == true)
+                {
+                    m_DisableExposureControls();
+                }
+                else
+                {
+                    m_EnableExposureControls();
+                    m_InitExposureControls();
+                }
+            }
+            catch (Exception ex) { ShowException(ex, "Auto exposure " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void Gain_Trackbar_Scroll(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetGain(CameraSelectedIndex, Gain_Trackbar.Value);
+                Gain_TextBox.Text = Cameras.a_CameraParameters.Gain.ToString();
+            }
+            catch (Exception ex) { ShowException(ex, "Gain track bar " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void BlackTrackbar_Scroll(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetBlack(CameraSelectedIndex, BlackTrackbar.Value);
+                BlackLabel.Text = Cameras.a_CameraParameters.Black.ToString();
+            }
+            catch (Exception ex) { ShowException(ex, "Black track bar " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void GammaCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetGammaOnOff(CameraSelectedIndex, GammaCheckBox.Checked);
+            }
+            catch (Exception ex) { ShowException(ex, "Gamma on off " + Cameras.GetLastErrorMessage()); }
+        }
+
+        /// <summary>
+        /// The track bar holds the gamma in hundredths (m_InitAcquisitionControls sets its
+        /// range), e.g. 150 for a gamma of 1.5.
+        /// </summary>
+        private void GammaTrackbar_Scroll(object sender, EventArgs e)
+        {
+            try
+            {
+                Cameras.m_SetGamma(CameraSelectedIndex, GammaTrackbar.Value / 100f);
+                GammaLabel.Text = String.Format("{0:0.00}", Cameras.a_CameraParameters.Gamma);
+            }
+            catch (Exception ex) { ShowException(ex, "Gamma track bar " + Cameras.GetLastErrorMessage()); }
+        }
+
+        /// <summary>
+        /// Ticked, the camera reads out 12 bits (16 when it has no 12-bit format); unticked,
+        /// 8 bits. The format is switched with the grab stopped, then preview is restarted.
+        /// </summary>
+        private void PixelDepth_checkBox_CheckedChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                if (Stream_Preview_Checkbox.Checked == true)
+                {
+                    Stop();
+                }
+                if (PixelDepth_checkBox.Checked == true)
+                {
+                    if (Cameras.a_CameraParameters.Supports_Mono12 || Cameras.a_CameraParameters.Supports_Color12)
+                        Cameras.m_SetPixelDepth(CameraSelectedIndex, 12);
+                    else
+                        Cameras.m_SetPixelDepth(CameraSelectedIndex, 16);
+                }
+                else
+                {
+                    Cameras.m_SetPixelDepth(CameraSelectedIndex, 8);
+                }
+                if (Stream_Preview_Checkbox.Checked == true)
+                {
+                    ContinuousShot();
+                }
+                if (TraceOn) m_WriteTracefile("Pixel format : " + Cameras.a_CameraParameters.PixelFormat);
+            }
+            catch (Exception ex) { ShowException(ex, "Pixel depth " + Cameras.GetLastErrorMessage()); }
+        }
+
+        /// <summary>
+        /// Ticked, 2x2 binning; unticked, none. Binning is set with the grab stopped; the frame
+        /// then becomes the whole binned sensor (m_CancelAoIDirect resets the AoI, resizes the
+        /// display and restarts preview) and the controls are read back.
+        /// </summary>
+        private void Binning_checkBox_CheckedChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                long Bin = Binning_checkBox.Checked ? 2 : 1;
+                if (Stream_Preview_Checkbox.Checked == true)
+                {
+                    Stop();
+                }
+                Cameras.m_Set_BinningX(CameraSelectedIndex, Bin);
+                Cameras.m_Set_BinningY(CameraSelectedIndex, Bin);
+                m_CancelAoIDirect();
+                m_InitAcquisitionControls();
+                if (TraceOn) m_WriteTracefile("Binning : " + Binning_Label.Text);
+            }
+            catch (Exception ex) { ShowException(ex, "Binning " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void WB_R_trackBar_Scroll(object sender, EventArgs e)
+        {
+            Cameras.a_CameraParameters.WB_R = WB_R_trackBar.Value;
+            Cameras.m_SetColorWB(Cameras.a_CameraParameters.WB_R, 0, Cameras.a_CameraParameters.WB_B);
+            WB_R_label.Text = "WB R " + WB_R_trackBar.Value.ToString();
+        }
+
+        private void WB_B_trackBar_Scroll(object sender, EventArgs e)
+        {
+            Cameras.a_CameraParameters.WB_B = WB_B_trackBar.Value;
+            Cameras.m_SetColorWB(Cameras.a_CameraParameters.WB_R, 0, Cameras.a_CameraParameters.WB_B);
+            WB_B_label.Text = "WB B " + WB_B_trackBar.Value.ToString();
+        }
+
+        private void ShowBlackref_checkBox_CheckedChanged(object sender, EventArgs e)
+        {
+            Cameras.m_SetBlackReference(CameraSelectedIndex, ShowBlackref_checkBox.Checked);
+        }
+
+        /// <summary>
+        /// The camera class asks for the file (.bas) and reads the parameters back; the grab is
+        /// stopped meanwhile, as the sizes and format may change, and the controls follow.
+        /// </summary>
+        private void openCameraConfigurationToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (Stream_Preview_Checkbox.Checked == true)
+                {
+                    Stop();
+                }
+                Cameras.m_LoadCameraParameters(CameraSelectedIndex);
+                m_InitAcquisitionControls();
+                m_enable_Acquisition_Controls();
+                m_ResizePictureBox();
+                if (Stream_Preview_Checkbox.Checked == true)
+                {
+                    ContinuousShot();
+                }
+                if (TraceOn) m_WriteTracefile("Camera configuration loaded");
+            }
+            catch (Exception ex) { ShowException(ex, "Open camera configuration " + Cameras.GetLastErrorMessage()); }
+        }
+
+        private void saveCameraConfigurationToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // Without a file name the camera class asks for one.
+            Cameras.m_SaveCameraParameters(CameraSelectedIndex, null);
+        }
+        #endregion
+
+        #region "display controls"
+        //affichage du ciel en monochrome noir et blanc ou couleur
+        private void Palette_button_Click(object sender, EventArgs e)
+        {
+            // Cycles the palette 0→1→2→3→0. Each step shows the icon for the palette it switches
+            // to, and the icon loads only if the gif exists in the current directory.
+            switch (Palette)
+            {
+                case 0:
+                    if (System.IO.File.Exists("Ramp.gif"))
+                    {
+                        Palette_button.Image = System.Drawing.Image.FromFile("Ramp.gif");
+                    }
+                    Palette++;
+                    break;
+                case 1:
+                    if (System.IO.File.Exists("WB.gif"))
+                    {
+                        Palette_button.Image = System.Drawing.Image.FromFile("WB.gif");
+                    }
+                    Palette++;
+                    break;
+                case 2:
+                    if (System.IO.File.Exists("Log.gif"))
+                    {
+                        Palette_button.Image = System.Drawing.Image.FromFile("Log.gif");
+                    }
+                    Palette++;
+                    break;
+                case 3:
+                    if (System.IO.File.Exists("BW.gif"))
+                    {
+                        Palette_button.Image = System.Drawing.Image.FromFile("BW.gif");
+                    }
+                    Palette = 0;
+                    break;
+            }
+
+            // The bitmap is rebuilt so the new palette applies to the next display.
+            if (image != null)
+                BitmapFactory.CreateBitmap(ref m_bitmap, image.Width, image.Height, image.Color, Palette);
+            m_ApplyLUT();
+        }
+
+        private void HistogramLogMode_checkBox_CheckedChanged(object sender, EventArgs e)
+        {
+            HistogramLogMode = HistogramLogMode_checkBox.Checked;
+        }
+
+        private void STF_Low_trackBar_Scroll(object sender, EventArgs e)
+        {
+            LUTLow = STF_Low_trackBar.Value;
+            m_ApplyLUT();
+        }
+
+        private void STF_High_trackBar_Scroll(object sender, EventArgs e)
+        {
+            LUTHigh = STF_High_trackBar.Value;
+            m_ApplyLUT();
+        }
+
+        /// <summary>
+        /// The display stretch (STF) on the 8-bit display bitmap: levels LUTLow to LUTHigh take
+        /// the whole palette, those below its first colour and those above its last. E.g. with
+        /// 0 and 4, level 2 shows as level 127 would without stretch.
+        /// </summary>
+        private void m_ApplyLUT()
+        {
+            if (m_bitmap == null)
+                return;
+            if (m_bitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed)
+            {
+                System.Drawing.Bitmap Plain = null;
+                BitmapFactory.CreateBitmap(ref Plain, 1, 1, false, Palette);
+                System.Drawing.Imaging.ColorPalette Source = Plain.Palette;
+                System.Drawing.Imaging.ColorPalette Stretched = m_bitmap.Palette;
+                for (int i = 0; i < 256; i++)
+                    Stretched.Entries[i] = Source.Entries[Math.Min(255, Math.Max(0, (i - LUTLow) * 255 / Math.Max(1, LUTHigh - LUTLow)))];
+                m_bitmap.Palette = Stretched;
+                Plain.Dispose();
+            }
+            // Shown at once: the display may still hold the bitmap the palette button replaced.
+            m_Display();
+        }
+        #endregion
 
 
         private void ShowException(Exception e, string additionalErrorMessage)

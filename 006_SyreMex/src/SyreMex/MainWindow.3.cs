@@ -77,14 +77,14 @@ namespace SyreMex
 						// The averages are refreshed once every fpsaverage frames. For example,
 						// with fpsaverage = 10 and a summed interval of 1,000,000 ticks (100,000
 						// ticks per frame = 10 ms), fps = 1e7 / 1e5 = 100.
-						if (fpscount == fpsaverage)
+						if (fpscount >= fpsaverage)
 						{
-							fps = 10000000 / (fpssum / fpsaverage);
+							fps = 10000000 / (fpssum / fpscount);
 							// Bandwidth is the bytes reported for the camera divided by the frame
 							// interval in seconds (ticks / 1e7). The label shows it divided by
 							// 1e6. For example, 2,000,000 bytes at 100,000 ticks per frame gives
 							// 2e8, which displays as 200.
-							Bandwidth = (Cameras.m_GetBandwidth(CameraSelectedIndex) / (fpssum / fpsaverage))*1e7;
+							Bandwidth = (Cameras.m_GetBandwidth(CameraSelectedIndex) / (fpssum / fpscount))*1e7;
 							ActualFPS_Label.Text = Math.Round((fps)).ToString();
 							Bandwidth_Label.Text = String.Format("{0:0}", (Bandwidth/1e6)); 
 							fpscount =0;

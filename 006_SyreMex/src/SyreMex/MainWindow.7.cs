@@ -843,6 +843,32 @@ namespace SyreMex
 
         private void Focuser_textBox_LostFocus(object sender, EventArgs e)
         {
+            // The typed position is the one Move to drives the focuser to.
+            if (Focuser_textBox.Text != "")
+            {
+                TargetPosition = int.Parse(Focuser_textBox.Text);
+            }
+        }
+
+        private void MainFilter_comboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // With the wheel connected, the chosen filter is turned in (the combo holds the
+            // wheel's names in slot order).
+            if (Ascom_FW_Connected)
+            {
+                try
+                {
+                    // A refused move leaves the label on the slot the wheel stands at.
+                    if (!Ascom_Filterwheel.MoveToPosition((short)MainFilter_comboBox.SelectedIndex) && TraceOn)
+                        m_WriteTracefile("Filterwheel move refused : " + Ascom_Filterwheel.LastException);
+                    StatusFilterWheelPos_label.Text = "Position " + Ascom_Filterwheel.GetPresentPosition().ToString() + " " + Ascom_Filterwheel.GetPresentPositionName();
+                    if (TraceOn) m_WriteTracefile("Filterwheel position : " + StatusFilterWheelPos_label.Text);
+                }
+                catch (Exception ex)
+                {
+                    ShowException(ex, " ASCOM filter wheel move" + Ascom_Filterwheel.LastException);
+                }
+            }
         }
 
 

@@ -493,11 +493,13 @@ namespace SyreMex
             // 
             this.openCameraConfigurationToolStripMenuItem.Name = "openCameraConfigurationToolStripMenuItem";
             this.openCameraConfigurationToolStripMenuItem.Text = "Open camera configuration...";
+            this.openCameraConfigurationToolStripMenuItem.Click += new System.EventHandler(this.openCameraConfigurationToolStripMenuItem_Click);
             // 
             // saveCameraConfigurationToolStripMenuItem
             // 
             this.saveCameraConfigurationToolStripMenuItem.Name = "saveCameraConfigurationToolStripMenuItem";
             this.saveCameraConfigurationToolStripMenuItem.Text = "Save camera configuration...";
+            this.saveCameraConfigurationToolStripMenuItem.Click += new System.EventHandler(this.saveCameraConfigurationToolStripMenuItem_Click);
             // 
             // displayToolStripMenuItem
             // 
@@ -715,6 +717,7 @@ namespace SyreMex
             this.Palette_button.Location = new System.Drawing.Point(140, 4);
             this.Palette_button.Size = new System.Drawing.Size(80, 24);
             this.Palette_button.Text = "Palette";
+            this.Palette_button.Click += new System.EventHandler(this.Palette_button_Click);
             // 
             // HistogramLogMode_checkBox
             // 
@@ -722,6 +725,7 @@ namespace SyreMex
             this.HistogramLogMode_checkBox.Location = new System.Drawing.Point(140, 32);
             this.HistogramLogMode_checkBox.Size = new System.Drawing.Size(120, 22);
             this.HistogramLogMode_checkBox.Text = "Histogram log";
+            this.HistogramLogMode_checkBox.CheckedChanged += new System.EventHandler(this.HistogramLogMode_checkBox_CheckedChanged);
             // 
             // SSM_Label2
             // 
@@ -756,6 +760,7 @@ namespace SyreMex
             this.STF_Low_trackBar.Location = new System.Drawing.Point(48, 16);
             this.STF_Low_trackBar.Size = new System.Drawing.Size(244, 30);
             this.STF_Low_trackBar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.STF_Low_trackBar.Scroll += new System.EventHandler(this.STF_Low_trackBar_Scroll);
             // 
             // caption5
             // 
@@ -773,6 +778,7 @@ namespace SyreMex
             this.STF_High_trackBar.Location = new System.Drawing.Point(48, 48);
             this.STF_High_trackBar.Size = new System.Drawing.Size(244, 30);
             this.STF_High_trackBar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.STF_High_trackBar.Scroll += new System.EventHandler(this.STF_High_trackBar_Scroll);
             // 
             // DisplayColorGain_groupBox
             // 
@@ -997,6 +1003,7 @@ namespace SyreMex
             this.Microseconds_Radio.Location = new System.Drawing.Point(8, 18);
             this.Microseconds_Radio.Size = new System.Drawing.Size(44, 24);
             this.Microseconds_Radio.Text = "µs";
+            this.Microseconds_Radio.CheckedChanged += new System.EventHandler(this.Microseconds_Radio_CheckedChanged);
             // 
             // Microseconds_InputBox
             // 
@@ -1011,6 +1018,7 @@ namespace SyreMex
             this.Microseconds_Trackbar.Location = new System.Drawing.Point(130, 16);
             this.Microseconds_Trackbar.Size = new System.Drawing.Size(306, 30);
             this.Microseconds_Trackbar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.Microseconds_Trackbar.Scroll += new System.EventHandler(this.Microseconds_Trackbar_Scroll);
             // 
             // Millisecond_Radio
             // 
@@ -1018,6 +1026,7 @@ namespace SyreMex
             this.Millisecond_Radio.Location = new System.Drawing.Point(8, 48);
             this.Millisecond_Radio.Size = new System.Drawing.Size(44, 24);
             this.Millisecond_Radio.Text = "ms";
+            this.Millisecond_Radio.CheckedChanged += new System.EventHandler(this.Millisecond_Radio_CheckedChanged);
             // 
             // Milliseconds_InputBox
             // 
@@ -1032,6 +1041,7 @@ namespace SyreMex
             this.Milliseconds_Trackbar.Location = new System.Drawing.Point(130, 46);
             this.Milliseconds_Trackbar.Size = new System.Drawing.Size(306, 30);
             this.Milliseconds_Trackbar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.Milliseconds_Trackbar.Scroll += new System.EventHandler(this.Milliseconds_Trackbar_Scroll);
             // 
             // Seconds_Radio
             // 
@@ -1039,6 +1049,7 @@ namespace SyreMex
             this.Seconds_Radio.Location = new System.Drawing.Point(8, 78);
             this.Seconds_Radio.Size = new System.Drawing.Size(44, 24);
             this.Seconds_Radio.Text = "s";
+            this.Seconds_Radio.CheckedChanged += new System.EventHandler(this.Seconds_Radio_CheckedChanged);
             // 
             // Seconds_Label
             // 
@@ -1059,6 +1070,7 @@ namespace SyreMex
             this.Seconds_Trackbar.Minimum = 1;
             this.Seconds_Trackbar.Maximum = 60;
             this.Seconds_Trackbar.Value = 1;
+            this.Seconds_Trackbar.Scroll += new System.EventHandler(this.Seconds_Trackbar_Scroll);
             // 
             // caption6
             // 
@@ -1102,6 +1114,7 @@ namespace SyreMex
             this.AutoExposure_Checkbox.Location = new System.Drawing.Point(290, 110);
             this.AutoExposure_Checkbox.Size = new System.Drawing.Size(146, 24);
             this.AutoExposure_Checkbox.Text = "Auto exposure";
+            this.AutoExposure_Checkbox.CheckedChanged += new System.EventHandler(this.AutoExposure_Checkbox_CheckedChanged);
             // 
             // Gain_groupBox
             // 
@@ -1132,6 +1145,7 @@ namespace SyreMex
             this.Gain_Trackbar.Location = new System.Drawing.Point(130, 16);
             this.Gain_Trackbar.Size = new System.Drawing.Size(172, 30);
             this.Gain_Trackbar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.Gain_Trackbar.Scroll += new System.EventHandler(this.Gain_Trackbar_Scroll);
             // 
             // LogModeGain_Checkbox
             // 
@@ -1165,6 +1179,7 @@ namespace SyreMex
             this.BlackTrackbar.Location = new System.Drawing.Point(130, 44);
             this.BlackTrackbar.Size = new System.Drawing.Size(306, 30);
             this.BlackTrackbar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.BlackTrackbar.Scroll += new System.EventHandler(this.BlackTrackbar_Scroll);
             // 
             // GammaCheckBox
             // 
@@ -1172,6 +1187,7 @@ namespace SyreMex
             this.GammaCheckBox.Location = new System.Drawing.Point(8, 74);
             this.GammaCheckBox.Size = new System.Drawing.Size(70, 22);
             this.GammaCheckBox.Text = "Gamma";
+            this.GammaCheckBox.CheckedChanged += new System.EventHandler(this.GammaCheckBox_CheckedChanged);
             // 
             // GammaLabel
             // 
@@ -1198,6 +1214,7 @@ namespace SyreMex
             this.GammaTrackbar.Location = new System.Drawing.Point(162, 72);
             this.GammaTrackbar.Size = new System.Drawing.Size(236, 26);
             this.GammaTrackbar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.GammaTrackbar.Scroll += new System.EventHandler(this.GammaTrackbar_Scroll);
             // 
             // GammaMaxLabel
             // 
@@ -1221,6 +1238,7 @@ namespace SyreMex
             this.PixelDepth_checkBox.Location = new System.Drawing.Point(8, 16);
             this.PixelDepth_checkBox.Size = new System.Drawing.Size(140, 22);
             this.PixelDepth_checkBox.Text = "Pixel depth";
+            this.PixelDepth_checkBox.CheckedChanged += new System.EventHandler(this.PixelDepth_checkBox_CheckedChanged);
             // 
             // Binning_checkBox
             // 
@@ -1228,6 +1246,7 @@ namespace SyreMex
             this.Binning_checkBox.Location = new System.Drawing.Point(150, 16);
             this.Binning_checkBox.Size = new System.Drawing.Size(80, 22);
             this.Binning_checkBox.Text = "Binning";
+            this.Binning_checkBox.CheckedChanged += new System.EventHandler(this.Binning_checkBox_CheckedChanged);
             // 
             // Binning_Label
             // 
@@ -1267,6 +1286,7 @@ namespace SyreMex
             this.ShowBlackref_checkBox.Location = new System.Drawing.Point(290, 38);
             this.ShowBlackref_checkBox.Size = new System.Drawing.Size(146, 22);
             this.ShowBlackref_checkBox.Text = "Show black reference";
+            this.ShowBlackref_checkBox.CheckedChanged += new System.EventHandler(this.ShowBlackref_checkBox_CheckedChanged);
             // 
             // Debayer_checkBox
             // 
@@ -1326,6 +1346,7 @@ namespace SyreMex
             this.WB_R_trackBar.Location = new System.Drawing.Point(48, 114);
             this.WB_R_trackBar.Size = new System.Drawing.Size(170, 26);
             this.WB_R_trackBar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.WB_R_trackBar.Scroll += new System.EventHandler(this.WB_R_trackBar_Scroll);
             // 
             // WB_B_label
             // 
@@ -1343,6 +1364,7 @@ namespace SyreMex
             this.WB_B_trackBar.Location = new System.Drawing.Point(264, 114);
             this.WB_B_trackBar.Size = new System.Drawing.Size(172, 26);
             this.WB_B_trackBar.TickStyle = System.Windows.Forms.TickStyle.None;
+            this.WB_B_trackBar.Scroll += new System.EventHandler(this.WB_B_trackBar_Scroll);
             // 
             // AoI_groupBox
             // 
@@ -1630,6 +1652,7 @@ namespace SyreMex
             this.MainFilter_comboBox.Location = new System.Drawing.Point(60, 46);
             this.MainFilter_comboBox.Size = new System.Drawing.Size(160, 21);
             this.MainFilter_comboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.MainFilter_comboBox.SelectedIndexChanged += new System.EventHandler(this.MainFilter_comboBox_SelectedIndexChanged);
             // 
             // TriggerModes_GroupBox
             // 

@@ -567,6 +567,8 @@ namespace SyreMex
                 Cameras.m_Open((uint)CameraSelectedIndex);
                 CameraConnected = true;
                 Camera_Model = Camera_Supplier;
+                deviceListView.Items.Clear();
+                deviceListView.Items.Add(Camera_Model + " " + CameraSelectedIndex.ToString());
                 m_InitAcquisitionControls();
                 m_enable_Acquisition_Controls();
                 TriggerModes_GroupBox.Enabled = true;
@@ -633,6 +635,7 @@ namespace SyreMex
                 try
                 {
                     Cameras.m_SetGain(CameraSelectedIndex, long.Parse(Gain_TextBox.Text));
+                    Gain_Trackbar.Value = (int)Math.Min(Math.Max(Cameras.a_CameraParameters.Gain, Gain_Trackbar.Minimum), Gain_Trackbar.Maximum);
                 }
                 catch (Exception ex) { ShowException(ex, "Gain entry " + Cameras.GetLastErrorMessage()); }
             }
@@ -1014,6 +1017,25 @@ namespace SyreMex
                     Gain_Trackbar.Value = (int)Math.Min(Math.Max(Cameras.a_CameraParameters.Gain, Gain_Trackbar.Minimum), Gain_Trackbar.Maximum);
                     Gain_TextBox.Text = Cameras.a_CameraParameters.Gain.ToString();
                 }
+                if (Cameras.a_CameraParameters.Has_Black)
+                {
+                    BlackTrackbar.Minimum = (int)Cameras.a_CameraParameters.BlackMin;
+                    BlackTrackbar.Maximum = (int)Math.Max(Cameras.a_CameraParameters.BlackMin, Cameras.a_CameraParameters.BlackMax);
+                    BlackTrackbar.Value = (int)Math.Min(Math.Max(Cameras.a_CameraParameters.Black, BlackTrackbar.Minimum), BlackTrackbar.Maximum);
+                    BlackLabel.Text = Cameras.a_CameraParameters.Black.ToString();
+                }
+                // The gamma track bar counts hundredths (GammaTrackbar_Scroll).
+                if (Cameras.a_CameraParameters.Has_Gamma)
+                {
+                    GammaTrackbar.Minimum = (int)Math.Ceiling(Cameras.a_CameraParameters.GammaMin * 100);
+                    GammaTrackbar.Maximum = (int)Math.Max(GammaTrackbar.Minimum, Math.Floor(Cameras.a_CameraParameters.GammaMax * 100));
+                    GammaTrackbar.Value = (int)Math.Min(Math.Max(Math.Round(Cameras.a_CameraParameters.Gamma * 100), GammaTrackbar.Minimum), GammaTrackbar.Maximum);
+                    GammaMinLabel.Text = String.Format("{0:0.00}", Cameras.a_CameraParameters.GammaMin);
+                    GammaMaxLabel.Text = String.Format("{0:0.00}", Cameras.a_CameraParameters.GammaMax);
+                    GammaLabel.Text = String.Format("{0:0.00}", Cameras.a_CameraParameters.Gamma);
+                    GammaCheckBox.Checked = Cameras.a_CameraParameters.Gamma_Enabled;
+                }
+                Binning_Label.Text = Cameras.a_CameraParameters.BinningX.ToString() + "x" + Cameras.a_CameraParameters.BinningY.ToString();
             }
             catch (Exception Ex)
             {

@@ -626,6 +626,11 @@ namespace SyreMex
                     Milliseconds_Trackbar.Maximum = (int)(Cameras.a_CameraParameters.ExposureTimeAbsMax / 1000.0);
                 else
                     Milliseconds_Trackbar.Maximum = 3000;
+                // Under Mono a new range leaves the position as it was, and creating the track
+                // bar's window then brings it into range with a Scroll event, which would set that
+                // exposure: the positions are brought into range here.
+                Microseconds_Trackbar.Value = Math.Min(Math.Max(Microseconds_Trackbar.Value, Microseconds_Trackbar.Minimum), Microseconds_Trackbar.Maximum);
+                Milliseconds_Trackbar.Value = Math.Min(Math.Max(Milliseconds_Trackbar.Value, Milliseconds_Trackbar.Minimum), Milliseconds_Trackbar.Maximum);
 
                 // Below 100,000 µs (100 ms) fpsaverage is 10, otherwise 1.
                 if (Cameras.a_CameraParameters.ExposureTimeAbs < 100000)
