@@ -56,17 +56,20 @@ namespace Tests
         /// </summary>
         static void Close(MainWindow w)
         {
-            Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
-            Call(w, "Stop");
-            GenCamera cameras = Field<GenCamera>(w, "Cameras");
-            cameras.m_SetDisableExposureAuto(0);
-            cameras.m_GetCameraParameters(0);
-            cameras.m_SetExposure(0, 10000);
-            cameras.m_SetGain(0, 0);
-            cameras.m_SetBlack(0, 16);
-            cameras.m_SetGammaOnOff(0, false);
-            cameras.m_SetPixelDepth(0, 8);
-            End(w);
+            try
+            {
+                Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
+                Call(w, "Stop");
+                GenCamera cameras = Field<GenCamera>(w, "Cameras");
+                cameras.m_SetDisableExposureAuto(0);
+                cameras.m_GetCameraParameters(0);
+                cameras.m_SetExposure(0, 10000);
+                cameras.m_SetGain(0, 0);
+                cameras.m_SetBlack(0, 16);
+                cameras.m_SetGammaOnOff(0, false);
+                cameras.m_SetPixelDepth(0, 8);
+            }
+            finally { End(w); }
         }
 
         /// <summary>Mean level of the last 8-bit frame.</summary>
@@ -124,7 +127,7 @@ namespace Tests
                     Preview(w);
                     double plain = Mean(w);
                     Scroll(w, "Gain_Trackbar", 200);
-                    Assert.True(Ui.PumpUntil(() => Mean(w) > 2 * plain), "gain " + plain + " " + Mean(w) + " " + Camera(w).Gain + " exp " + Camera(w).ExposureTimeAbs + " auto " + Camera(w).ExposureAuto + " " + Camera(w).PixelFormat);
+                    Assert.True(Ui.PumpUntil(() => Mean(w) > 2 * plain), "gain");
                     Assert.Equal("200", Ui.Find<TextBox>(w, "Gain_TextBox").Text);
                     Enter(w, "Gain_TextBox", "0");
                     Assert.Equal(0, Ui.Find<TrackBar>(w, "Gain_Trackbar").Value);
@@ -231,7 +234,7 @@ namespace Tests
                     Assert.True(Ui.PumpUntil(() => histogram.Image != null && drawn() > 0), "no histogram");
                     int linear = drawn();
                     Ui.Find<CheckBox>(w, "HistogramLogMode_checkBox").Checked = true;
-                    Assert.True(Ui.PumpUntil(() => drawn() > 2 * linear), "log histogram " + linear + " " + drawn());
+                    Assert.True(Ui.PumpUntil(() => drawn() > 2 * linear), "log histogram");
                 }
                 finally { Close(w); }
             }
@@ -315,16 +318,17 @@ namespace Tests
             using (var dir = new Ui.TempFolder())
             {
                 MainWindow w = Start(dir, "Basler");
+                GenCamera before = Field<GenCamera>(w, "Cameras");
                 try
                 {
                     Label fps = Ui.Find<Label>(w, "ActualFPS_Label");
                     Preview(w);
-                    Assert.True(Ui.PumpUntil(() => fps.Text != "" && fps.Text != "0"), "fps not measured");
+                    // Frames already counted towards the 10-frame average when it drops to 1.
+                    Assert.True(Ui.PumpUntil(() => Field<int>(w, "fpscount") >= 2), "no frames counted");
                     Enter(w, "Milliseconds_InputBox", "200");
                     Assert.True(Ui.PumpUntil(() => fps.Text == "5"), "fps label: " + fps.Text);
 
                     Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
-                    GenCamera before = Field<GenCamera>(w, "Cameras");
                     ListView devices = Ui.Find<ListView>(w, "deviceListView");
                     typeof(Control).GetMethod("OnKeyDown", Any).Invoke(devices, new object[] { new KeyEventArgs(Keys.F5) });
                     Assert.True(Field<bool>(w, "CameraConnected"));
@@ -334,7 +338,11 @@ namespace Tests
                     Preview(w);
                     Assert.True(Ui.PumpUntil(() => Field<ImageCam>(w, "image").Ticks != stamp), "no frame after F5");
                 }
-                finally { Close(w); }
+                finally
+                {
+                    Close(w);
+                    before.Close();
+                }
             }
         }
     }
