@@ -217,9 +217,7 @@ namespace Tests
                     if (thread != null) thread.Join(5000);
                     var cog = (Form)Field("CoG_GuidingWin").GetValue(w);
                     if (cog != null) cog.Close();
-                    preview.Checked = false;
-                    typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
-                    w.Close();
+                    SyreMexMainWindowTests.End(w);
                 }
             }
         }
@@ -277,9 +275,7 @@ namespace Tests
                 {
                     harmony.UnpatchAll("tests.autofocus");
                     if (((AscomFocuser)Field("Ascom_Focuser").GetValue(w)).FocuserConnected) MenuClick(w, "connectFocuserToolStripMenuItem");
-                    preview.Checked = false;
-                    typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
-                    w.Close();
+                    SyreMexMainWindowTests.End(w);
                 }
             }
         }

@@ -28,8 +28,7 @@ namespace Tests
 
         static void End(MainWindow w)
         {
-            typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
-            w.Close();
+            SyreMexMainWindowTests.End(w);
         }
 
         static string Row(MainWindow w, int i)

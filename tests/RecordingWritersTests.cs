@@ -39,8 +39,7 @@ namespace Tests
 
         static void Close(MainWindow w)
         {
-            typeof(MainWindow).GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
-            w.Close();
+            SyreMexMainWindowTests.End(w);
         }
 
         /// <summary>

@@ -48,9 +48,7 @@ namespace Tests
 
         static void End(MainWindow w)
         {
-            Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
-            typeof(MainWindow).GetMethod("CloseTheImageProvider", Any).Invoke(w, null);
-            w.Close();
+            SyreMexMainWindowTests.End(w);
         }
 
         static string Status(MainWindow w) { return Ui.Find<TextBox>(w, "Seq_Status_TextBox").Text; }

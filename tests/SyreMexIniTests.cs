@@ -85,8 +85,7 @@ namespace Tests
                 }
                 finally
                 {
-                    M.Call(w, "CloseTheImageProvider");
-                    w.Close();
+                    M.End(w);
                     Environment.SetEnvironmentVariable("TZ", tz);
                     TimeZoneInfo.ClearCachedData();
                 }
@@ -129,9 +128,7 @@ namespace Tests
                     guide.Checked = false;
                     Thread thread = M.Field<Thread>(w, "GuidingThread");
                     if (thread != null) thread.Join(5000);
-                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
-                    M.Call(w, "CloseTheImageProvider");
-                    w.Close();
+                    M.End(w);
                 }
             }
         }

@@ -41,6 +41,8 @@ namespace Tests
             Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
             Call(w, "CloseTheImageProvider");
             w.Close();
+            // The display thread's last pass would log into the next test's folder.
+            Field<Thread>(w, "DisplayThread").Join(1000);
         }
 
         [Fact]

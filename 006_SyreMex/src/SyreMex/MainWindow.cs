@@ -208,7 +208,9 @@ namespace SyreMex
                 HistogramEvent.WaitOne(2000); // wait for a buffer captured event signaled by the camera's driver
                 try
                 {
-                    if (image != null && IsGrabActive)
+                    // While the FireBall map is full screen, its detections turn the frame's
+                    // 8-bit buffer into the half-size map for saving.
+                    if (image != null && IsGrabActive && !FullScreenInProgress)
                     {
                         // Locking image keeps the buffer from being changed by other code that
                         // also locks it while it is converted and counted.
