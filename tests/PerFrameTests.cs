@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>SyreMex's per-frame tools and the seeing monitor window (issue 12).</summary>
+    /// <summary>SyreMex's per-frame tools and the seeing monitor window.</summary>
     public class PerFrameTests
     {
         static ImageCam Frame(byte pixel, int raw)

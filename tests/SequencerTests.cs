@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// SyreMex's filter sequencer, the seeing monitor's auto start and the per-frame tools (issue 12),
+    /// SyreMex's filter sequencer, the seeing monitor's auto start and the per-frame tools,
     /// through the main window's handlers, with the simulated Basler camera, ASCOM wheel and SSM.
     /// </summary>
     public class SequencerTests
@@ -296,6 +296,38 @@ namespace Tests
                 finally
                 {
                     harmony.UnpatchAll("tests.dark");
+                    End(w);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The focus aid in edge mode sums the slopes of the live frames and shows, over the
+        /// image, a bar as high as the frame's sharpness against the best seen; off, the overlay
+        /// goes.
+        /// </summary>
+        [Fact]
+        public void FocusAidDrawsTheSharpnessBarOverTheImage()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Start(dir, "Basler");
+                try
+                {
+                    Preview(w);
+                    CheckBox focus = Ui.Find<CheckBox>(w, "Focus_Checkbox");
+                    focus.Checked = true;
+                    PictureBox overlay = Ui.Find<PictureBox>(w, "PictureBox1");
+                    Assert.True(overlay.Visible);
+                    Assert.True(PumpUntil(() => Field<int>(w, "FocusMax") > 0), "no slopes summed");
+                    System.Drawing.Bitmap bar = Field<System.Drawing.Bitmap>(w, "FocusBMP1");
+                    lock (bar) Assert.True(bar.GetPixel(10, 2).A > 0, "no bar drawn");
+                    focus.Checked = false;
+                    Assert.False(overlay.Visible);
+                    Assert.Equal(0, Field<int>(w, "FocusMax"));
+                }
+                finally
+                {
                     End(w);
                 }
             }
