@@ -1334,8 +1334,11 @@ namespace SyreMex
                         MedianTaken = true;
                     }
                 }
-                MinHisto_Label.Text = MinHisto.ToString();
-                MaxHisto_Label.Text = MaxHisto.ToString();
+                this.UIThread(delegate
+                {
+                    MinHisto_Label.Text = MinHisto.ToString();
+                    MaxHisto_Label.Text = MaxHisto.ToString();
+                });
 
                 if (TraceOn == true)
                 {
@@ -1356,35 +1359,40 @@ namespace SyreMex
         {
             try
             {
-                Graphics HistoGraph = System.Drawing.Graphics.FromImage(HistoBMP);
-                //Cadre
-                Rectangle rec = new Rectangle(0, 0, 258, 100);
-                SolidBrush sb = new SolidBrush(Color.LightGray);
-                HistoGraph.Clear(Color.LightGray);
-                if (HistogramLogMode)
+                // All GDI+ drawing and the PictureBox assignments run on the UI thread, because
+                // this method is called from the histogram worker thread.
+                this.UIThread(delegate
                 {
-                    for (int plop = 0; plop < 256; plop++)
+                    Graphics HistoGraph = System.Drawing.Graphics.FromImage(HistoBMP);
+                    //Cadre
+                    Rectangle rec = new Rectangle(0, 0, 258, 100);
+                    SolidBrush sb = new SolidBrush(Color.LightGray);
+                    HistoGraph.Clear(Color.LightGray);
+                    if (HistogramLogMode)
                     {
-                        HistoGraph.DrawLine(
-                            Histopen3, plop, (float)(100 - (System.Math.Pow((System.Math.Log(((double)(Histogram[0, plop] + 1)))) / ((System.Math.Log((double)HistoValeurMax + 1))), 2) * 100)), plop, 100);
+                        for (int plop = 0; plop < 256; plop++)
+                        {
+                            HistoGraph.DrawLine(
+                                Histopen3, plop, (float)(100 - (System.Math.Pow((System.Math.Log(((double)(Histogram[0, plop] + 1)))) / ((System.Math.Log((double)HistoValeurMax + 1))), 2) * 100)), plop, 100);
+                        }
                     }
-                }
-                else
-                {
-                    for (int plop = 0; plop < 256; plop++)
+                    else
                     {
-                        HistoGraph.DrawLine(
-                        Histopen3, plop, 100 - (float)Histogram[0, plop] / ((float)HistoValeurMax) * 100, plop, 100);
+                        for (int plop = 0; plop < 256; plop++)
+                        {
+                            HistoGraph.DrawLine(
+                            Histopen3, plop, 100 - (float)Histogram[0, plop] / ((float)HistoValeurMax) * 100, plop, 100);
+                        }
                     }
-                }
-                // Markers for min and max use pen2 and the median uses pen3. Bin index equals x,
-                // so values map straight to pixel columns 0 to 255.
-                HistoGraph.DrawLine(pen2, MinHisto, 0, MinHisto, 100);
-                HistoGraph.DrawLine(pen2, MaxHisto, 0, MaxHisto, 100);
-                HistoGraph.DrawLine(pen3, Histomediane, 0, Histomediane, 100);
+                    // Markers for min and max use pen2 and the median uses pen3. Bin index equals x,
+                    // so values map straight to pixel columns 0 to 255.
+                    HistoGraph.DrawLine(pen2, MinHisto, 0, MinHisto, 100);
+                    HistoGraph.DrawLine(pen2, MaxHisto, 0, MaxHisto, 100);
+                    HistoGraph.DrawLine(pen3, Histomediane, 0, Histomediane, 100);
 
-                Histogram_PictureBox.Image = HistoBMP;
-                Histogram2_PictureBox.Image = HistoBMP;
+                    Histogram_PictureBox.Image = HistoBMP;
+                    Histogram2_PictureBox.Image = HistoBMP;
+                });
             }
             catch (Exception exc)
             {
