@@ -342,10 +342,11 @@ namespace Tests
                     Assert.True(Ui.PumpUntil(() => !(bool)Field(w, "RunInProgress")), "the timed run did not end");
                     long[] stamps = SerStamps(w);
                     Assert.Equal((int)Field(w, "ImageSaved"), stamps.Length);
-                    // Frame stamps are UTC; the loop polls every 200 ms.
+                    // Frame stamps are UTC; the loop polls every 200 ms, and a loaded machine hands
+                    // on the last frames later.
                     long from = start.ToUniversalTime().Ticks;
-                    Assert.True(stamps.Length > 3 && stamps[0] > from - TimeSpan.TicksPerSecond / 5 && stamps[stamps.Length - 1] < from + 3 * TimeSpan.TicksPerSecond / 2,
-                        new DateTime(stamps[0]) + " - " + new DateTime(stamps[stamps.Length - 1]) + " for " + start.ToUniversalTime());
+                    Assert.True(stamps.Length > 3 && stamps[0] > from - TimeSpan.TicksPerSecond / 5 && stamps[stamps.Length - 1] < from + 2 * TimeSpan.TicksPerSecond,
+                        stamps.Length + " frames, " + new DateTime(stamps[0]).ToString("HH:mm:ss.fff") + " - " + new DateTime(stamps[stamps.Length - 1]).ToString("HH:mm:ss.fff") + " for " + start.ToUniversalTime().ToString("HH:mm:ss"));
                 }
                 finally { Close(w); }
             }

@@ -235,7 +235,7 @@ namespace Tests
                     Assert.True(PumpUntil(() => Directory.Exists(dir.File("data")) && Directory.GetFiles(dir.File("data"), "*_TIFF_Map_*", SearchOption.AllDirectories).Length > 0), "transient not saved");
                     Pump(1500);
                     Assert.Single(Directory.GetFiles(dir.File("data"), "*.TIFF", SearchOption.AllDirectories));
-                    Assert.False(File.Exists(dir.File("exceptions_log.txt")), "error logged");
+                    Assert.False(File.Exists(dir.File("exceptions_log.txt")), File.Exists(dir.File("exceptions_log.txt")) ? File.ReadAllText(dir.File("exceptions_log.txt")) : "");
                     Ui.Click(w, "FreerunStop_Button");
                 }
                 finally

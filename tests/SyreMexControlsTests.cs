@@ -291,12 +291,15 @@ namespace Tests
 
                     Menu(w, "chooseFocuserToolStripMenuItem");
                     Menu(w, "connectFocuserToolStripMenuItem");
+                    // The simulated sky is focused by this focuser: it goes back where it was.
+                    int start = focuser.GetFocuserPresentPosition();
                     TextBox position = Ui.Find<TextBox>(w, "Focuser_textBox");
                     position.Text = "26000";
                     typeof(Control).GetMethod("OnLostFocus", Any).Invoke(position, new object[] { EventArgs.Empty });
                     Ui.Click(w, "FocuserMoveTo_button1");
                     Assert.True(Ui.PumpUntil(() => Ui.Find<Label>(w, "FocuserPos_Label").Text == "26000"), "focuser not moved");
                     Assert.Equal(26000, focuser.GetFocuserPresentPosition());
+                    Assert.True(focuser.MoveFocuserToPositionAbsolute(start));
                 }
                 finally
                 {
