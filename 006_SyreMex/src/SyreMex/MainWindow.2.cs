@@ -224,41 +224,15 @@ namespace SyreMex
 
         #region "camera controls"
         // The unit radios choose which box and track bar take the exposure; the others are
-        // greyed, as m_InitExposureControls does for the unit of the current exposure.
-        private void Microseconds_Radio_CheckedChanged(object sender, EventArgs e)
+        // greyed, as m_InitExposureControls does for the unit of the current exposure. The three
+        // radios share this handler.
+        private void ExposureUnit_Radio_CheckedChanged(object sender, EventArgs e)
         {
-            if (Microseconds_Radio.Checked == true)
-            {
-                Microseconds_InputBox.Enabled = true;
-                Microseconds_Trackbar.Enabled = true;
-                Milliseconds_InputBox.Enabled = false;
-                Milliseconds_Trackbar.Enabled = false;
-                Seconds_Trackbar.Enabled = false;
-            }
-        }
-
-        private void Millisecond_Radio_CheckedChanged(object sender, EventArgs e)
-        {
-            if (Millisecond_Radio.Checked == true)
-            {
-                Microseconds_InputBox.Enabled = false;
-                Microseconds_Trackbar.Enabled = false;
-                Milliseconds_InputBox.Enabled = true;
-                Milliseconds_Trackbar.Enabled = true;
-                Seconds_Trackbar.Enabled = false;
-            }
-        }
-
-        private void Seconds_Radio_CheckedChanged(object sender, EventArgs e)
-        {
-            if (Seconds_Radio.Checked == true)
-            {
-                Microseconds_InputBox.Enabled = false;
-                Microseconds_Trackbar.Enabled = false;
-                Milliseconds_InputBox.Enabled = false;
-                Milliseconds_Trackbar.Enabled = false;
-                Seconds_Trackbar.Enabled = true;
-            }
+            Microseconds_InputBox.Enabled = Microseconds_Radio.Checked;
+            Microseconds_Trackbar.Enabled = Microseconds_Radio.Checked;
+            Milliseconds_InputBox.Enabled = Millisecond_Radio.Checked;
+            Milliseconds_Trackbar.Enabled = Millisecond_Radio.Checked;
+            Seconds_Trackbar.Enabled = Seconds_Radio.Checked;
         }
 
         // The track bars set the exposure (in µs for the camera) as the input boxes do, and the

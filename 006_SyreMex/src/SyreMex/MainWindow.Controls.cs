@@ -1002,7 +1002,7 @@ namespace SyreMex
             this.Microseconds_Radio.Location = new System.Drawing.Point(8, 18);
             this.Microseconds_Radio.Size = new System.Drawing.Size(44, 24);
             this.Microseconds_Radio.Text = "µs";
-            this.Microseconds_Radio.CheckedChanged += new System.EventHandler(this.Microseconds_Radio_CheckedChanged);
+            this.Microseconds_Radio.CheckedChanged += new System.EventHandler(this.ExposureUnit_Radio_CheckedChanged);
             // 
             // Microseconds_InputBox
             // 
@@ -1025,7 +1025,7 @@ namespace SyreMex
             this.Millisecond_Radio.Location = new System.Drawing.Point(8, 48);
             this.Millisecond_Radio.Size = new System.Drawing.Size(44, 24);
             this.Millisecond_Radio.Text = "ms";
-            this.Millisecond_Radio.CheckedChanged += new System.EventHandler(this.Millisecond_Radio_CheckedChanged);
+            this.Millisecond_Radio.CheckedChanged += new System.EventHandler(this.ExposureUnit_Radio_CheckedChanged);
             // 
             // Milliseconds_InputBox
             // 
@@ -1048,7 +1048,7 @@ namespace SyreMex
             this.Seconds_Radio.Location = new System.Drawing.Point(8, 78);
             this.Seconds_Radio.Size = new System.Drawing.Size(44, 24);
             this.Seconds_Radio.Text = "s";
-            this.Seconds_Radio.CheckedChanged += new System.EventHandler(this.Seconds_Radio_CheckedChanged);
+            this.Seconds_Radio.CheckedChanged += new System.EventHandler(this.ExposureUnit_Radio_CheckedChanged);
             // 
             // Seconds_Label
             // 
