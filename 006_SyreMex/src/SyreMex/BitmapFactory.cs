@@ -23,25 +23,25 @@ namespace SyreMex
             bmp = new Bitmap(width, height, PixelFormat.Format8bppIndexed);
             ColorPalette pal = bmp.Palette;
             for (int i = 0; i < 256; i++)
-            {
-                switch (palette)
-                {
-                    case 1: // false-colour ramp, blue through green to red
-                        pal.Entries[i] = Color.FromArgb(i < 128 ? 0 : (i - 128) * 2, i < 128 ? i * 2 : (255 - i) * 2, i < 128 ? 255 - i * 2 : 0);
-                        break;
-                    case 2: // inverted (white background)
-                        pal.Entries[i] = Color.FromArgb(255 - i, 255 - i, 255 - i);
-                        break;
-                    case 3: // logarithmic stretch
-                        int v = (int)(255 * Math.Log(1 + i) / Math.Log(256));
-                        pal.Entries[i] = Color.FromArgb(v, v, v);
-                        break;
-                    default: // grey levels
-                        pal.Entries[i] = Color.FromArgb(i, i, i);
-                        break;
-                }
-            }
+                pal.Entries[i] = m_PaletteEntry(palette, i);
             bmp.Palette = pal;
+        }
+
+        /// <summary>The colour of an 8-bit level in the palette of that number.</summary>
+        public static Color m_PaletteEntry(int palette, int i)
+        {
+            switch (palette)
+            {
+                case 1: // false-colour ramp, blue through green to red
+                    return Color.FromArgb(i < 128 ? 0 : (i - 128) * 2, i < 128 ? i * 2 : (255 - i) * 2, i < 128 ? 255 - i * 2 : 0);
+                case 2: // inverted (white background)
+                    return Color.FromArgb(255 - i, 255 - i, 255 - i);
+                case 3: // logarithmic stretch
+                    int v = (int)(255 * Math.Log(1 + i) / Math.Log(256));
+                    return Color.FromArgb(v, v, v);
+                default: // grey levels
+                    return Color.FromArgb(i, i, i);
+            }
         }
 
         public static bool IsCompatible(Bitmap bmp, int width, int height, bool color)

@@ -514,14 +514,10 @@ namespace SyreMex
                 return;
             if (m_bitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed)
             {
-                System.Drawing.Bitmap Plain = null;
-                BitmapFactory.CreateBitmap(ref Plain, 1, 1, false, Palette);
-                System.Drawing.Imaging.ColorPalette Source = Plain.Palette;
                 System.Drawing.Imaging.ColorPalette Stretched = m_bitmap.Palette;
                 for (int i = 0; i < 256; i++)
-                    Stretched.Entries[i] = Source.Entries[Math.Min(255, Math.Max(0, (i - LUTLow) * 255 / Math.Max(1, LUTHigh - LUTLow)))];
+                    Stretched.Entries[i] = BitmapFactory.m_PaletteEntry(Palette, Math.Min(255, Math.Max(0, (i - LUTLow) * 255 / Math.Max(1, LUTHigh - LUTLow))));
                 m_bitmap.Palette = Stretched;
-                Plain.Dispose();
             }
             // Shown at once: the display may still hold the bitmap the palette button replaced.
             m_Display();
