@@ -23,7 +23,6 @@ namespace Tests
         static T Field<T>(MainWindow w, string name) { return (T)typeof(MainWindow).GetField(name, Any).GetValue(w); }
         static void SetField(MainWindow w, string name, object value) { typeof(MainWindow).GetField(name, Any).SetValue(w, value); }
         static void Call(MainWindow w, string name) { typeof(MainWindow).GetMethod(name, Any).Invoke(w, new object[] { null, EventArgs.Empty }); }
-        static void MenuClick(MainWindow w, string name) { Field<ToolStripMenuItem>(w, name).PerformClick(); }
 
         static bool PumpUntil(Func<bool> done, int ms = 15000) { return Ui.PumpUntil(done, ms); }
 
@@ -121,8 +120,8 @@ namespace Tests
                 AscomFilterWheel wheel = Field<AscomFilterWheel>(w, "Ascom_Filterwheel");
                 try
                 {
-                    MenuClick(w, "chooseFilterwheelToolStripMenuItem");
-                    MenuClick(w, "connectFilterwheelToolStripMenuItem");
+                    SyreMexMainWindowTests.MenuClick(w, "chooseFilterwheelToolStripMenuItem");
+                    SyreMexMainWindowTests.MenuClick(w, "connectFilterwheelToolStripMenuItem");
                     Assert.True(Field<bool>(w, "Ascom_FW_Connected"));
                     Ui.Find<RadioButton>(w, "FormatTIFF_Radio").Checked = true;
                     Preview(w);
@@ -178,7 +177,7 @@ namespace Tests
                     Ui.Find<TextBox>(w, "FreerunLimit_textbox").Text = "1";
                     Ui.Find<ListBox>(w, "FreeRunLimiterMode_Listbox").SelectedIndex = 0;
                     Preview(w);
-                    MenuClick(w, "SSMToolStripMenuItem");
+                    SyreMexMainWindowTests.MenuClick(w, "SSMToolStripMenuItem");
                     monitor = Field<MonitorWindow>(w, "SSMWindow");
                     Ui.Click(w, "AutoStart_button");
                     SSM.SeeingMonitor.Queue(3.5, 3.2, 1.5);

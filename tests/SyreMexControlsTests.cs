@@ -34,8 +34,6 @@ namespace Tests
             typeof(Control).GetMethod("OnKeyPress", Any).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
         }
 
-        static void Menu(MainWindow w, string name) { Field<ToolStripMenuItem>(w, name).PerformClick(); }
-
         static CameraParameters Camera(MainWindow w)
         {
             GenCamera cameras = Field<GenCamera>(w, "Cameras");
@@ -251,7 +249,7 @@ namespace Tests
                     string file = dir.File("night.bas");
                     Scroll(w, "Gain_Trackbar", 120);
                     Scroll(w, "BlackTrackbar", 40);
-                    Menu(w, "saveCameraConfigurationToolStripMenuItem");
+                    MenuClick(w, "saveCameraConfigurationToolStripMenuItem");
                     Ui.AnswerFileDialog(file);
                     Assert.True(Ui.PumpUntil(() => File.Exists(file) && new FileInfo(file).Length > 0), "not saved");
                     Assert.False(File.Exists(dir.File("_Camera_Conf.bas")));
@@ -261,7 +259,7 @@ namespace Tests
                     Assert.Equal(0, Camera(w).Gain);
                     // Opening waits for its dialog: it is answered from another thread.
                     Task answer = Task.Run(() => Ui.AnswerFileDialog(file));
-                    Menu(w, "openCameraConfigurationToolStripMenuItem");
+                    MenuClick(w, "openCameraConfigurationToolStripMenuItem");
                     answer.Wait();
                     Assert.Equal(120, Camera(w).Gain);
                     Assert.Equal(40, Camera(w).Black);
@@ -282,15 +280,15 @@ namespace Tests
                 AscomFocuser focuser = Field<AscomFocuser>(w, "Ascom_Focuser");
                 try
                 {
-                    Menu(w, "chooseFilterwheelToolStripMenuItem");
-                    Menu(w, "connectFilterwheelToolStripMenuItem");
+                    MenuClick(w, "chooseFilterwheelToolStripMenuItem");
+                    MenuClick(w, "connectFilterwheelToolStripMenuItem");
                     ComboBox filter = Ui.Find<ComboBox>(w, "MainFilter_comboBox");
                     filter.SelectedIndex = filter.Items.IndexOf("G");
                     Assert.Equal(2, wheel.GetPresentPosition());
                     Assert.Equal("Position 2 G", Ui.Find<Label>(w, "StatusFilterWheelPos_label").Text);
 
-                    Menu(w, "chooseFocuserToolStripMenuItem");
-                    Menu(w, "connectFocuserToolStripMenuItem");
+                    MenuClick(w, "chooseFocuserToolStripMenuItem");
+                    MenuClick(w, "connectFocuserToolStripMenuItem");
                     // The simulated sky is focused by this focuser: it goes back where it was.
                     int start = focuser.GetFocuserPresentPosition();
                     TextBox position = Ui.Find<TextBox>(w, "Focuser_textBox");
@@ -304,8 +302,8 @@ namespace Tests
                 finally
                 {
                     wheel.MoveToPosition(0);
-                    Menu(w, "connectFilterwheelToolStripMenuItem");
-                    Menu(w, "connectFocuserToolStripMenuItem");
+                    MenuClick(w, "connectFilterwheelToolStripMenuItem");
+                    MenuClick(w, "connectFocuserToolStripMenuItem");
                     Close(w);
                 }
             }

@@ -20,6 +20,11 @@ namespace Tests
             return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
         }
 
+        internal static void MenuClick(MainWindow w, string name)
+        {
+            Field<ToolStripMenuItem>(w, name).PerformClick();
+        }
+
         internal static void Call(MainWindow w, string name)
         {
             typeof(MainWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
