@@ -25,7 +25,12 @@ namespace Tests
         /// <summary>A SER (path + ".ser") of one frame per tick, written by the converter's own SER writer.</summary>
         static string MakeSer(string path, int depth, params DateTime[] times)
         {
-            var ser = new SER { Resync = true, ResyncFileName = path };
+            return MakeSer(path, depth, false, times);
+        }
+
+        static string MakeSer(string path, int depth, bool utc, DateTime[] times)
+        {
+            var ser = new SER { Resync = true, ResyncFileName = path, IsUTC = utc };
             ser.m_SetParameters(W, H, "Mono" + depth, "");
             for (int k = 0; k < times.Length; k++)
             {
@@ -71,6 +76,10 @@ namespace Tests
             using (var form = new convertion_fichiers())
             {
                 Ui.Find<TextBox>(form, "TiffSer_TextBox").Text = MakeSer(dir.File("film"), depth, Times(T0, 2, 1000));
+                // A run into a missing folder fails and leaves the SER file free for the next one.
+                Ui.Find<TextBox>(form, "TiffFolder_TextBox").Text = dir.File("missing");
+                Ui.Click(form, "Tiff_Button");
+                Assert.DoesNotContain("written", Ui.Find<Label>(form, "Tiff_Label").Text);
                 Ui.Find<TextBox>(form, "TiffFolder_TextBox").Text = dir.Path;
                 Ui.Click(form, "Tiff_Button");
                 Assert.Equal(2, Ui.Find<ProgressBar>(form, "Tiff_ProgressBar").Value);
@@ -136,37 +145,66 @@ namespace Tests
                 string log = TimeBoxLog(dir.File("log.txt"), code == 1 ? "GPS Log v1.0" : "TimeBox GPS Log v1.0", triggers);
                 Assert.StartsWith("(" + code + ")", Synchronise(form, code == 0 ? dir.File("none.txt") : log, ser));
                 Assert.False(Directory.Exists(dir.File("film_Resynced")));
+                // The log is closed again, so another job can open it.
+                File.Open(log, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
             }
         }
 
-        [Fact]
-        public void PpsResyncStampsEachFrameWithItsGpsCorrectedTime()
+        /// <summary>
+        /// At Paris time, the frames of a local-time or a UTC SER (as SyreMex records with IsUTC=On)
+        /// are stamped with their UTC time corrected against the log's GPS pulses.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PpsResyncStampsEachFrameWithItsGpsCorrectedTime(bool utc)
         {
-            using (var dir = new Ui.TempFolder())
-            using (var form = new convertion_fichiers())
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Paris");
+            TimeZoneInfo.ClearCachedData();
+            try
             {
-                // One pulse a second; the PC clock runs 0.3 s (plus 1 ms more each pulse) ahead of GPS.
-                var gps = Enumerable.Range(-1, 5).Select(s => T0.AddSeconds(s)).ToArray();
-                var pc = gps.Select((g, k) => g.Ticks + 3000000 + 10000 * k).ToArray();
-                var lines = new List<string> { "MeldeVo PPS log file", "h2", "h3", "h4", "h5" };
-                lines.AddRange(gps.Select((g, k) => "PPS".PadRight(29) + pc[k].ToString("D18") + " " + g.ToString("dd/MM/yyyy HH:mm:ss", Inv)));
-                File.WriteAllLines(dir.File("pps.txt"), lines);
-                DateTime[] frames = Times(T0.AddMilliseconds(250), 3, 500);
-                string ser = MakeSer(dir.File("film"), 8, frames);
-
-                Ui.Find<TextBox>(form, "PpsSer_TextBox").Text = ser;
-                Ui.Find<TextBox>(form, "PpsLog_TextBox").Text = dir.File("pps.txt");
-                Ui.Click(form, "Pps_Button");
-
-                byte[] input = File.ReadAllBytes(ser), output = File.ReadAllBytes(dir.File("film_Time_Corrected.ser"));
-                int frameBytes = W * H * frames.Length;
-                Assert.Equal(input.Skip(178).Take(frameBytes), output.Skip(178).Take(frameBytes));
-                for (int i = 0; i < frames.Length; i++)
+                using (var dir = new Ui.TempFolder())
+                using (var form = new convertion_fichiers())
                 {
-                    // Corrected with the first pulse not before the frame.
-                    int k = Array.FindIndex(pc, t => t >= frames[i].Ticks);
-                    Assert.Equal(frames[i].Ticks - (pc[k] - gps[k].Ticks), BitConverter.ToInt64(output, 178 + frameBytes + 8 * i));
+                    // One pulse a second; the PC clock, logged in local time, runs 0.3 s (plus 1 ms more each pulse) ahead of GPS.
+                    var gps = Enumerable.Range(-1, 5).Select(s => T0.AddSeconds(s)).ToArray();
+                    var pc = gps.Select((g, k) => g.Ticks + 3000000 + 10000 * k).ToArray();
+                    long local = TimeZoneInfo.Local.GetUtcOffset(T0).Ticks;
+                    var lines = new List<string> { "MeldeVo PPS log file", "h2", "h3", "h4", "h5" };
+                    lines.AddRange(gps.Select((g, k) => "PPS".PadRight(29) + (pc[k] + local).ToString("D18") + " " + g.ToString("dd/MM/yyyy HH:mm:ss", Inv)));
+                    File.WriteAllLines(dir.File("pps.txt"), lines);
+                    DateTime[] frames = Times(T0.AddMilliseconds(250), 3, 500);
+                    string ser = MakeSer(dir.File("film"), 8, utc, utc ? frames : frames.Select(f => f.AddTicks(local)).ToArray());
+
+                    // Tried first as a TimeBox log, which it is not.
+                    Assert.StartsWith("(1)", Synchronise(form, dir.File("pps.txt"), ser));
+                    Ui.Find<TextBox>(form, "PpsSer_TextBox").Text = ser;
+                    Ui.Find<TextBox>(form, "PpsLog_TextBox").Text = dir.File("pps.txt");
+                    Ui.Click(form, "Pps_Button");
+
+                    byte[] input = File.ReadAllBytes(ser), output = File.ReadAllBytes(dir.File("film_Time_Corrected.ser"));
+                    int frameBytes = W * H * frames.Length;
+                    Assert.Equal(input.Skip(178).Take(frameBytes), output.Skip(178).Take(frameBytes));
+                    for (int i = 0; i < frames.Length; i++)
+                    {
+                        // Corrected with the first pulse not before the frame.
+                        int k = Array.FindIndex(pc, t => t >= frames[i].Ticks);
+                        Assert.Equal(frames[i].Ticks - (pc[k] - gps[k].Ticks), BitConverter.ToInt64(output, 178 + frameBytes + 8 * i));
+                    }
+                    if (utc)
+                    {
+                        var resynced = new SER { FileName = dir.File("film_Time_Corrected.ser") };
+                        resynced.m_ReadHeader();
+                        resynced.m_CloseReadFile();
+                        Assert.Equal(BitConverter.ToInt64(output, 178 + frameBytes), resynced.ReadHeader.STimeUTC);
+                    }
                 }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
             }
         }
 

@@ -133,55 +133,110 @@ namespace File_converter
         /// <summary>
         /// Reads frame image (zero-based) of the SER file and writes it to Fichier_TIFF. 8-bit
         /// frames stay 8-bit, 12- and 14-bit frames are scaled up to fill 16 bits, and 16-bit
-        /// frames are copied as they are. The reader is closed inside each depth branch.
+        /// frames are copied as they are. The reader is closed whichever way the method ends.
         /// </summary>
         public void Sauvegarde_Image_Tiff(string Fichier_SER, string Fichier_TIFF, int image)
         {
             // FileMode.Open throws if the SER file does not exist.
             BinaryReader BR = new BinaryReader(File.Open(Fichier_SER, FileMode.Open));
-            byte[] Tampon = new byte[168];
-            // The header fields start 14 bytes into the file, and 14 + 164 = 178 is the base of
-            // every frame offset below.
-            BR.BaseStream.Seek(14, SeekOrigin.Begin);
-            BR.Read(Tampon, 0, 168);
-
-            //read the Header of Ser file to memory
-            GCHandle pinnedPacket = GCHandle.Alloc(Tampon, GCHandleType.Pinned);
-            // Pinning keeps the buffer from moving while PtrToStructure reads from its address;
-            // the handle is released as soon as the copy is done.
-            F_Header = (FSER_Header)Marshal.PtrToStructure(pinnedPacket.AddrOfPinnedObject(),
-                            typeof(FSER_Header));
-            pinnedPacket.Free();
-
-            // Must run before any frame seek or buffer allocation, because those trust Width,
-            // Height and the index.
-            Verifie_Entete(BR.BaseStream, image);
-
-
-
-            if (F_Header.PixelDepth == 8)
+            try
             {
-                // Frame offset is 178 + index * frame size. The long cast keeps index * Width *
-                // Height from overflowing int; for example, frame 3 of 640 x 480 starts at 178 + 3
-                // * 307200 = 921778.
-                BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height), SeekOrigin.Begin);
-                // The whole frame has already been checked to lie inside the file, so ReadBytes
-                // returns all Width * Height bytes.
-                byte[] data= new byte[F_Header.Width * F_Header.Height];
+                byte[] Tampon = new byte[168];
+                // The header fields start 14 bytes into the file, and 14 + 164 = 178 is the base of
+                // every frame offset below.
+                BR.BaseStream.Seek(14, SeekOrigin.Begin);
+                BR.Read(Tampon, 0, 168);
 
-                // Read the image data
-                data = BR.ReadBytes(data.Length);
+                //read the Header of Ser file to memory
+                GCHandle pinnedPacket = GCHandle.Alloc(Tampon, GCHandleType.Pinned);
+                // Pinning keeps the buffer from moving while PtrToStructure reads from its address;
+                // the handle is released as soon as the copy is done.
+                F_Header = (FSER_Header)Marshal.PtrToStructure(pinnedPacket.AddrOfPinnedObject(),
+                                typeof(FSER_Header));
+                pinnedPacket.Free();
 
-                using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
+                // Must run before any frame seek or buffer allocation, because those trust Width,
+                // Height and the index.
+                Verifie_Entete(BR.BaseStream, image);
+
+
+
+                if (F_Header.PixelDepth == 8)
+                {
+                    // Frame offset is 178 + index * frame size. The long cast keeps index * Width *
+                    // Height from overflowing int; for example, frame 3 of 640 x 480 starts at 178 + 3
+                    // * 307200 = 921778.
+                    BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height), SeekOrigin.Begin);
+                    // The whole frame has already been checked to lie inside the file, so ReadBytes
+                    // returns all Width * Height bytes.
+                    byte[] data= new byte[F_Header.Width * F_Header.Height];
+
+                    // Read the image data
+                    data = BR.ReadBytes(data.Length);
+
+                    using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
+                        {
+                            // Specify the Tiff format
+                            output.SetField(TiffTag.IMAGEWIDTH, F_Header.Width);
+                            output.SetField(TiffTag.IMAGELENGTH, F_Header.Height);
+                            output.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+                            output.SetField(TiffTag.BITSPERSAMPLE, 8);
+                            output.SetField(TiffTag.ORIENTATION, Orientation.TOPLEFT);
+                            // ROWSPERSTRIP equal to Height stores the whole image as a single
+                            // uncompressed strip.
+                            output.SetField(TiffTag.ROWSPERSTRIP, F_Header.Height);
+                            output.SetField(TiffTag.XRESOLUTION, 88.0);
+                            output.SetField(TiffTag.YRESOLUTION, 88.0);
+                            output.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+                            output.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+                            output.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
+                            output.SetField(TiffTag.COMPRESSION, Compression.NONE);
+
+                             output.WriteBufferSetup(data, data.Length);
+                            byte[] row = new byte[F_Header.Width];
+                            for (int y=0;y<F_Header.Height;y++){
+                                    // Row y starts at y * Width in the frame buffer. Rows are stored
+                                    // from the top, matching TOPLEFT.
+                                    Buffer.BlockCopy(data, y * F_Header.Width, row, 0, F_Header.Width);
+                                    output.WriteScanline(row, y);
+                                  }
+                            output.WriteDirectory();
+                        }
+                        BR.Close();
+                    }
+    /////////////////////////////////// Pixel_VP12 ///////////////////////////////////////////
+                if (F_Header.PixelDepth == 12)
+                {
+                    BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height) * 2, SeekOrigin.Begin);
+                    byte[] data  = new byte[F_Header.Width * F_Header.Height*2];
+                    UInt16 Ligne;
+                    byte byte_lowv;
+                    byte byte_highv;
+
+                    // Read the image
+                    for (int i = 0; i < (F_Header.Width * F_Header.Height); i++)
+                    {
+                        byte_lowv = BR.ReadByte();
+                        byte_highv = BR.ReadByte();
+                        // SER samples are read low byte first. Multiplying by 16 moves a 12-bit value
+                        // to the top of the 16-bit range: 4095 * 16 = 65520. The UInt16 cast keeps
+                        // only the low 16 bits of the product.
+                        Ligne = (UInt16)((256 * byte_highv + byte_lowv) * 16);
+                        // Written back low byte first, the same byte order the samples had in the SER
+                        // file.
+                        data[2 * i] = (byte)(Ligne % 256);
+                        data[2 * i + 1] = (byte)(Ligne / 256);
+                    }
+
+                    using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
                     {
                         // Specify the Tiff format
                         output.SetField(TiffTag.IMAGEWIDTH, F_Header.Width);
                         output.SetField(TiffTag.IMAGELENGTH, F_Header.Height);
                         output.SetField(TiffTag.SAMPLESPERPIXEL, 1);
-                        output.SetField(TiffTag.BITSPERSAMPLE, 8);
+                        // 16 bits per sample, because the 12-bit values were scaled to 16 bits above.
+                        output.SetField(TiffTag.BITSPERSAMPLE, 16);
                         output.SetField(TiffTag.ORIENTATION, Orientation.TOPLEFT);
-                        // ROWSPERSTRIP equal to Height stores the whole image as a single
-                        // uncompressed strip.
                         output.SetField(TiffTag.ROWSPERSTRIP, F_Header.Height);
                         output.SetField(TiffTag.XRESOLUTION, 88.0);
                         output.SetField(TiffTag.YRESOLUTION, 88.0);
@@ -189,42 +244,95 @@ namespace File_converter
                         output.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
                         output.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
                         output.SetField(TiffTag.COMPRESSION, Compression.NONE);
+                        output.SetField(TiffTag.FILLORDER, FillOrder.MSB2LSB);
 
-                         output.WriteBufferSetup(data, data.Length);
-                        byte[] row = new byte[F_Header.Width];
-                        for (int y=0;y<F_Header.Height;y++){
-                                // Row y starts at y * Width in the frame buffer. Rows are stored
-                                // from the top, matching TOPLEFT.
-                                Buffer.BlockCopy(data, y * F_Header.Width, row, 0, F_Header.Width);
-                                output.WriteScanline(row, y);
-                              }
+
+                        for (int y = 0; y < F_Header.Height; y++)
+                        {
+                            // Build image pixel row
+                            byte[] row = new byte[F_Header.Width*2];
+                            for (int b = 0; b < F_Header.Width*2; b++)
+                            {
+                                row[b]=data[(y*F_Header.Width*2) + b];
+                            }
+                            // Write the information to the file
+                            output.WriteScanline(row, y);
+                        }
                         output.WriteDirectory();
+                        BR.Close();
                     }
-                    BR.Close();
-                }
-/////////////////////////////////// Pixel_VP12 ///////////////////////////////////////////
-            if (F_Header.PixelDepth == 12)
-            {
-                BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height) * 2, SeekOrigin.Begin);
-                byte[] data  = new byte[F_Header.Width * F_Header.Height*2];
-                UInt16 Ligne;
-                byte byte_lowv;
-                byte byte_highv;
-
-                // Read the image
-                for (int i = 0; i < (F_Header.Width * F_Header.Height); i++)
+            }
+    /////////////////////////////////// Pixel_VP14 ///////////////////////////////////////////
+                if (F_Header.PixelDepth == 14)
                 {
-                    byte_lowv = BR.ReadByte();
-                    byte_highv = BR.ReadByte();
-                    // SER samples are read low byte first. Multiplying by 16 moves a 12-bit value
-                    // to the top of the 16-bit range: 4095 * 16 = 65520. The UInt16 cast keeps
-                    // only the low 16 bits of the product.
-                    Ligne = (UInt16)((256 * byte_highv + byte_lowv) * 16);
-                    // Written back low byte first, the same byte order the samples had in the SER
-                    // file.
-                    data[2 * i] = (byte)(Ligne % 256);
-                    data[2 * i + 1] = (byte)(Ligne / 256);
+                    BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height) * 2, SeekOrigin.Begin);
+                    byte[] data = new byte[F_Header.Width * F_Header.Height * 2];
+                    UInt16 Ligne;
+                    byte byte_lowv;
+                    byte byte_highv;
+
+                    // Read the image
+                    for (int i = 0; i < (F_Header.Width * F_Header.Height); i++)
+                    {
+                        byte_lowv = BR.ReadByte();
+                        byte_highv = BR.ReadByte();
+                        // A 14-bit value needs only a 2-bit shift to fill 16 bits: 16383 * 4 = 65532.
+                        Ligne = (UInt16)((256 * byte_highv + byte_lowv) * 4);
+                        data[2 * i] = (byte)(Ligne % 256);
+                        data[2 * i + 1] = (byte)(Ligne / 256);
+                    }
+
+                    using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
+                    {
+                        // Specify the Tiff format
+                        output.SetField(TiffTag.IMAGEWIDTH, F_Header.Width);
+                        output.SetField(TiffTag.IMAGELENGTH, F_Header.Height);
+                        output.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+                        output.SetField(TiffTag.BITSPERSAMPLE, 16);
+                        output.SetField(TiffTag.ORIENTATION, Orientation.TOPLEFT);
+                        output.SetField(TiffTag.ROWSPERSTRIP, F_Header.Height);
+                        output.SetField(TiffTag.XRESOLUTION, 88.0);
+                        output.SetField(TiffTag.YRESOLUTION, 88.0);
+                        output.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+                        output.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+                        output.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
+                        output.SetField(TiffTag.COMPRESSION, Compression.NONE);
+                        output.SetField(TiffTag.FILLORDER, FillOrder.MSB2LSB);
+
+
+                        for (int y = 0; y < F_Header.Height; y++)
+                        {
+                            // Build image pixel row
+                            byte[] row = new byte[F_Header.Width * 2];
+                            for (int b = 0; b < F_Header.Width * 2; b++)
+                            {
+                                row[b] = data[(y * F_Header.Width * 2) + b];
+                            }
+                            // Write the information to the file
+                            output.WriteScanline(row, y);
+                        }
+                        output.WriteDirectory();
+                        BR.Close();
+                    }
                 }
+                /////////////////////////////////// Pixel_VP16 ///////////////////////////////////////////
+                if (F_Header.PixelDepth == 16)
+                {
+                    BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height) * 2, SeekOrigin.Begin);
+                    byte[] data  = new byte[F_Header.Width * F_Header.Height*2];
+                    UInt16 Ligne ; 
+                    byte byte_lowv;
+                    byte byte_highv;
+
+                    // Read the image
+                    for(int i=0;i<(F_Header.Width*F_Header.Height);i++){
+                               byte_lowv=BR.ReadByte();
+                               byte_highv=BR.ReadByte();
+                               // 16-bit samples already fill the range, so they pass through unscaled.
+                               Ligne = (UInt16) (256 * byte_highv + byte_lowv) ;
+                               data[2*i] = ( byte ) (Ligne  % 256) ; 
+                               data[2*i+1] = ( byte ) (Ligne / 256) ;
+                            }
 
                 using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
                 {
@@ -232,7 +340,6 @@ namespace File_converter
                     output.SetField(TiffTag.IMAGEWIDTH, F_Header.Width);
                     output.SetField(TiffTag.IMAGELENGTH, F_Header.Height);
                     output.SetField(TiffTag.SAMPLESPERPIXEL, 1);
-                    // 16 bits per sample, because the 12-bit values were scaled to 16 bits above.
                     output.SetField(TiffTag.BITSPERSAMPLE, 16);
                     output.SetField(TiffTag.ORIENTATION, Orientation.TOPLEFT);
                     output.SetField(TiffTag.ROWSPERSTRIP, F_Header.Height);
@@ -259,112 +366,12 @@ namespace File_converter
                     output.WriteDirectory();
                     BR.Close();
                 }
-        }
-/////////////////////////////////// Pixel_VP14 ///////////////////////////////////////////
-            if (F_Header.PixelDepth == 14)
-            {
-                BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height) * 2, SeekOrigin.Begin);
-                byte[] data = new byte[F_Header.Width * F_Header.Height * 2];
-                UInt16 Ligne;
-                byte byte_lowv;
-                byte byte_highv;
-
-                // Read the image
-                for (int i = 0; i < (F_Header.Width * F_Header.Height); i++)
-                {
-                    byte_lowv = BR.ReadByte();
-                    byte_highv = BR.ReadByte();
-                    // A 14-bit value needs only a 2-bit shift to fill 16 bits: 16383 * 4 = 65532.
-                    Ligne = (UInt16)((256 * byte_highv + byte_lowv) * 4);
-                    data[2 * i] = (byte)(Ligne % 256);
-                    data[2 * i + 1] = (byte)(Ligne / 256);
-                }
-
-                using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
-                {
-                    // Specify the Tiff format
-                    output.SetField(TiffTag.IMAGEWIDTH, F_Header.Width);
-                    output.SetField(TiffTag.IMAGELENGTH, F_Header.Height);
-                    output.SetField(TiffTag.SAMPLESPERPIXEL, 1);
-                    output.SetField(TiffTag.BITSPERSAMPLE, 16);
-                    output.SetField(TiffTag.ORIENTATION, Orientation.TOPLEFT);
-                    output.SetField(TiffTag.ROWSPERSTRIP, F_Header.Height);
-                    output.SetField(TiffTag.XRESOLUTION, 88.0);
-                    output.SetField(TiffTag.YRESOLUTION, 88.0);
-                    output.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
-                    output.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
-                    output.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
-                    output.SetField(TiffTag.COMPRESSION, Compression.NONE);
-                    output.SetField(TiffTag.FILLORDER, FillOrder.MSB2LSB);
-
-
-                    for (int y = 0; y < F_Header.Height; y++)
-                    {
-                        // Build image pixel row
-                        byte[] row = new byte[F_Header.Width * 2];
-                        for (int b = 0; b < F_Header.Width * 2; b++)
-                        {
-                            row[b] = data[(y * F_Header.Width * 2) + b];
-                        }
-                        // Write the information to the file
-                        output.WriteScanline(row, y);
-                    }
-                    output.WriteDirectory();
-                    BR.Close();
-                }
-            }
-            /////////////////////////////////// Pixel_VP16 ///////////////////////////////////////////
-            if (F_Header.PixelDepth == 16)
-            {
-                BR.BaseStream.Seek(178 + image * ((long)F_Header.Width * F_Header.Height) * 2, SeekOrigin.Begin);
-                byte[] data  = new byte[F_Header.Width * F_Header.Height*2];
-                UInt16 Ligne ; 
-                byte byte_lowv;
-                byte byte_highv;
-
-                // Read the image
-                for(int i=0;i<(F_Header.Width*F_Header.Height);i++){
-                           byte_lowv=BR.ReadByte();
-                           byte_highv=BR.ReadByte();
-                           // 16-bit samples already fill the range, so they pass through unscaled.
-                           Ligne = (UInt16) (256 * byte_highv + byte_lowv) ;
-                           data[2*i] = ( byte ) (Ligne  % 256) ; 
-                           data[2*i+1] = ( byte ) (Ligne / 256) ;
-                        }
-
-            using (Tiff output = Tiff.Open(Fichier_TIFF, "w"))
-            {
-                // Specify the Tiff format
-                output.SetField(TiffTag.IMAGEWIDTH, F_Header.Width);
-                output.SetField(TiffTag.IMAGELENGTH, F_Header.Height);
-                output.SetField(TiffTag.SAMPLESPERPIXEL, 1);
-                output.SetField(TiffTag.BITSPERSAMPLE, 16);
-                output.SetField(TiffTag.ORIENTATION, Orientation.TOPLEFT);
-                output.SetField(TiffTag.ROWSPERSTRIP, F_Header.Height);
-                output.SetField(TiffTag.XRESOLUTION, 88.0);
-                output.SetField(TiffTag.YRESOLUTION, 88.0);
-                output.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
-                output.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
-                output.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
-                output.SetField(TiffTag.COMPRESSION, Compression.NONE);
-                output.SetField(TiffTag.FILLORDER, FillOrder.MSB2LSB);
-
-
-                for (int y = 0; y < F_Header.Height; y++)
-                {
-                    // Build image pixel row
-                    byte[] row = new byte[F_Header.Width*2];
-                    for (int b = 0; b < F_Header.Width*2; b++)
-                    {
-                        row[b]=data[(y*F_Header.Width*2) + b];
-                    }
-                    // Write the information to the file
-                    output.WriteScanline(row, y);
-                }
-                output.WriteDirectory();
-                BR.Close();
-            }
                 
+                }
+            }
+            finally
+            {
+                BR.Close();
             }
         }
 

@@ -228,6 +228,7 @@ namespace File_converter
                     {  StatusSending = 1;}
                 }
                 else { StatusSending = 1; }
+                fileTB.Close();
             }
             else { StatusSending = 0; } //One of the files does not exist
             return(StatusSending);

@@ -222,7 +222,7 @@ namespace File_converter
             long diff;
             Int32 index = m_FindWindowsIndexBeforeTickFromUTC(W_Tick);
             diff = TimeStampsArray[index].WindowsTicks - TimeStampsArray[index].GPS_PPS.ToLocalTime().Ticks;
-            return ConvertTicksToDateTime(W_Tick - diff);
+            return new DateTime(W_Tick - diff, DateTimeKind.Utc);
         }
 
     }

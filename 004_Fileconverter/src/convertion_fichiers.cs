@@ -202,6 +202,7 @@ namespace File_converter
 
                 SER resynced = new SER();
                 resynced.Resync = true;
+                resynced.IsUTC = ser.ReadFileIsUTC;
                 resynced.ResyncFileName = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(PpsSer_TextBox.Text)), Path.GetFileNameWithoutExtension(PpsSer_TextBox.Text) + "_Time_Corrected");
                 resynced.Header.ColorID = (uint)ser.ReadHeader.ColorID;
                 resynced.Header.Observer = ser.ReadHeader.Observer;
