@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
@@ -11,102 +10,58 @@ namespace File_converter
     /// FITS, PPS resynchronisation of the SER timestamps), each with its files, its button and a
     /// line telling how the job ended.
     /// </summary>
-    public class convertion_fichiers : Form
+    public partial class convertion_fichiers : Form
     {
-        private GroupBox Tiff_GroupBox, Synch_GroupBox, Pps_GroupBox;
-        private TextBox TiffSer_TextBox, TiffFolder_TextBox, SynchLog_TextBox, SynchSer_TextBox, Tolerance_TextBox, PpsSer_TextBox, PpsLog_TextBox;
-        private Button Tiff_Button, Synch_Button, Pps_Button;
-        private CheckBox Correction_CheckBox;
-        private ProgressBar Tiff_ProgressBar;
-        private Label Tiff_Label, Synch_Label, Pps_Label;
-
         public convertion_fichiers()
         {
             InitializeComponent();
         }
 
-        private void InitializeComponent()
-        {
-            Tiff_GroupBox = Group("Conversion SER -> TIFF", 8, 112);
-            TiffSer_TextBox = PathRow(Tiff_GroupBox, "TiffSer", "Fichier SER", 20, false);
-            TiffFolder_TextBox = PathRow(Tiff_GroupBox, "TiffFolder", "Dossier TIFF", 48, true);
-            Tiff_Button = RunButton(Tiff_GroupBox, "Tiff_Button", "Convertir", 78, Tiff_Button_Click);
-            Tiff_ProgressBar = new ProgressBar { Name = "Tiff_ProgressBar", Location = new Point(120, 80), Size = new Size(200, 20) };
-            Tiff_GroupBox.Controls.Add(Tiff_ProgressBar);
-            Tiff_Label = StatusLabel(Tiff_GroupBox, "Tiff_Label", 330, 82);
-
-            Synch_GroupBox = Group("Synchronisation TimeBox GPS -> FITS", 126, 140);
-            SynchLog_TextBox = PathRow(Synch_GroupBox, "SynchLog", "Log TimeBox", 20, false);
-            SynchSer_TextBox = PathRow(Synch_GroupBox, "SynchSer", "Fichier SER", 48, false);
-            Synch_GroupBox.Controls.Add(new Label { Text = "Tolérance (%)", Location = new Point(10, 79), AutoSize = true });
-            Tolerance_TextBox = new TextBox { Name = "Tolerance_TextBox", Text = "40", Location = new Point(110, 76), Size = new Size(50, 20) };
-            Synch_GroupBox.Controls.Add(Tolerance_TextBox);
-            Correction_CheckBox = new CheckBox { Name = "Correction_CheckBox", Text = "Correction du délai de déclenchement (trigger delay)", Checked = true, Location = new Point(180, 76), AutoSize = true };
-            Synch_GroupBox.Controls.Add(Correction_CheckBox);
-            Synch_Button = RunButton(Synch_GroupBox, "Synch_Button", "Synchroniser", 106, Synch_Button_Click);
-            Synch_Label = StatusLabel(Synch_GroupBox, "Synch_Label", 120, 110);
-
-            Pps_GroupBox = Group("Resynchronisation PPS (DCD)", 272, 112);
-            PpsSer_TextBox = PathRow(Pps_GroupBox, "PpsSer", "Fichier SER", 20, false);
-            PpsLog_TextBox = PathRow(Pps_GroupBox, "PpsLog", "Log PPS", 48, false);
-            Pps_Button = RunButton(Pps_GroupBox, "Pps_Button", "Resync", 78, Pps_Button_Click);
-            Pps_Label = StatusLabel(Pps_GroupBox, "Pps_Label", 120, 82);
-
-            ClientSize = new Size(560, 392);
-            FormBorderStyle = FormBorderStyle.FixedSingle;
-            MaximizeBox = false;
-            Name = "convertion_fichiers";
-            Text = "Conversion de fichiers";
-            Load += convertion_fichiers_Load;
-        }
-
-        private GroupBox Group(string text, int y, int height)
-        {
-            GroupBox group = new GroupBox { Text = text, Location = new Point(8, y), Size = new Size(544, height) };
-            Controls.Add(group);
-            return group;
-        }
-
         /// <summary>
-        /// A label, the path's text box and a "..." button that fills it from a file or folder
-        /// dialog.
+        /// Fills box from a file dialog, or from a folder dialog when folder is true.
         /// </summary>
-        private TextBox PathRow(GroupBox group, string name, string label, int y, bool folder)
+        private void m_Browse(TextBox box, bool folder)
         {
-            TextBox box = new TextBox { Name = name + "_TextBox", Location = new Point(110, y), Size = new Size(380, 20) };
-            Button browse = new Button { Name = name + "_Button", Text = "...", Location = new Point(498, y - 1), Size = new Size(34, 22) };
-            browse.Click += (s, e) =>
+            if (folder)
             {
-                if (folder)
-                {
-                    using (FolderBrowserDialog dialog = new FolderBrowserDialog())
-                        if (dialog.ShowDialog(this) == DialogResult.OK) box.Text = dialog.SelectedPath;
-                }
-                else
-                {
-                    using (OpenFileDialog dialog = new OpenFileDialog())
-                        if (dialog.ShowDialog(this) == DialogResult.OK) box.Text = dialog.FileName;
-                }
-            };
-            group.Controls.Add(new Label { Text = label, Location = new Point(10, y + 3), AutoSize = true });
-            group.Controls.Add(box);
-            group.Controls.Add(browse);
-            return box;
+                using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+                    if (dialog.ShowDialog(this) == DialogResult.OK) box.Text = dialog.SelectedPath;
+            }
+            else
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog())
+                    if (dialog.ShowDialog(this) == DialogResult.OK) box.Text = dialog.FileName;
+            }
         }
 
-        private Button RunButton(GroupBox group, string name, string text, int y, EventHandler click)
+        private void TiffSer_Button_Click(object sender, EventArgs e)
         {
-            Button button = new Button { Name = name, Text = text, Location = new Point(10, y), Size = new Size(100, 24) };
-            button.Click += click;
-            group.Controls.Add(button);
-            return button;
+            m_Browse(TiffSer_TextBox, false);
         }
 
-        private Label StatusLabel(GroupBox group, string name, int x, int y)
+        private void TiffFolder_Button_Click(object sender, EventArgs e)
         {
-            Label label = new Label { Name = name, Location = new Point(x, y), Size = new Size(530 - x, 16) };
-            group.Controls.Add(label);
-            return label;
+            m_Browse(TiffFolder_TextBox, true);
+        }
+
+        private void SynchLog_Button_Click(object sender, EventArgs e)
+        {
+            m_Browse(SynchLog_TextBox, false);
+        }
+
+        private void SynchSer_Button_Click(object sender, EventArgs e)
+        {
+            m_Browse(SynchSer_TextBox, false);
+        }
+
+        private void PpsSer_Button_Click(object sender, EventArgs e)
+        {
+            m_Browse(PpsSer_TextBox, false);
+        }
+
+        private void PpsLog_Button_Click(object sender, EventArgs e)
+        {
+            m_Browse(PpsLog_TextBox, false);
         }
 
         private void convertion_fichiers_Load(object sender, EventArgs e)
