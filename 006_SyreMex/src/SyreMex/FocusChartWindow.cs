@@ -9,19 +9,14 @@ namespace SyreMex
     /// Autofocus chart: focus score against focuser position (blue points) and the fitted
     /// Gaussian (red curve).
     /// </summary>
-    public class FocusChartWindow : Form
+    public partial class FocusChartWindow : Form
     {
-        private readonly PictureBox Chart_pictureBox;
         private readonly List<PointF> m_Scores = new List<PointF>();
         private readonly List<PointF> m_Gaussian = new List<PointF>();
 
         public FocusChartWindow()
         {
-            Text = "Autofocus";
-            ClientSize = new Size(520, 360);
-            Chart_pictureBox = new PictureBox { Dock = DockStyle.Fill, BackColor = Color.White };
-            Controls.Add(Chart_pictureBox);
-            Resize += ChartWindow_Resize;
+            InitializeComponent();
         }
 
         public void ChartWindow_Resize(object sender, EventArgs e)
@@ -67,13 +62,11 @@ namespace SyreMex
                         }
                         if (x1 == x0) { x0 -= 1; x1 += 1; }
                         if (y1 == y0) { y0 -= 1; y1 += 1; }
-                        Func<PointF, PointF> toPlot = p => new PointF(plot.Left + (p.X - x0) / (x1 - x0) * plot.Width,
-                                                                      plot.Bottom - (p.Y - y0) / (y1 - y0) * plot.Height);
                         for (int i = 1; i < m_Gaussian.Count; i++)
-                            g.DrawLine(Pens.Red, toPlot(m_Gaussian[i - 1]), toPlot(m_Gaussian[i]));
+                            g.DrawLine(Pens.Red, m_ToPlot(m_Gaussian[i - 1], plot, x0, x1, y0, y1), m_ToPlot(m_Gaussian[i], plot, x0, x1, y0, y1));
                         foreach (PointF p in m_Scores)
                         {
-                            PointF q = toPlot(p);
+                            PointF q = m_ToPlot(p, plot, x0, x1, y0, y1);
                             g.FillEllipse(Brushes.Blue, q.X - 3, q.Y - 3, 6, 6);
                         }
                         g.DrawString(x0.ToString("0"), Font, Brushes.Black, plot.Left, plot.Bottom + 4);
@@ -89,6 +82,13 @@ namespace SyreMex
             if (old != null)
                 old.Dispose();
             Chart_pictureBox.Refresh();
+        }
+
+        /// <summary>A chart point (position, value) to its pixel in the plot rectangle.</summary>
+        private static PointF m_ToPlot(PointF p, Rectangle plot, float x0, float x1, float y0, float y1)
+        {
+            return new PointF(plot.Left + (p.X - x0) / (x1 - x0) * plot.Width,
+                              plot.Bottom - (p.Y - y0) / (y1 - y0) * plot.Height);
         }
     }
 }
