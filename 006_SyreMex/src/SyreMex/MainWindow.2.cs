@@ -1,6 +1,14 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
+using System.IO;
+using SyreMex.Properties;
+using System.Threading;
+using ASCOM.DriverAccess;
 
+using System.Linq;
+using System.Drawing.Imaging;
+using System.Media;
 
 
 

@@ -1,7 +1,15 @@
 using System;
+using System.Collections;
 using System.Drawing;
+using System.Windows.Forms;
+using System.Collections.Generic;
 using System.Threading;
+using Microsoft.VisualBasic;
+using System.Resources;
+using System.Collections.Concurrent;
 using System.Media;
+using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
 
 namespace SyreMex
 {

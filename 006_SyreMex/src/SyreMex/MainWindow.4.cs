@@ -3,10 +3,15 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using System.Collections.Concurrent;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
+using Microsoft.Win32;
 using System.IO;
+using System.Runtime.InteropServices;
 
 #endregion
 
@@ -270,6 +275,7 @@ namespace SyreMex
 
                 // Planet ephemeris calculation and save to log file
                 // Recalculate ephemerids to avoid display issues.
+                PlanetData = new PlanetsDataCalculation();
                 try
                 {
                     // The ephemeris is recomputed from the current latitude and longitude. If that

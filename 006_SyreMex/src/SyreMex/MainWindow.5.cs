@@ -1,8 +1,11 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using ASCOM.DriverAccess;
 using System.Threading;
 
+using ASCOM.DeviceInterface;
 
 namespace SyreMex
 {

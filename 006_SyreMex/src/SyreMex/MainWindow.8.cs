@@ -1,4 +1,5 @@
 using System;
+using System.Resources;
 using System.Windows.Forms;
 using System.Threading;
 

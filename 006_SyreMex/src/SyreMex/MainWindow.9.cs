@@ -2,10 +2,12 @@
 
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Net;
 using System.Windows.Forms;
 
 // Calculations
+using System.Threading;
 
 
 // Camera
@@ -13,8 +15,12 @@ using System.Windows.Forms;
 
 
 //timecorrection
+using Microsoft.VisualBasic;
 
+using System.Diagnostics.Eventing;
 
+using ImageProcessor;
+using DisplayProcessor;
 
 
 

@@ -411,6 +411,7 @@ namespace SyreMex
             }
             try
             {
+                PlanetData = new PlanetsDataCalculation();
 
                 try
                 {

@@ -1,7 +1,17 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Reflection;
+using System.Runtime.Remoting.Channels;
 using System.Windows.Forms;
+using ASCOM;
+using ASCOM.DeviceInterface;
+using ASCOM.DriverAccess;
+using ImageProcessor;
+using System.Linq;
+using PylonC.NET;
+using ASCOM.Utilities;
 
 
 

@@ -4,6 +4,12 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using ASCOM.DeviceInterface;
+using ASCOM.DriverAccess;
+using IMP = ImageProcessor;
+using DISP = DisplayProcessor;
+using System.Media;
+using PylonC.NET;
 
 namespace SyreMex
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+using System.Linq;
+using System.Windows.Forms;
 using System.Drawing;
 
 namespace SyreMex
