@@ -45,7 +45,16 @@ namespace WelmeLio
                     IntPtr ptr;
                     int ptrSize;
                     int status = device.WaitBuffer(out ptr, out ptrSize, 1000);
-                    Console.WriteLine("Frame " + (i + 1) + "           : status " + status + ", " + ptrSize + " bytes, buffer " + (Array.FindIndex(pins, p => p.AddrOfPinnedObject() == ptr) + 1));
+                    // The buffer the frame went into, 1 or 2 (0: neither).
+                    int bufferNumber = 0;
+                    for (int j = 0; j < pins.Length && bufferNumber == 0; j++)
+                    {
+                        if (pins[j].AddrOfPinnedObject() == ptr)
+                        {
+                            bufferNumber = j + 1;
+                        }
+                    }
+                    Console.WriteLine("Frame " + (i + 1) + "           : status " + status + ", " + ptrSize + " bytes, buffer " + bufferNumber);
                 }
                 device.Command("AcquisitionStop");
                 device.Flush();

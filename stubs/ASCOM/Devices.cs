@@ -41,7 +41,7 @@ namespace ASCOM.DriverAccess
         }
 
         public static readonly Stopwatch Clock = Stopwatch.StartNew();
-        public static double Now => Clock.Elapsed.TotalSeconds;
+        public static double Now { get { return Clock.Elapsed.TotalSeconds; } }
     }
 
     internal class SimMount
@@ -66,7 +66,12 @@ namespace ASCOM.DriverAccess
                 double rate = ra ? GuideRateRA : GuideRateDec;
                 if (direction == GuideDirections.guideSouth || direction == GuideDirections.guideWest)
                     rate = -rate;
-                pulses.Add(new Pulse { Start = Simulators.Now, Duration = durationMs / 1000.0, Rate = rate, RA = ra });
+                Pulse p = new Pulse();
+                p.Start = Simulators.Now;
+                p.Duration = durationMs / 1000.0;
+                p.Rate = rate;
+                p.RA = ra;
+                pulses.Add(p);
             }
         }
 
@@ -132,7 +137,7 @@ namespace ASCOM.DriverAccess
             }
         }
 
-        public bool IsMoving => Position != (int)target;
+        public bool IsMoving { get { return Position != (int)target; } }
 
         public void Move(int position)
         {
@@ -147,7 +152,7 @@ namespace ASCOM.DriverAccess
         }
 
         // Ambient temperature falling slowly through the night: 12 °C, -1 °C per hour.
-        public double Temperature => 12.0 - Simulators.Now / 3600.0;
+        public double Temperature { get { return 12.0 - Simulators.Now / 3600.0; } }
     }
 
     internal class SimWheel
@@ -188,8 +193,8 @@ namespace ASCOM.DriverAccess
 
         public bool Connected
         {
-            get => DeviceConnected;
-            set => DeviceConnected = value;
+            get { return DeviceConnected; }
+            set { DeviceConnected = value; }
         }
 
         protected void CheckConnected()
@@ -211,7 +216,7 @@ namespace ASCOM.DriverAccess
             m = Simulators.Mount;
         }
 
-        protected override bool DeviceConnected { get => m.Connected; set => m.Connected = value; }
+        protected override bool DeviceConnected { get { return m.Connected; } set { m.Connected = value; } }
 
         public bool CanPulseGuide { get { CheckConnected(); return true; } }
         public bool CanSetGuideRates { get { CheckConnected(); return true; } }
@@ -256,7 +261,7 @@ namespace ASCOM.DriverAccess
             f = Simulators.Focuser;
         }
 
-        protected override bool DeviceConnected { get => f.Connected; set => f.Connected = value; }
+        protected override bool DeviceConnected { get { return f.Connected; } set { f.Connected = value; } }
 
         public bool Absolute { get { CheckConnected(); return true; } }
         public int MaxStep { get { CheckConnected(); return SimFocuser.MaxStep; } }
@@ -282,7 +287,7 @@ namespace ASCOM.DriverAccess
             w = Simulators.Wheel;
         }
 
-        protected override bool DeviceConnected { get => w.Connected; set => w.Connected = value; }
+        protected override bool DeviceConnected { get { return w.Connected; } set { w.Connected = value; } }
 
         public string[] Names { get { CheckConnected(); return (string[])w.Names.Clone(); } }
         public int[] FocusOffsets { get { CheckConnected(); return (int[])w.FocusOffsets.Clone(); } }

@@ -28,7 +28,9 @@ namespace AdvLib
 
         public static AdvTimeStamp FromDateTime(DateTime d)
         {
-            return new AdvTimeStamp { TicksUtc = d.ToUniversalTime().Ticks };
+            AdvTimeStamp stamp = new AdvTimeStamp();
+            stamp.TicksUtc = d.ToUniversalTime().Ticks;
+            return stamp;
         }
     }
 
@@ -71,20 +73,18 @@ namespace AdvLib
 
         internal List<KeyValuePair<string, string>> All()
         {
-            var all = new List<KeyValuePair<string, string>>
-            {
-                new KeyValuePair<string, string>("RECORDER", RecorderName),
-                new KeyValuePair<string, string>("RECORDER-VERSION", RecorderVersion),
-                new KeyValuePair<string, string>("RECORDER-TIMER-FIRMWARE-VERSION", RecorderTimerFirmwareVersion),
-                new KeyValuePair<string, string>("CAMERA-MODEL", CameraModel),
-                new KeyValuePair<string, string>("CAMERA-SERIAL-NUMBER", CameraSerialNumber),
-                new KeyValuePair<string, string>("CAMERA-VENDOR-NUMBER", CameraVendorNumber),
-                new KeyValuePair<string, string>("CAMERA-SENSOR-INFO", CameraSensorInfo),
-                new KeyValuePair<string, string>("CAMERA-SENSOR-RESOLUTION", CameraSensorResolution),
-                new KeyValuePair<string, string>("CAMERA-FIRMWARE-VERSION", CameraFirmwareVersion),
-                new KeyValuePair<string, string>("CAMERA-FIRMWARE-BUILD-TIME", CameraFirmwareBuildTime),
-                new KeyValuePair<string, string>("CAMERA-DRIVER-VERSION", CameraDriverVersion),
-            };
+            List<KeyValuePair<string, string>> all = new List<KeyValuePair<string, string>>();
+            all.Add(new KeyValuePair<string, string>("RECORDER", RecorderName));
+            all.Add(new KeyValuePair<string, string>("RECORDER-VERSION", RecorderVersion));
+            all.Add(new KeyValuePair<string, string>("RECORDER-TIMER-FIRMWARE-VERSION", RecorderTimerFirmwareVersion));
+            all.Add(new KeyValuePair<string, string>("CAMERA-MODEL", CameraModel));
+            all.Add(new KeyValuePair<string, string>("CAMERA-SERIAL-NUMBER", CameraSerialNumber));
+            all.Add(new KeyValuePair<string, string>("CAMERA-VENDOR-NUMBER", CameraVendorNumber));
+            all.Add(new KeyValuePair<string, string>("CAMERA-SENSOR-INFO", CameraSensorInfo));
+            all.Add(new KeyValuePair<string, string>("CAMERA-SENSOR-RESOLUTION", CameraSensorResolution));
+            all.Add(new KeyValuePair<string, string>("CAMERA-FIRMWARE-VERSION", CameraFirmwareVersion));
+            all.Add(new KeyValuePair<string, string>("CAMERA-FIRMWARE-BUILD-TIME", CameraFirmwareBuildTime));
+            all.Add(new KeyValuePair<string, string>("CAMERA-DRIVER-VERSION", CameraDriverVersion));
             all.AddRange(UserTags);
             return all;
         }

@@ -20,7 +20,9 @@ namespace FlyCapture2Managed
         {
             if (index >= GetNumOfCameras())
                 throw new ArgumentException("Invalid parameter: no camera at index " + index + ".");
-            return new ManagedPGRGuid { SerialNumber = SimulatedCamera.Device.SerialNumber };
+            ManagedPGRGuid guid = new ManagedPGRGuid();
+            guid.SerialNumber = SimulatedCamera.Device.SerialNumber;
+            return guid;
         }
 
         public InterfaceType GetInterfaceTypeFromGuid(ManagedPGRGuid guid)
@@ -86,7 +88,10 @@ namespace FlyCapture2Managed
 
         public CameraInfo GetCameraInfo()
         {
-            return new CameraInfo { modelName = Device.ModelName, serialNumber = Device.SerialNumber };
+            CameraInfo info = new CameraInfo();
+            info.modelName = Device.ModelName;
+            info.serialNumber = Device.SerialNumber;
+            return info;
         }
 
         public FC2Config GetConfiguration()

@@ -103,7 +103,15 @@ namespace FlyCapture2Managed
 
         private static Prop P(float absMin, float absMax, uint min, uint max, float abs, bool absControl, bool onOff, bool autoSupported)
         {
-            Prop p = new Prop { present = true, absMin = absMin, absMax = absMax, min = min, max = max, absControl = absControl, onOff = onOff, autoSupported = autoSupported };
+            Prop p = new Prop();
+            p.present = true;
+            p.absMin = absMin;
+            p.absMax = absMax;
+            p.min = min;
+            p.max = max;
+            p.absControl = absControl;
+            p.onOff = onOff;
+            p.autoSupported = autoSupported;
             p.absValue = abs;
             p.valueA = (uint)Math.Round(min + (abs - absMin) / (absMax - absMin) * (max - min));
             return p;
@@ -112,32 +120,34 @@ namespace FlyCapture2Managed
         /// <summary>Power-up state, also what memory channel 0 restores.</summary>
         private void FactoryDefaults()
         {
-            m_props = new Dictionary<PropertyType, Prop>
-            {
-                // Black level in 12-bit DN (valueA); absValue in percent of full scale.
-                { PropertyType.Brightness, P(0, 255 * 100f / 4095, 0, 255, 16 * 100f / 4095, false, true, false) },
-                // Auto exposure target, in EV around half of full scale.
-                { PropertyType.AutoExposure, P(-2, 2, 0, 1023, 0, false, false, true) },
-                { PropertyType.Sharpness, P(0, 4095, 0, 4095, 1024, false, true, false) },
-                { PropertyType.Gamma, P(0.5f, 4, 512, 4095, 1, true, false, false) },
-                // Shutter in ms.
-                { PropertyType.Shutter, P(0.02f, 2000, 1, 4095, 10, true, true, true) },
-                // Gain in dB.
-                { PropertyType.Gain, P(0, 24, 0, 1023, 0, true, true, false) },
-                // Frame rate in frames per second; the maximum follows the image settings.
-                { PropertyType.FrameRate, P(1, 4095, 1, 4095, 30, true, true, true) },
-                // Temperature, valueA in tenths of a kelvin, read only.
-                { PropertyType.Temperature, P(0, 4095, 0, 4095, 0, false, true, false) },
-            };
+            m_props = new Dictionary<PropertyType, Prop>();
+            // Black level in 12-bit DN (valueA); absValue in percent of full scale.
+            m_props.Add(PropertyType.Brightness, P(0, 255 * 100f / 4095, 0, 255, 16 * 100f / 4095, false, true, false));
+            // Auto exposure target, in EV around half of full scale.
+            m_props.Add(PropertyType.AutoExposure, P(-2, 2, 0, 1023, 0, false, false, true));
+            m_props.Add(PropertyType.Sharpness, P(0, 4095, 0, 4095, 1024, false, true, false));
+            m_props.Add(PropertyType.Gamma, P(0.5f, 4, 512, 4095, 1, true, false, false));
+            // Shutter in ms.
+            m_props.Add(PropertyType.Shutter, P(0.02f, 2000, 1, 4095, 10, true, true, true));
+            // Gain in dB.
+            m_props.Add(PropertyType.Gain, P(0, 24, 0, 1023, 0, true, true, false));
+            // Frame rate in frames per second; the maximum follows the image settings.
+            m_props.Add(PropertyType.FrameRate, P(1, 4095, 1, 4095, 30, true, true, true));
+            // Temperature, valueA in tenths of a kelvin, read only.
+            m_props.Add(PropertyType.Temperature, P(0, 4095, 0, 4095, 0, false, true, false));
             m_props[PropertyType.Temperature].readOnly = true;
-            m_registers = new Dictionary<uint, uint> { { ByteOrderRegister, 1 } };
+            m_registers = new Dictionary<uint, uint>();
+            m_registers.Add(ByteOrderRegister, 1);
             m_mode = Mode.Mode0;
             m_offsetX = m_offsetY = 0;
             m_width = SensorWidth;
             m_height = SensorHeight;
             m_format = PixelFormat.PixelFormatMono8;
             m_percentSpeed = 100;
-            m_config = new FC2Config { numBuffers = 10, grabMode = GrabMode.DropFrames, grabTimeout = 5000 };
+            m_config = new FC2Config();
+            m_config.numBuffers = 10;
+            m_config.grabMode = GrabMode.DropFrames;
+            m_config.grabTimeout = 5000;
             m_heartbeat = 3000;
             m_packetSize = 1400;
         }
@@ -152,8 +162,14 @@ namespace FlyCapture2Managed
 
         public FC2Config GetConfiguration()
         {
+            FC2Config config = new FC2Config();
             lock (m_sync)
-                return new FC2Config { numBuffers = m_config.numBuffers, grabMode = m_config.grabMode, grabTimeout = m_config.grabTimeout };
+            {
+                config.numBuffers = m_config.numBuffers;
+                config.grabMode = m_config.grabMode;
+                config.grabTimeout = m_config.grabTimeout;
+            }
+            return config;
         }
 
         public void SetConfiguration(FC2Config config)
@@ -163,7 +179,10 @@ namespace FlyCapture2Managed
             lock (m_sync)
             {
                 RequireIdle();
-                m_config = new FC2Config { numBuffers = config.numBuffers, grabMode = config.grabMode, grabTimeout = config.grabTimeout };
+                m_config = new FC2Config();
+                m_config.numBuffers = config.numBuffers;
+                m_config.grabMode = config.grabMode;
+                m_config.grabTimeout = config.grabTimeout;
             }
         }
 
@@ -175,16 +194,15 @@ namespace FlyCapture2Managed
             supported = bin > 0;
             if (!supported)
                 return new Format7Info();
-            return new Format7Info
-            {
-                maxWidth = SensorWidth / (uint)bin,
-                maxHeight = SensorHeight / (uint)bin,
-                offsetHStepSize = OffsetHStep,
-                offsetVStepSize = OffsetVStep,
-                imageHStepSize = ImageHStep,
-                imageVStepSize = ImageVStep,
-                pixelFormatBitField = AllFormats,
-            };
+            Format7Info info = new Format7Info();
+            info.maxWidth = SensorWidth / (uint)bin;
+            info.maxHeight = SensorHeight / (uint)bin;
+            info.offsetHStepSize = OffsetHStep;
+            info.offsetVStepSize = OffsetVStep;
+            info.imageHStepSize = ImageHStep;
+            info.imageVStepSize = ImageVStep;
+            info.pixelFormatBitField = AllFormats;
+            return info;
         }
 
         public void GetFormat7Configuration(Format7ImageSettings settings, ref uint packetSize, ref float percentage)
@@ -241,7 +259,11 @@ namespace FlyCapture2Managed
         {
             bool supported = false;
             Format7Info info = GetFormat7Info(CurrentMode(), ref supported);
-            return new GigEImageSettingsInfo { maxWidth = info.maxWidth, maxHeight = info.maxHeight, pixelFormatBitField = info.pixelFormatBitField };
+            GigEImageSettingsInfo settingsInfo = new GigEImageSettingsInfo();
+            settingsInfo.maxWidth = info.maxWidth;
+            settingsInfo.maxHeight = info.maxHeight;
+            settingsInfo.pixelFormatBitField = info.pixelFormatBitField;
+            return settingsInfo;
         }
 
         private Mode CurrentMode()
@@ -252,8 +274,16 @@ namespace FlyCapture2Managed
 
         public GigEImageSettings GetGigEImageSettings()
         {
+            GigEImageSettings settings = new GigEImageSettings();
             lock (m_sync)
-                return new GigEImageSettings { offsetX = m_offsetX, offsetY = m_offsetY, width = m_width, height = m_height, pixelFormat = m_format };
+            {
+                settings.offsetX = m_offsetX;
+                settings.offsetY = m_offsetY;
+                settings.width = m_width;
+                settings.height = m_height;
+                settings.pixelFormat = m_format;
+            }
+            return settings;
         }
 
         public void SetGigEImageSettings(GigEImageSettings settings)
@@ -291,8 +321,10 @@ namespace FlyCapture2Managed
 
         public GigEConfig GetGigEConfig()
         {
+            GigEConfig config = new GigEConfig();
             lock (m_sync)
-                return new GigEConfig { enablePacketResend = m_packetResend };
+                config.enablePacketResend = m_packetResend;
+            return config;
         }
 
         public void SetGigEConfig(GigEConfig config)
@@ -303,8 +335,11 @@ namespace FlyCapture2Managed
 
         public GigEProperty GetGigEProperty(GigEPropertyType type)
         {
+            GigEProperty prop = new GigEProperty();
+            prop.propType = type;
             lock (m_sync)
-                return new GigEProperty { propType = type, value = type == GigEPropertyType.HeartbeatTimeout ? m_heartbeat : m_packetSize };
+                prop.value = type == GigEPropertyType.HeartbeatTimeout ? m_heartbeat : m_packetSize;
+            return prop;
         }
 
         /// <summary>Heartbeat timeout 500 to 65535 ms; packet size 576 to 9000 bytes (jumbo frames).</summary>
@@ -368,7 +403,14 @@ namespace FlyCapture2Managed
             lock (m_sync)
             {
                 Prop p = m_props[type];
-                return new CameraPropertyInfo { present = p.present, autoSupported = p.autoSupported, absMin = p.absMin, absMax = AbsMax(type), min = p.min, max = p.max };
+                CameraPropertyInfo info = new CameraPropertyInfo();
+                info.present = p.present;
+                info.autoSupported = p.autoSupported;
+                info.absMin = p.absMin;
+                info.absMax = AbsMax(type);
+                info.min = p.min;
+                info.max = p.max;
+                return info;
             }
         }
 
@@ -382,7 +424,15 @@ namespace FlyCapture2Managed
             lock (m_sync)
             {
                 Prop p = m_props[type];
-                CameraProperty c = new CameraProperty { type = type, present = p.present, onOff = p.onOff, autoManualMode = p.autoManualMode, absControl = p.absControl, onePush = p.onePush, absValue = p.absValue, valueA = p.valueA };
+                CameraProperty c = new CameraProperty();
+                c.type = type;
+                c.present = p.present;
+                c.onOff = p.onOff;
+                c.autoManualMode = p.autoManualMode;
+                c.absControl = p.absControl;
+                c.onePush = p.onePush;
+                c.absValue = p.absValue;
+                c.valueA = p.valueA;
                 if (type == PropertyType.FrameRate)
                     c.absValue = (float)Math.Max(p.absMin, 1000 / FramePeriodMs());
                 if (type == PropertyType.Temperature)
@@ -510,21 +560,19 @@ namespace FlyCapture2Managed
                 m_frameNumber += skipped;
                 m_nextFrameMs += (skipped + 1) * period;
 
-                shot = new Shot
-                {
-                    Number = m_frameNumber++,
-                    Bin = Binning(m_mode),
-                    OffsetX = m_offsetX,
-                    OffsetY = m_offsetY,
-                    Width = (int)m_width,
-                    Height = (int)m_height,
-                    Format = m_format,
-                    ExposureMs = m_props[PropertyType.Shutter].absValue,
-                    GainDb = m_props[PropertyType.Gain].absValue,
-                    Black = m_props[PropertyType.Brightness].valueA,
-                    Gamma = m_props[PropertyType.Gamma].onOff ? m_props[PropertyType.Gamma].absValue : 1,
-                    LowByteFirst = m_registers[ByteOrderRegister] == 0,
-                };
+                shot = new Shot();
+                shot.Number = m_frameNumber++;
+                shot.Bin = Binning(m_mode);
+                shot.OffsetX = m_offsetX;
+                shot.OffsetY = m_offsetY;
+                shot.Width = (int)m_width;
+                shot.Height = (int)m_height;
+                shot.Format = m_format;
+                shot.ExposureMs = m_props[PropertyType.Shutter].absValue;
+                shot.GainDb = m_props[PropertyType.Gain].absValue;
+                shot.Black = m_props[PropertyType.Brightness].valueA;
+                shot.Gamma = m_props[PropertyType.Gamma].onOff ? m_props[PropertyType.Gamma].absValue : 1;
+                shot.LowByteFirst = m_registers[ByteOrderRegister] == 0;
                 int length = shot.Width * shot.Height * BytesPerPixel(shot.Format);
                 if (m_frame.Length != length)
                     m_frame = new byte[length];
@@ -578,11 +626,6 @@ namespace FlyCapture2Managed
             }
 
             ulong rng = (ulong)s.Number * 0x9E3779B97F4A7C15UL + 0x2545F4914F6CDD1DUL;
-            Func<double> gauss = () =>
-            {
-                rng ^= rng << 13; rng ^= rng >> 7; rng ^= rng << 17;
-                return m_gauss[(int)(rng & 4095)];
-            };
 
             int bin = s.Bin;
             double dnPerElectron = Math.Pow(10, s.GainDb / 20) / ElectronsPerDN;
@@ -591,7 +634,7 @@ namespace FlyCapture2Managed
             double planet = PlanetElectronsPerMs * s.ExposureMs * binArea;
             double fullWell = FullWell * binArea;
             // Seeing moves the disc by up to a couple of pixels from frame to frame.
-            double cx = SensorWidth / 2 + 1.5 * gauss(), cy = SensorHeight / 2 + 1.5 * gauss();
+            double cx = SensorWidth / 2 + 1.5 * Gauss(ref rng), cy = SensorHeight / 2 + 1.5 * Gauss(ref rng);
             double r2max = PlanetRadius * PlanetRadius;
             int bpp = BytesPerPixel(s.Format);
             int peak = 0;
@@ -611,7 +654,7 @@ namespace FlyCapture2Managed
                         electrons += planet * belts * (0.4 + 0.6 * Math.Sqrt(1 - r2 / r2max));   // limb darkening
                     if (electrons > fullWell)
                         electrons = fullWell;
-                    double dn = s.Black + (electrons + Math.Sqrt(electrons) * gauss()) * dnPerElectron + ReadNoiseDN * gauss();
+                    double dn = s.Black + (electrons + Math.Sqrt(electrons) * Gauss(ref rng)) * dnPerElectron + ReadNoiseDN * Gauss(ref rng);
                     int level = dn < 0 ? 0 : (dn > 4095 ? 4095 : (int)dn);
                     if (level > peak)
                         peak = level;
@@ -631,6 +674,13 @@ namespace FlyCapture2Managed
                                 Put(buffer, y * s.Width + x, lut[4095], bpp, s.LowByteFirst);
                         }
             return peak;
+        }
+
+        /// <summary>The next of the frame's normal deviates; rng steps a xorshift generator.</summary>
+        private double Gauss(ref ulong rng)
+        {
+            rng ^= rng << 13; rng ^= rng >> 7; rng ^= rng << 17;
+            return m_gauss[(int)(rng & 4095)];
         }
 
         private static void Put(byte[] buffer, int pixel, int value, int bpp, bool lowByteFirst)

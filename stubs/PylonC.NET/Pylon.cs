@@ -110,7 +110,9 @@ namespace PylonC.NET
             NodeMap map = Pylon.Get<NodeMap>(hMap);
             Feature f;
             map.Features.TryGetValue(name, out f);
-            return new NODE_HANDLE { Target = f };
+            NODE_HANDLE hNode = new NODE_HANDLE();
+            hNode.Target = f;
+            return hNode;
         }
 
         public static EGenApiNodeType NodeGetType(NODE_HANDLE hNode) { return Pylon.Get<Feature>(hNode).Type; }
@@ -154,7 +156,11 @@ namespace PylonC.NET
         public static PYLON_DEVICE_HANDLE CreateDeviceByIndex(uint index)
         {
             if (index >= EnumerateDevices()) throw Error("PylonC error #c0000004 'Invalid device index.'", "Index " + index + " out of range.");
-            return new PYLON_DEVICE_HANDLE { Target = new Device { Camera = s_camera } };
+            Device d = new Device();
+            d.Camera = s_camera;
+            PYLON_DEVICE_HANDLE hDev = new PYLON_DEVICE_HANDLE();
+            hDev.Target = d;
+            return hDev;
         }
 
         public static void DestroyDevice(PYLON_DEVICE_HANDLE hDev)
@@ -246,12 +252,25 @@ namespace PylonC.NET
         public static bool DeviceGetBooleanFeature(PYLON_DEVICE_HANDLE hDev, string name) { return Node(hDev, name).GetBool(); }
         public static void DeviceExecuteCommandFeature(PYLON_DEVICE_HANDLE hDev, string name) { Node(hDev, name).Execute(); }
 
-        public static NODEMAP_HANDLE DeviceGetNodeMap(PYLON_DEVICE_HANDLE hDev) { return new NODEMAP_HANDLE { Target = OpenCamera(hDev).Nodes }; }
-        public static NODEMAP_HANDLE DeviceGetTLNodeMap(PYLON_DEVICE_HANDLE hDev) { return new NODEMAP_HANDLE { Target = OpenCamera(hDev).TLNodes }; }
+        public static NODEMAP_HANDLE DeviceGetNodeMap(PYLON_DEVICE_HANDLE hDev)
+        {
+            NODEMAP_HANDLE hMap = new NODEMAP_HANDLE();
+            hMap.Target = OpenCamera(hDev).Nodes;
+            return hMap;
+        }
+
+        public static NODEMAP_HANDLE DeviceGetTLNodeMap(PYLON_DEVICE_HANDLE hDev)
+        {
+            NODEMAP_HANDLE hMap = new NODEMAP_HANDLE();
+            hMap.Target = OpenCamera(hDev).TLNodes;
+            return hMap;
+        }
 
         public static PYLON_DEVICE_INFO_HANDLE DeviceGetDeviceInfoHandle(PYLON_DEVICE_HANDLE hDev)
         {
-            return new PYLON_DEVICE_INFO_HANDLE { Target = Get<Device>(hDev).Camera };
+            PYLON_DEVICE_INFO_HANDLE hInfo = new PYLON_DEVICE_INFO_HANDLE();
+            hInfo.Target = Get<Device>(hDev).Camera;
+            return hInfo;
         }
 
         public static string DeviceInfoGetPropertyValueByName(PYLON_DEVICE_INFO_HANDLE hInfo, string name)
@@ -270,7 +289,9 @@ namespace PylonC.NET
         {
             SimCamera cam = OpenCamera(hDev);
             cam.Removal = handler;
-            return new PYLON_DEVICECALLBACK_HANDLE { Target = handler };
+            PYLON_DEVICECALLBACK_HANDLE hCb = new PYLON_DEVICECALLBACK_HANDLE();
+            hCb.Target = handler;
+            return hCb;
         }
 
         public static void DeviceDeregisterRemovalCallback(PYLON_DEVICE_HANDLE hDev, PYLON_DEVICECALLBACK_HANDLE hCb)
@@ -287,7 +308,9 @@ namespace PylonC.NET
         {
             SimCamera cam = OpenCamera(hDev);
             if (channel != 0) throw Error("PylonC error #c000000a 'Invalid stream channel.'");
-            return new PYLON_STREAMGRABBER_HANDLE { Target = cam.Grabber };
+            PYLON_STREAMGRABBER_HANDLE hGrabber = new PYLON_STREAMGRABBER_HANDLE();
+            hGrabber.Target = cam.Grabber;
+            return hGrabber;
         }
 
         private static Grabber OpenGrabber(PYLON_STREAMGRABBER_HANDLE h)
@@ -308,12 +331,16 @@ namespace PylonC.NET
 
         public static PYLON_WAITOBJECT_HANDLE StreamGrabberGetWaitObject(PYLON_STREAMGRABBER_HANDLE hGrabber)
         {
-            return new PYLON_WAITOBJECT_HANDLE { Target = OpenGrabber(hGrabber) };
+            PYLON_WAITOBJECT_HANDLE hWait = new PYLON_WAITOBJECT_HANDLE();
+            hWait.Target = OpenGrabber(hGrabber);
+            return hWait;
         }
 
         public static NODEMAP_HANDLE StreamGrabberGetNodeMap(PYLON_STREAMGRABBER_HANDLE hGrabber)
         {
-            return new NODEMAP_HANDLE { Target = OpenGrabber(hGrabber).Nodes };
+            NODEMAP_HANDLE hMap = new NODEMAP_HANDLE();
+            hMap.Target = OpenGrabber(hGrabber).Nodes;
+            return hMap;
         }
 
         public static void StreamGrabberSetMaxNumBuffer(PYLON_STREAMGRABBER_HANDLE hGrabber, uint count) { OpenGrabber(hGrabber).Nodes.Features["MaxNumBuffer"].SetInt(count); }
@@ -340,9 +367,12 @@ namespace PylonC.NET
             if (g.Registered.Count >= g.Nodes.Features["MaxNumBuffer"].GetInt()) throw Error("PylonC error #c0000010 'Too many buffers.'", "MaxNumBuffer is " + g.Nodes.Features["MaxNumBuffer"].GetInt() + ".");
             PylonBuffer<byte> bytes = buffer as PylonBuffer<byte>;
             if (bytes == null) throw Error("PylonC error #c0000011 'Buffer type not supported.'");
-            StreamBuffer sb = new StreamBuffer { Buffer = bytes };
+            StreamBuffer sb = new StreamBuffer();
+            sb.Buffer = bytes;
             lock (g) g.Registered.Add(sb);
-            return new PYLON_STREAMBUFFER_HANDLE { Target = sb };
+            PYLON_STREAMBUFFER_HANDLE hBuffer = new PYLON_STREAMBUFFER_HANDLE();
+            hBuffer.Target = sb;
+            return hBuffer;
         }
 
         public static void StreamGrabberDeregisterBuffer(PYLON_STREAMGRABBER_HANDLE hGrabber, PYLON_STREAMBUFFER_HANDLE hBuffer)
@@ -351,7 +381,10 @@ namespace PylonC.NET
             StreamBuffer sb = Get<StreamBuffer>(hBuffer);
             lock (g)
             {
-                if (g.Input.Contains(sb) || g.Output.Exists(r => r.hBuffer.Target == sb)) throw Error("PylonC error #c0000012 'Buffer still queued.'");
+                bool queued = g.Input.Contains(sb);
+                foreach (PylonGrabResult_t r in g.Output)
+                    if (r.hBuffer.Target == sb) queued = true;
+                if (queued) throw Error("PylonC error #c0000012 'Buffer still queued.'");
                 g.Registered.Remove(sb);
             }
         }
@@ -391,7 +424,12 @@ namespace PylonC.NET
                 while (g.Input.Count > 0)
                 {
                     StreamBuffer sb = g.Input.Dequeue();
-                    g.Output.Add(new PylonGrabResult_t { Status = EPylonGrabStatus.Canceled, hBuffer = new PYLON_STREAMBUFFER_HANDLE { Target = sb }, Context = sb.Context });
+                    PylonGrabResult_t result = new PylonGrabResult_t();
+                    result.Status = EPylonGrabStatus.Canceled;
+                    result.hBuffer = new PYLON_STREAMBUFFER_HANDLE();
+                    result.hBuffer.Target = sb;
+                    result.Context = sb.Context;
+                    g.Output.Add(result);
                 }
                 Monitor.PulseAll(g);
             }
@@ -422,7 +460,11 @@ namespace PylonC.NET
         {
             OpenCamera(hDev);
             if (outAlignment < 1) throw Error("PylonC error #c0000015 'Invalid alignment.'");
-            return new PYLON_FORMAT_CONVERTER_HANDLE { Target = new Converter { Alignment = outAlignment } };
+            Converter c = new Converter();
+            c.Alignment = outAlignment;
+            PYLON_FORMAT_CONVERTER_HANDLE hConv = new PYLON_FORMAT_CONVERTER_HANDLE();
+            hConv.Target = c;
+            return hConv;
         }
 
         /// <summary>
@@ -524,8 +566,14 @@ namespace PylonC.NET
 
         public Grabber()
         {
-            Nodes.Add(new Feature("MaxNumBuffer", EGenApiNodeType.IntegerNode) { Min = 1, Max = 256, Value = 16 });
-            Nodes.Add(new Feature("MaxBufferSize", EGenApiNodeType.IntegerNode) { Min = 1, Max = int.MaxValue, Value = 1 });
+            Feature f = Nodes.Add(new Feature("MaxNumBuffer", EGenApiNodeType.IntegerNode));
+            f.Min = 1;
+            f.Max = 256;
+            f.Value = 16;
+            f = Nodes.Add(new Feature("MaxBufferSize", EGenApiNodeType.IntegerNode));
+            f.Min = 1;
+            f.Max = int.MaxValue;
+            f.Value = 1;
         }
     }
 

@@ -32,52 +32,133 @@ namespace PylonC.NET
 
         public SimCamera()
         {
-            Func<bool> acquiring = () => m_acquiring;
-            Nodes.Add(new Feature("DeviceModelName", EGenApiNodeType.StringNode) { Text = Model, ReadOnly = true });
-            Nodes.Add(new Feature("SensorWidth", EGenApiNodeType.IntegerNode) { Value = SensorW, Min = SensorW, Max = SensorW, ReadOnly = true });
-            Nodes.Add(new Feature("SensorHeight", EGenApiNodeType.IntegerNode) { Value = SensorH, Min = SensorH, Max = SensorH, ReadOnly = true });
-            m_binH = Nodes.Add(new Feature("BinningHorizontal", EGenApiNodeType.IntegerNode) { Value = 1, Min = 1, Max = 4, Locked = acquiring, Changed = FitAoI });
-            m_binV = Nodes.Add(new Feature("BinningVertical", EGenApiNodeType.IntegerNode) { Value = 1, Min = 1, Max = 4, Locked = acquiring, Changed = FitAoI });
+            Feature f = Nodes.Add(new Feature("DeviceModelName", EGenApiNodeType.StringNode));
+            f.Text = Model;
+            f.ReadOnly = true;
+            f = Nodes.Add(new Feature("SensorWidth", EGenApiNodeType.IntegerNode));
+            f.Value = SensorW;
+            f.Min = SensorW;
+            f.Max = SensorW;
+            f.ReadOnly = true;
+            f = Nodes.Add(new Feature("SensorHeight", EGenApiNodeType.IntegerNode));
+            f.Value = SensorH;
+            f.Min = SensorH;
+            f.Max = SensorH;
+            f.ReadOnly = true;
+            m_binH = Nodes.Add(new Feature("BinningHorizontal", EGenApiNodeType.IntegerNode));
+            m_binH.Value = 1;
+            m_binH.Min = 1;
+            m_binH.Max = 4;
+            m_binH.Locked = Acquiring;
+            m_binH.Changed = FitAoI;
+            m_binV = Nodes.Add(new Feature("BinningVertical", EGenApiNodeType.IntegerNode));
+            m_binV.Value = 1;
+            m_binV.Min = 1;
+            m_binV.Max = 4;
+            m_binV.Locked = Acquiring;
+            m_binV.Changed = FitAoI;
             // The AoI must stay on the (binned) sensor: each size limits the offset and back.
-            m_width = Nodes.Add(new Feature("Width", EGenApiNodeType.IntegerNode) { Value = SensorW, Min = 16, Locked = acquiring, Changed = Center });
-            m_height = Nodes.Add(new Feature("Height", EGenApiNodeType.IntegerNode) { Value = SensorH, Min = 16, Locked = acquiring, Changed = Center });
-            m_offsetX = Nodes.Add(new Feature("OffsetX", EGenApiNodeType.IntegerNode) { Min = 0 });
-            m_offsetY = Nodes.Add(new Feature("OffsetY", EGenApiNodeType.IntegerNode) { Min = 0 });
-            m_width.MaxOf = () => SensorW / m_binH.Value - m_offsetX.Value;
-            m_height.MaxOf = () => SensorH / m_binV.Value - m_offsetY.Value;
-            m_offsetX.MaxOf = () => SensorW / m_binH.Value - m_width.Value;
-            m_offsetY.MaxOf = () => SensorH / m_binV.Value - m_height.Value;
-            m_centerX = Nodes.Add(new Feature("CenterX", EGenApiNodeType.BooleanNode) { Changed = Center });
-            m_centerY = Nodes.Add(new Feature("CenterY", EGenApiNodeType.BooleanNode) { Changed = Center });
-            m_offsetX.Locked = () => m_centerX.Value != 0;
-            m_offsetY.Locked = () => m_centerY.Value != 0;
+            m_width = Nodes.Add(new Feature("Width", EGenApiNodeType.IntegerNode));
+            m_width.Value = SensorW;
+            m_width.Min = 16;
+            m_width.Locked = Acquiring;
+            m_width.Changed = Center;
+            m_height = Nodes.Add(new Feature("Height", EGenApiNodeType.IntegerNode));
+            m_height.Value = SensorH;
+            m_height.Min = 16;
+            m_height.Locked = Acquiring;
+            m_height.Changed = Center;
+            m_offsetX = Nodes.Add(new Feature("OffsetX", EGenApiNodeType.IntegerNode));
+            m_offsetX.Min = 0;
+            m_offsetY = Nodes.Add(new Feature("OffsetY", EGenApiNodeType.IntegerNode));
+            m_offsetY.Min = 0;
+            m_width.MaxOf = WidthMax;
+            m_height.MaxOf = HeightMax;
+            m_offsetX.MaxOf = OffsetXMax;
+            m_offsetY.MaxOf = OffsetYMax;
+            m_centerX = Nodes.Add(new Feature("CenterX", EGenApiNodeType.BooleanNode));
+            m_centerX.Changed = Center;
+            m_centerY = Nodes.Add(new Feature("CenterY", EGenApiNodeType.BooleanNode));
+            m_centerY.Changed = Center;
+            m_offsetX.Locked = CenteredX;
+            m_offsetY.Locked = CenteredY;
             // GainRaw is in steps of 0.1 dB; BlackLevelRaw in 12-bit digital numbers.
-            m_gain = Nodes.Add(new Feature("GainRaw", EGenApiNodeType.IntegerNode) { Min = 0, Max = 360 });
-            m_black = Nodes.Add(new Feature("BlackLevelRaw", EGenApiNodeType.IntegerNode) { Value = 16, Min = 0, Max = 255 });
-            m_gamma = Nodes.Add(new Feature("Gamma", EGenApiNodeType.FloatNode) { Value = 1, Min = 0.25, Max = 4 });
+            m_gain = Nodes.Add(new Feature("GainRaw", EGenApiNodeType.IntegerNode));
+            m_gain.Min = 0;
+            m_gain.Max = 360;
+            m_black = Nodes.Add(new Feature("BlackLevelRaw", EGenApiNodeType.IntegerNode));
+            m_black.Value = 16;
+            m_black.Min = 0;
+            m_black.Max = 255;
+            m_gamma = Nodes.Add(new Feature("Gamma", EGenApiNodeType.FloatNode));
+            m_gamma.Value = 1;
+            m_gamma.Min = 0.25;
+            m_gamma.Max = 4;
             m_gammaEnable = Nodes.Add(new Feature("GammaEnable", EGenApiNodeType.BooleanNode));
-            m_exposureAuto = Nodes.Add(new Feature("ExposureAuto", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Off", "Once", "Continuous" } });
-            m_exposure = Nodes.Add(new Feature("ExposureTimeAbs", EGenApiNodeType.FloatNode) { Value = 10000, Min = 20, Max = 10000000, Locked = () => m_exposureAuto.Value == 2 });
+            m_exposureAuto = Nodes.Add(new Feature("ExposureAuto", EGenApiNodeType.EnumerationNode));
+            m_exposureAuto.Entries = new string[] { "Off", "Once", "Continuous" };
+            m_exposure = Nodes.Add(new Feature("ExposureTimeAbs", EGenApiNodeType.FloatNode));
+            m_exposure.Value = 10000;
+            m_exposure.Min = 20;
+            m_exposure.Max = 10000000;
+            m_exposure.Locked = ExposureAutoContinuous;
             m_fpsEnable = Nodes.Add(new Feature("AcquisitionFrameRateEnable", EGenApiNodeType.BooleanNode));
-            m_fps = Nodes.Add(new Feature("AcquisitionFrameRateAbs", EGenApiNodeType.FloatNode) { Value = 30, Min = 0.1, Max = 500 });
-            Nodes.Add(new Feature("ResultingFrameRateAbs", EGenApiNodeType.FloatNode) { ReadOnly = true, ValueOf = ResultingFrameRate });
-            m_pixelFormat = Nodes.Add(new Feature("PixelFormat", EGenApiNodeType.EnumerationNode) { Entries = Enum.GetNames(typeof(EPixelType)), Locked = acquiring });
-            Nodes.Add(new Feature("PayloadSize", EGenApiNodeType.IntegerNode) { ReadOnly = true, ValueOf = () => Payload });
-            m_acqMode = Nodes.Add(new Feature("AcquisitionMode", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Continuous", "SingleFrame" }, Locked = acquiring });
-            Nodes.Add(new Feature("AcquisitionStart", EGenApiNodeType.CommandNode) { Changed = Start });
-            Nodes.Add(new Feature("AcquisitionStop", EGenApiNodeType.CommandNode) { Changed = Stop });
+            m_fps = Nodes.Add(new Feature("AcquisitionFrameRateAbs", EGenApiNodeType.FloatNode));
+            m_fps.Value = 30;
+            m_fps.Min = 0.1;
+            m_fps.Max = 500;
+            f = Nodes.Add(new Feature("ResultingFrameRateAbs", EGenApiNodeType.FloatNode));
+            f.ReadOnly = true;
+            f.ValueOf = ResultingFrameRate;
+            m_pixelFormat = Nodes.Add(new Feature("PixelFormat", EGenApiNodeType.EnumerationNode));
+            m_pixelFormat.Entries = Enum.GetNames(typeof(EPixelType));
+            m_pixelFormat.Locked = Acquiring;
+            f = Nodes.Add(new Feature("PayloadSize", EGenApiNodeType.IntegerNode));
+            f.ReadOnly = true;
+            f.ValueOf = PayloadSize;
+            m_acqMode = Nodes.Add(new Feature("AcquisitionMode", EGenApiNodeType.EnumerationNode));
+            m_acqMode.Entries = new string[] { "Continuous", "SingleFrame" };
+            m_acqMode.Locked = Acquiring;
+            f = Nodes.Add(new Feature("AcquisitionStart", EGenApiNodeType.CommandNode));
+            f.Changed = Start;
+            f = Nodes.Add(new Feature("AcquisitionStop", EGenApiNodeType.CommandNode));
+            f.Changed = Stop;
             // Trigger: one mode per selector; in trigger mode the camera waits for a pulse on
             // Line1, which nothing drives here.
-            m_trigSelector = Nodes.Add(new Feature("TriggerSelector", EGenApiNodeType.EnumerationNode) { Entries = new[] { "FrameStart", "FrameBurstStart" } });
-            m_trigMode = Nodes.Add(new Feature("TriggerMode", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Off", "On" } });
-            m_trigSelector.Changed = () => m_trigMode.Value = m_triggerModes[(int)m_trigSelector.Value];
-            m_trigMode.Changed = () => m_triggerModes[(int)m_trigSelector.Value] = m_trigMode.Value;
-            Nodes.Add(new Feature("TriggerSource", EGenApiNodeType.EnumerationNode) { Entries = new[] { "Line1", "Software" } });
-            Nodes.Add(new Feature("TriggerActivation", EGenApiNodeType.EnumerationNode) { Entries = new[] { "RisingEdge", "FallingEdge" } });
-            Nodes.Add(new Feature("AcquisitionStatusSelector", EGenApiNodeType.EnumerationNode) { Entries = new[] { "FrameTriggerWait", "FrameBurstTriggerWait" } });
-            Nodes.Add(new Feature("AcquisitionBurstFrameCount", EGenApiNodeType.IntegerNode) { Value = 1, Min = 1, Max = 255 });
-            TLNodes.Add(new Feature("HeartbeatTimeout", EGenApiNodeType.IntegerNode) { Value = 3000, Min = 500, Max = 60000 });
+            m_trigSelector = Nodes.Add(new Feature("TriggerSelector", EGenApiNodeType.EnumerationNode));
+            m_trigSelector.Entries = new string[] { "FrameStart", "FrameBurstStart" };
+            m_trigMode = Nodes.Add(new Feature("TriggerMode", EGenApiNodeType.EnumerationNode));
+            m_trigMode.Entries = new string[] { "Off", "On" };
+            m_trigSelector.Changed = TriggerSelectorChanged;
+            m_trigMode.Changed = TriggerModeChanged;
+            f = Nodes.Add(new Feature("TriggerSource", EGenApiNodeType.EnumerationNode));
+            f.Entries = new string[] { "Line1", "Software" };
+            f = Nodes.Add(new Feature("TriggerActivation", EGenApiNodeType.EnumerationNode));
+            f.Entries = new string[] { "RisingEdge", "FallingEdge" };
+            f = Nodes.Add(new Feature("AcquisitionStatusSelector", EGenApiNodeType.EnumerationNode));
+            f.Entries = new string[] { "FrameTriggerWait", "FrameBurstTriggerWait" };
+            f = Nodes.Add(new Feature("AcquisitionBurstFrameCount", EGenApiNodeType.IntegerNode));
+            f.Value = 1;
+            f.Min = 1;
+            f.Max = 255;
+            f = TLNodes.Add(new Feature("HeartbeatTimeout", EGenApiNodeType.IntegerNode));
+            f.Value = 3000;
+            f.Min = 500;
+            f.Max = 60000;
         }
+
+        // Limits and locks the node map computes from other nodes.
+        private bool Acquiring() { return m_acquiring; }
+        private double WidthMax() { return SensorW / m_binH.Value - m_offsetX.Value; }
+        private double HeightMax() { return SensorH / m_binV.Value - m_offsetY.Value; }
+        private double OffsetXMax() { return SensorW / m_binH.Value - m_width.Value; }
+        private double OffsetYMax() { return SensorH / m_binV.Value - m_height.Value; }
+        private bool CenteredX() { return m_centerX.Value != 0; }
+        private bool CenteredY() { return m_centerY.Value != 0; }
+        private bool ExposureAutoContinuous() { return m_exposureAuto.Value == 2; }
+        private double PayloadSize() { return Payload; }
+        private void TriggerSelectorChanged() { m_trigMode.Value = m_triggerModes[(int)m_trigSelector.Value]; }
+        private void TriggerModeChanged() { m_triggerModes[(int)m_trigSelector.Value] = m_trigMode.Value; }
 
         private int BytesPerPixel { get { return m_pixelFormat.Value == (int)EPixelType.Mono8 ? 1 : 2; } }
         private long Payload { get { return (long)(m_width.Value * m_height.Value) * BytesPerPixel; } }
@@ -109,7 +190,9 @@ namespace PylonC.NET
             if (m_acquiring) return;
             m_acquiring = true;
             m_frameNumber = 0;
-            m_thread = new Thread(Acquire) { IsBackground = true, Name = "Simulated camera acquisition" };
+            m_thread = new Thread(Acquire);
+            m_thread.IsBackground = true;
+            m_thread.Name = "Simulated camera acquisition";
             m_thread.Start();
         }
 
@@ -147,7 +230,10 @@ namespace PylonC.NET
                     }
                     sb = g.Input.Dequeue();
                 }
-                PylonGrabResult_t result = new PylonGrabResult_t { hBuffer = new PYLON_STREAMBUFFER_HANDLE { Target = sb }, Context = sb.Context };
+                PylonGrabResult_t result = new PylonGrabResult_t();
+                result.hBuffer = new PYLON_STREAMBUFFER_HANDLE();
+                result.hBuffer.Target = sb;
+                result.Context = sb.Context;
                 if (sb.Buffer.Array.Length < Payload)
                 {
                     result.Status = EPylonGrabStatus.Failed;

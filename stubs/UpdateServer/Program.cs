@@ -30,13 +30,16 @@ namespace UpdateServer
             {
                 TcpClient client = listener.AcceptTcpClient();
 
-                new Thread(() => m_Serve(client)) { IsBackground = true }.Start();
+                Thread serve = new Thread(new ParameterizedThreadStart(m_Serve));
+                serve.IsBackground = true;
+                serve.Start(client);
             }
         }
 
         // Answers one request: "GET /path HTTP/1.1" or, through a proxy, "GET http://host/path HTTP/1.1"
-        static void m_Serve(TcpClient client)
+        static void m_Serve(object state)
         {
+            TcpClient client = (TcpClient)state;
             using (client)
             using (NetworkStream stream = client.GetStream())
             {

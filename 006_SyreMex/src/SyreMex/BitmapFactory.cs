@@ -116,17 +116,13 @@ namespace SyreMex
         {
             if (previous == null)
                 return;
-            m_Subsample(map, width, height, (o) =>
-            {
-                int d = (m_Pixel16(image, o) >> 8) - (m_Pixel16(previous, o) >> 8);
-                return d > threshold ? d : 0;
-            });
+            m_Subsample(map, image, previous, width, height, threshold, true);
         }
 
         /// <summary>Half-resolution 8-bit view of a 16-bit frame.</summary>
         public static void m_SubstractandSubsample16Control(ref byte[] map, byte[] image, byte[] previous, long width, long height, int threshold)
         {
-            m_Subsample(map, width, height, (o) => m_Pixel16(image, o) >> 8);
+            m_Subsample(map, image, null, width, height, threshold, true);
         }
 
         /// <summary>Difference map of two 8-bit frames.</summary>
@@ -134,17 +130,13 @@ namespace SyreMex
         {
             if (previous == null)
                 return;
-            m_Subsample(map, width, height, (o) =>
-            {
-                int d = image[o] - previous[o];
-                return d > threshold ? d : 0;
-            });
+            m_Subsample(map, image, previous, width, height, threshold, false);
         }
 
         /// <summary>Half-resolution view of an 8-bit frame.</summary>
         public static void m_SubstractandSubsample8Control(ref byte[] map, byte[] image, byte[] previous, long width, long height, int threshold)
         {
-            m_Subsample(map, width, height, (o) => image[o]);
+            m_Subsample(map, image, null, width, height, threshold, false);
         }
 
         private static int m_Pixel16(byte[] buffer, long offset)
@@ -152,12 +144,25 @@ namespace SyreMex
             return buffer[2 * offset] | (buffer[2 * offset + 1] << 8);
         }
 
-        private static void m_Subsample(byte[] map, long width, long height, Func<long, int> value)
+        /// <summary>
+        /// One pixel of every 2 x 2 in 8 bits (the high byte of a 16-bit pixel); with a previous
+        /// frame, its rise since that frame when above the threshold, else 0.
+        /// </summary>
+        private static void m_Subsample(byte[] map, byte[] image, byte[] previous, long width, long height, int threshold, bool Is16bits)
         {
             long w2 = width / 2, h2 = height / 2;
             for (long j = 0; j < h2; j++)
                 for (long i = 0; i < w2; i++)
-                    map[j * w2 + i] = (byte)Math.Min(255, value(2 * j * width + 2 * i));
+                {
+                    long o = 2 * j * width + 2 * i;
+                    int v = Is16bits ? m_Pixel16(image, o) >> 8 : image[o];
+                    if (previous != null)
+                    {
+                        v = v - (Is16bits ? m_Pixel16(previous, o) >> 8 : previous[o]);
+                        if (v <= threshold) v = 0;
+                    }
+                    map[j * w2 + i] = (byte)Math.Min(255, v);
+                }
         }
     }
 }

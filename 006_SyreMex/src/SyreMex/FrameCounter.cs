@@ -25,7 +25,11 @@ namespace SyreMex
             Label[] values = { BufferUsed_Label, Lostframes_Label, TimeOut_Label, GrabError_Label };
             for (int i = 0; i < names.Length; i++)
             {
-                Controls.Add(new Label { Text = names[i], Location = new Point(10, 10 + 25 * i), Size = new Size(100, 20) });
+                Label Title = new Label();
+                Title.Text = names[i];
+                Title.Location = new Point(10, 10 + 25 * i);
+                Title.Size = new Size(100, 20);
+                Controls.Add(Title);
                 values[i].Name = new[] { "BufferUsed_Label", "Lostframes_Label", "TimeOut_Label", "GrabError_Label" }[i];
                 values[i].Text = "0";
                 values[i].Location = new Point(120, 10 + 25 * i);

@@ -35,11 +35,11 @@ namespace SyreMex
             ImageCam result = new ImageCam(last.Width, last.Height, null, null, last.Color, null,
                 last.Day, last.Month, last.Year, last.Hour, last.Minute, last.Second, last.Millisecond, last.Ticks);
             result.Number = last.Number;
-            if (last.Buffer != null) result.Buffer = m_Average8(i => Stack[i].Buffer, last.Buffer.Length);
+            if (last.Buffer != null) result.Buffer = m_Average8(false, last.Buffer.Length);
             if (last.Rawbuffer != null)
             {
                 if (last.Rawbuffer.Length == 2 * last.Width * last.Height) result.Rawbuffer = m_Average16(last.Rawbuffer.Length);
-                else result.Rawbuffer = m_Average8(i => Stack[i].Rawbuffer, last.Rawbuffer.Length);
+                else result.Rawbuffer = m_Average8(true, last.Rawbuffer.Length);
             }
             ImageIsStacked = true;
             return result;
@@ -52,12 +52,13 @@ namespace SyreMex
             StackFull = false;
         }
 
-        private byte[] m_Average8(Func<int, byte[]> buffer, int length)
+        /// <summary>Byte by byte average of the frames' Rawbuffer (raw) or Buffer.</summary>
+        private byte[] m_Average8(bool raw, int length)
         {
             int[] sum = new int[length];
             for (int i = 0; i < IndexPosition; i++)
             {
-                byte[] b = buffer(i);
+                byte[] b = raw ? Stack[i].Rawbuffer : Stack[i].Buffer;
                 for (int j = 0; j < length; j++) sum[j] += b[j];
             }
             byte[] result = new byte[length];

@@ -621,7 +621,7 @@ namespace SyreMex
             this.PictureBox.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.PictureBox_MouseWheel);
             // Wheel events go to the focused control: hovering gives the box focus, as
             // PictureBoxDx_MouseHover does for the DirectX box.
-            this.PictureBox.MouseHover += delegate { this.PictureBox.Focus(); };
+            this.PictureBox.MouseHover += new System.EventHandler(this.PictureBox_MouseHover);
             // 
             // PictureBox1
             // 
@@ -633,7 +633,7 @@ namespace SyreMex
             this.PictureBox1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseDown);
             this.PictureBox1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseMove);
             this.PictureBox1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.PictureBox1_MouseUp);
-            this.PictureBox1.MouseHover += delegate { this.PictureBox1.Focus(); };
+            this.PictureBox1.MouseHover += new System.EventHandler(this.PictureBox1_MouseHover);
             // 
             // PictureBoxDx
             // 

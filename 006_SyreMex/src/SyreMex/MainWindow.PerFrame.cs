@@ -34,17 +34,10 @@ namespace SyreMex
                 FireballWindow = new FireballWindow();
                 // The detections are saved only while the map is shown full screen: a double
                 // click on the map goes full screen, Escape or a double click there comes back.
-                FireballWindow.pictureBox.DoubleClick += delegate { m_FullScreen(); };
+                FireballWindow.pictureBox.DoubleClick += new System.EventHandler(this.FireballPictureBox_DoubleClick);
                 FireballWindow.Show();
                 FS = new FullScreenWindow();
-                FS.VisibleChanged += delegate
-                {
-                    if (!FS.Visible)
-                    {
-                        FullScreenInProgress = false;
-                        if (TraceOn) m_WriteTracefile("Full screen off");
-                    }
-                };
+                FS.VisibleChanged += new System.EventHandler(this.FS_VisibleChanged);
                 m_Init_Bitmaps();
                 try
                 {
@@ -61,6 +54,20 @@ namespace SyreMex
         private static string m_IniValue(IniData data, string section, string key)
         {
             return data.Sections.ContainsSection(section) ? data[section][key] : null;
+        }
+
+        private void FireballPictureBox_DoubleClick(object sender, EventArgs e)
+        {
+            m_FullScreen();
+        }
+
+        private void FS_VisibleChanged(object sender, EventArgs e)
+        {
+            if (!FS.Visible)
+            {
+                FullScreenInProgress = false;
+                if (TraceOn) m_WriteTracefile("Full screen off");
+            }
         }
 
         private void m_FullScreen()
@@ -136,18 +143,20 @@ namespace SyreMex
             if (AlignementWindow == null || AlignementWindow.IsDisposed)
             {
                 AlignementWindow = new AlignmentWindow();
-                AlignementWindow.FormClosed += delegate
-                {
-                    AlignementTargetAoIInProgress = false;
-                    AlignementAoIActivated = false;
-                    AlignmentModeActive = false;
-                };
+                AlignementWindow.FormClosed += new FormClosedEventHandler(this.AlignementWindow_FormClosed);
             }
             AlignementWindow.PSFGreen = PSFSize;
             AlignementWindow.DigitalSampling = DigitalSampling;
             AlignementWindow.Show();
             AlignementWindow.m_InitPSFGraph();
             AlignementTargetAoIInProgress = true;
+        }
+
+        private void AlignementWindow_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            AlignementTargetAoIInProgress = false;
+            AlignementAoIActivated = false;
+            AlignmentModeActive = false;
         }
         #endregion
 

@@ -73,7 +73,7 @@ namespace SyreMex
             {
                 Sequence_Status_UpdateMessage = Thread.CurrentThread.CurrentUICulture.ThreeLetterISOLanguageName == "fra" ? "Fin de séquence" : "End of sequence";
                 UpdateStatusEvent();
-                this.UIThread(() => SequenceStop_Button_Click(null, null));
+                this.UIThread(delegate { SequenceStop_Button_Click(null, null); });
             }
         }
 
@@ -91,7 +91,7 @@ namespace SyreMex
                 }
                 filterName = Ascom_Filterwheel.GetPresentPositionName();
                 string position = "Position " + Ascom_Filterwheel.GetPresentPosition().ToString() + " " + filterName;
-                this.UIThread(() => StatusFilterWheelPos_label.Text = position);
+                this.UIThread(delegate { StatusFilterWheelPos_label.Text = position; });
             }
             ActiveFilterName = filterName;
 
@@ -104,7 +104,7 @@ namespace SyreMex
             {
                 // A new binning changes the frame size: grab stopped, the full sensor set back as
                 // the AoI, display resized.
-                this.UIThreadInvoke(() =>
+                this.UIThreadInvoke(delegate
                 {
                     Stop();
                     Cameras.m_Set_BinningX(CameraSelectedIndex, line.Binning);
@@ -124,7 +124,7 @@ namespace SyreMex
             Sequence_Status_UpdateMessage = "Line " + (i + 1) + " : " + filterName + ", " + string.Format("{0:0.00}", line.Exp / 1000.0) + " ms, gain " + line.Gain + ", " + line.Clock + " s";
             UpdateStatusEvent();
 
-            this.UIThreadInvoke(() =>
+            this.UIThreadInvoke(delegate
             {
                 m_InitExposureControls();
                 SavedLostFrames = 0;

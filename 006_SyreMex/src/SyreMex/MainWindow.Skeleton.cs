@@ -412,7 +412,7 @@ namespace SyreMex
 
             HistogramInProgress = true;
             PreviewInProgress = true;
-            FormClosed += delegate { HistogramInProgress = false; PreviewInProgress = false; FocusInProgress = false; };
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MainWindow_FormClosed);
             HistogramThread = new Thread(m_HistogramThread);
             HistogramThread.Name = "Histogram Thread";
             HistogramThread.IsBackground = true;
@@ -424,6 +424,14 @@ namespace SyreMex
             DisplayThread.Start();
 
             ConstructorInProgress = false;
+        }
+
+        /// <summary>Closing the window ends the histogram, display and focus loops.</summary>
+        private void MainWindow_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            HistogramInProgress = false;
+            PreviewInProgress = false;
+            FocusInProgress = false;
         }
         #endregion
 
@@ -895,7 +903,7 @@ namespace SyreMex
 
                         // Bitmap creation and display run through UIThread, and their errors are
                         // reported here so the loop keeps running.
-                        this.UIThread(() =>
+                        this.UIThread(delegate
                         {
                             try
                             {
@@ -990,7 +998,7 @@ namespace SyreMex
                     if (Zoom != 1)
                     {
 
-                        this.UIThread(() =>
+                        this.UIThread(delegate
                         {
 
                             if (!DirectX)
@@ -1031,7 +1039,7 @@ namespace SyreMex
                     else if (FullScreenInProgress)
                     {
 
-                        this.UIThread(() =>
+                        this.UIThread(delegate
                         {
                             FS.FullScreen_PictureBox.Image = m_bitmap;
                         });
@@ -1039,7 +1047,7 @@ namespace SyreMex
                     }
                     else
                     {
-                        this.UIThread(() =>
+                        this.UIThread(delegate
                         {
                             if (!DirectX)
                             {
@@ -1644,18 +1652,17 @@ namespace SyreMex
         /// <summary>The controls of sequencer line i (0 to 3), found by their names ending in i + 1.</summary>
         private SequenceLineControls m_SequenceLineControls(int i)
         {
-            Func<string, Control> find = name => Controls.Find(name + (i + 1), true)[0];
-            return new SequenceLineControls
-            {
-                Active = (CheckBox)find("Activate_checkBox"),
-                Filter = (ComboBox)find("Filter_comboBox"),
-                Bin = (ComboBox)find("Bin_comboBox"),
-                Exp = (TextBox)find("Exp_textBox"),
-                Gain = (TextBox)find("Gain_textBox"),
-                Gamma = (TextBox)find("Gamma_textBox"),
-                Black = (TextBox)find("Black_textBox"),
-                Clock = (TextBox)find("Clock_textBox")
-            };
+            string n = (i + 1).ToString();
+            SequenceLineControls line = new SequenceLineControls();
+            line.Active = (CheckBox)Controls.Find("Activate_checkBox" + n, true)[0];
+            line.Filter = (ComboBox)Controls.Find("Filter_comboBox" + n, true)[0];
+            line.Bin = (ComboBox)Controls.Find("Bin_comboBox" + n, true)[0];
+            line.Exp = (TextBox)Controls.Find("Exp_textBox" + n, true)[0];
+            line.Gain = (TextBox)Controls.Find("Gain_textBox" + n, true)[0];
+            line.Gamma = (TextBox)Controls.Find("Gamma_textBox" + n, true)[0];
+            line.Black = (TextBox)Controls.Find("Black_textBox" + n, true)[0];
+            line.Clock = (TextBox)Controls.Find("Clock_textBox" + n, true)[0];
+            return line;
         }
 
         private void m_CheckAndDisplaySequence()

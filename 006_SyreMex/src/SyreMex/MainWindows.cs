@@ -692,6 +692,16 @@ namespace SyreMex
 		{
 			PictureBoxDx.Focus();
 		}
+
+		private void PictureBox_MouseHover(object sender, EventArgs e)
+		{
+			PictureBox.Focus();
+		}
+
+		private void PictureBox1_MouseHover(object sender, EventArgs e)
+		{
+			PictureBox1.Focus();
+		}
 		#endregion
 
 
