@@ -4,6 +4,12 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using ASCOM.DeviceInterface;
+using ASCOM.DriverAccess;
+using IMP = ImageProcessor;
+using DISP = DisplayProcessor;
+using System.Media;
+using PylonC.NET;
 
 namespace SyreMex
 {
@@ -685,6 +691,16 @@ namespace SyreMex
 		private void PictureBoxDx_MouseHover(object sender, EventArgs e)
 		{
 			PictureBoxDx.Focus();
+		}
+
+		private void PictureBox_MouseHover(object sender, EventArgs e)
+		{
+			PictureBox.Focus();
+		}
+
+		private void PictureBox1_MouseHover(object sender, EventArgs e)
+		{
+			PictureBox1.Focus();
 		}
 		#endregion
 
