@@ -12,7 +12,7 @@ namespace SyreMex
     /// it shows the crop enlarged with a circle of the expected PSF diameter (PSFGreen pixels).
     /// Its buttons ask the display thread to recenter on the star or to save the camera settings.
     /// </summary>
-    public class AlignmentWindow : Form
+    public partial class AlignmentWindow : Form
     {
         public byte[] Alignment128buffer;
         public bool AlignmentInProgress;
@@ -23,29 +23,26 @@ namespace SyreMex
         public float DigitalSampling;
         public float PSFGreen;
 
-        private PictureBox Centered_pictureBox;
-        private Label PSF_Label;
-        private Button Recenter_Button;
-        private Button SaveConf_Button;
-
         public AlignmentWindow()
         {
-            Text = "Alignement optique";
-            ClientSize = new Size(400, 470);
-            Centered_pictureBox = new PictureBox { Name = "Centered_pictureBox", Location = new Point(0, 0), Size = new Size(400, 400), SizeMode = PictureBoxSizeMode.StretchImage, BackColor = Color.Black };
-            PSF_Label = new Label { Name = "PSF_Label", Location = new Point(5, 405), Size = new Size(390, 20), Text = "Select the star (AoI)" };
-            Recenter_Button = new Button { Name = "Recenter_Button", Text = "Recenter", Location = new Point(5, 430), Size = new Size(120, 28) };
-            SaveConf_Button = new Button { Name = "SaveConf_Button", Text = "Save camera settings", Location = new Point(135, 430), Size = new Size(160, 28) };
-            Recenter_Button.Click += (s, e) => RecenterRequest = true;
-            SaveConf_Button.Click += (s, e) => SaveCameraConfRequested = true;
-            Controls.AddRange(new Control[] { Centered_pictureBox, PSF_Label, Recenter_Button, SaveConf_Button });
+            InitializeComponent();
+        }
+
+        private void Recenter_Button_Click(object sender, EventArgs e)
+        {
+            RecenterRequest = true;
+        }
+
+        private void SaveConf_Button_Click(object sender, EventArgs e)
+        {
+            SaveCameraConfRequested = true;
         }
 
         /// <summary>PSF size and sampling changed (ephemeris/optics): shown under the image.</summary>
         public void m_InitPSFGraph()
         {
             string text = "PSF : " + string.Format("{0:0.0}", PSFGreen) + " px, sampling : " + string.Format("{0:0.00}", DigitalSampling) + "\"/px";
-            if (IsHandleCreated) BeginInvoke((Action)delegate { PSF_Label.Text = text; });
+            if (IsHandleCreated) BeginInvoke((MethodInvoker)delegate () { PSF_Label.Text = text; });
         }
 
         /// <summary>
@@ -78,7 +75,7 @@ namespace SyreMex
                 }
             }
             ImageReady = true;
-            BeginInvoke((Action)delegate
+            BeginInvoke((MethodInvoker)delegate ()
             {
                 Image old = Centered_pictureBox.Image;
                 Centered_pictureBox.Image = bmp;

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -10,24 +9,15 @@ namespace SyreMex
     /// blocks its UI thread on the save thread, so the window handles its pending messages (its
     /// painting) once shown.
     /// </summary>
-    public class FIFOWaitWindow : Form
+    public partial class FIFOWaitWindow : Form
     {
         public FIFOWaitWindow()
         {
-            Label message = new Label();
-            message.Dock = DockStyle.Fill;
-            message.TextAlign = ContentAlignment.MiddleCenter;
+            InitializeComponent();
             if (Thread.CurrentThread.CurrentUICulture.ThreeLetterISOLanguageName == "fra")
             { message.Text = "Sauvegarde des images bufferisées, patientez..."; Text = "Sauvegarde"; }
             else
             { message.Text = "Saving buffered images, please wait..."; Text = "Saving"; }
-            Controls.Add(message);
-            ClientSize = new Size(320, 80);
-            FormBorderStyle = FormBorderStyle.FixedToolWindow;
-            StartPosition = FormStartPosition.CenterScreen;
-            ControlBox = false;
-            ShowInTaskbar = false;
-            TopMost = true;
         }
 
         protected override void SetVisibleCore(bool value)

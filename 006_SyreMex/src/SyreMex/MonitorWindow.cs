@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -11,7 +10,7 @@ namespace SyreMex
     /// a thread and hands each one to the main window (Lastseeing, SSMNewValueEvent). The events
     /// are raised on the reading thread or the window's own thread.
     /// </summary>
-    public class MonitorWindow : Form
+    public partial class MonitorWindow : Form
     {
         public delegate void SSMEventHandler();
         public event SSMEventHandler MonitorWindowClosedEvent;
@@ -22,27 +21,13 @@ namespace SyreMex
         /// <summary>Last seeing value read, in arcseconds (0 before the first one).</summary>
         public double Lastseeing;
 
-        private TextBox Port_textBox;
-        private Button Connect_Button;
-        private Button Disconnect_Button;
-        private Label Seeing_Label;
-
         private SSM.SeeingMonitor Monitor;
         private Thread ReadThread;
         private volatile bool Reading;
 
         public MonitorWindow()
         {
-            Text = "SSM";
-            ClientSize = new Size(260, 100);
-            Port_textBox = new TextBox { Name = "Port_textBox", Text = "COM1", Location = new Point(10, 10), Size = new Size(80, 22) };
-            Connect_Button = new Button { Name = "Connect_Button", Text = "Connect", Location = new Point(100, 8), Size = new Size(70, 25) };
-            Disconnect_Button = new Button { Name = "Disconnect_Button", Text = "Disconnect", Location = new Point(175, 8), Size = new Size(75, 25), Enabled = false };
-            Seeing_Label = new Label { Name = "Seeing_Label", Text = "Seeing : -", Location = new Point(10, 50), Size = new Size(240, 30), Font = new Font(FontFamily.GenericSansSerif, 14f) };
-            Connect_Button.Click += Connect_Button_Click;
-            Disconnect_Button.Click += Disconnect_Button_Click;
-            Controls.AddRange(new Control[] { Port_textBox, Connect_Button, Disconnect_Button, Seeing_Label });
-            FormClosed += MonitorWindow_FormClosed;
+            InitializeComponent();
         }
 
         private void Connect_Button_Click(object sender, EventArgs e)
@@ -60,7 +45,8 @@ namespace SyreMex
             Connect_Button.Enabled = false;
             Disconnect_Button.Enabled = true;
             Reading = true;
-            ReadThread = new Thread(m_ReadThread) { IsBackground = true };
+            ReadThread = new Thread(m_ReadThread);
+            ReadThread.IsBackground = true;
             ReadThread.Start();
             SSMConnectedEvent?.Invoke();
         }
@@ -90,7 +76,7 @@ namespace SyreMex
                 {
                     double seeing = Monitor.ReadSeeing();
                     Lastseeing = seeing;
-                    if (IsHandleCreated) BeginInvoke((Action)delegate { Seeing_Label.Text = "Seeing : " + string.Format("{0:0.00}", seeing) + "\""; });
+                    if (IsHandleCreated) BeginInvoke((MethodInvoker)delegate () { Seeing_Label.Text = "Seeing : " + string.Format("{0:0.00}", seeing) + "\""; });
                     SSMNewValueEvent?.Invoke();
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace SyreMex
@@ -8,38 +7,30 @@ namespace SyreMex
     /// Start-up form run by Program.Main: shows the program name briefly, then creates and shows
     /// the main window, and ends the program when the main window closes.
     /// </summary>
-    public class Splash : Form
+    public partial class Splash : Form
     {
-        private Timer SplashTimer;
-
         public Splash()
         {
-            Text = "SyreMex";
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.CenterScreen;
-            Size = new Size(400, 200);
-            BackColor = Color.Black;
-            Label title = new Label();
-            title.Text = "SyreMex";
-            title.ForeColor = Color.White;
-            title.Font = new Font(FontFamily.GenericSansSerif, 28, FontStyle.Bold);
-            title.Dock = DockStyle.Fill;
-            title.TextAlign = ContentAlignment.MiddleCenter;
-            Controls.Add(title);
+            InitializeComponent();
+        }
 
-            SplashTimer = new Timer();
-            SplashTimer.Interval = 1500;
-            SplashTimer.Tick += SplashTimer_Tick;
-            Shown += delegate { SplashTimer.Start(); };
+        private void Splash_Shown(object sender, EventArgs e)
+        {
+            SplashTimer.Start();
         }
 
         private void SplashTimer_Tick(object sender, EventArgs e)
         {
             SplashTimer.Stop();
             MainWindow main = new MainWindow();
-            main.FormClosed += delegate { Close(); };
+            main.FormClosed += new FormClosedEventHandler(this.main_FormClosed);
             Hide();
             main.Show();
+        }
+
+        private void main_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            Close();
         }
     }
 }
