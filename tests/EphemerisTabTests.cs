@@ -119,26 +119,48 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The program run from a copy of its folder whose Barlow.txt has a line without a value
+        /// (in an application domain of its own, which loads SyreMex.exe from the copy).
+        /// </summary>
         [Fact]
         public void BarlowFileLineWithoutAValueIsReportedAndLeavesNoBarlow()
         {
-            string barlowFile = Path.Combine(Path.GetDirectoryName(typeof(MainWindow).Assembly.Location), "Barlow.txt");
-            string shipped = File.ReadAllText(barlowFile);
             using (var dir = new Ui.TempFolder())
             {
-                File.WriteAllText(barlowFile, "Barlow 2x;2\nBarlow 3x\n");
-                MainWindow w = Start();
+                string copy = dir.File("program");
+                Directory.CreateDirectory(copy);
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(MainWindow).Assembly.Location)))
+                    File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+                File.WriteAllText(Path.Combine(copy, "Barlow.txt"), "Barlow 2x;2\nBarlow 3x\n");
+                AppDomain domain = AppDomain.CreateDomain("copy", null, copy, null, false);
                 try
                 {
-                    Assert.Empty(Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox").Items);
-                    Assert.Contains("Barlow 3x", File.ReadAllText("exceptions_log.txt"));
-                    Assert.Equal("0.20", Row(w, 2));
+                    domain.DoCallBack(OpenFromTheCopy);
+                    Assert.Equal(Path.Combine(copy, "SyreMex.exe"), domain.GetData("program"));
+                    Assert.Equal(0, domain.GetData("barlows"));
+                    Assert.Equal("0.20", domain.GetData("sampling"));
                 }
                 finally
                 {
-                    End(w);
-                    File.WriteAllText(barlowFile, shipped);
+                    AppDomain.Unload(domain);
                 }
+                Assert.Contains("Barlow 3x", File.ReadAllText("exceptions_log.txt"));
+            }
+        }
+
+        static void OpenFromTheCopy()
+        {
+            MainWindow w = Start();
+            try
+            {
+                AppDomain.CurrentDomain.SetData("program", typeof(MainWindow).Assembly.Location);
+                AppDomain.CurrentDomain.SetData("barlows", Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox").Items.Count);
+                AppDomain.CurrentDomain.SetData("sampling", Row(w, 2));
+            }
+            finally
+            {
+                End(w);
             }
         }
     }

@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using SyreMex;
 using Xunit;
 
@@ -8,39 +12,77 @@ namespace Tests
     /// <summary>SyreMex's per-frame tools and the seeing monitor window.</summary>
     public class PerFrameTests
     {
-        static ImageCam Frame(byte pixel, int raw)
+        /// <summary>A pixel's level: 16-bit from the Rawbuffer of a 12-bit frame, else 8-bit.</summary>
+        static int Level(ImageCam frame, int i)
         {
-            // 2 x 1 mono frame: 8-bit Buffer and 16-bit little-endian Rawbuffer
-            byte[] rawbuffer = { (byte)(raw % 256), (byte)(raw / 256), (byte)(raw % 256), (byte)(raw / 256) };
-            return new ImageCam(2, 1, new byte[] { pixel, pixel }, null, false, rawbuffer, "14", "12", "2026", "21", "30", "00", "0000", raw.ToString());
+            return frame.Rawbuffer == null ? frame.Buffer[i] : frame.Rawbuffer[2 * i] + 256 * frame.Rawbuffer[2 * i + 1];
         }
 
-        [Fact]
-        public void StackingAveragesTheStoredFramesAsOnImageReadyFeedsIt()
+        /// <summary>RMS difference of neighbouring pixels over 100 x 100 pixels in the middle of the planet.</summary>
+        static double Noise(ImageCam frame)
         {
-            Image_Stacking stacking = new Image_Stacking(3);
-            // The camera reuses its frame object: the stack must keep its own copies.
-            ImageCam camera = Frame(10, 1000);
-            int[] raws = { 1000, 1300, 2100 };
-            byte[] pixels = { 10, 20, 60 };
-            ImageCam stacked;
-            for (int n = 0; n < 3; n++)
-            {
-                camera.Buffer[0] = camera.Buffer[1] = pixels[n];
-                camera.Rawbuffer[0] = camera.Rawbuffer[2] = (byte)(raws[n] % 256);
-                camera.Rawbuffer[1] = camera.Rawbuffer[3] = (byte)(raws[n] / 256);
-                Assert.False(stacking.StackFull);
-                stacking.m_StackingStoreImage(camera);
-            }
-            Assert.True(stacking.StackFull);
-            stacked = stacking.m_StackingStackImages();
-            stacking.m_StackingFlushArray();
-            Assert.False(stacking.StackFull);
+            double sum = 0;
+            for (int y = 430; y < 530; y++)
+                for (int x = 590; x < 690; x++)
+                    sum += Math.Pow(Level(frame, y * frame.Width + x + 1) - Level(frame, y * frame.Width + x), 2);
+            return Math.Sqrt(sum / 10000);
+        }
 
-            Assert.Equal(new byte[] { 30, 30 }, stacked.Buffer);
-            Assert.Equal(1467, stacked.Rawbuffer[0] + 256 * stacked.Rawbuffer[1]);
-            Assert.Equal(2, stacked.Width);
-            Assert.NotSame(camera.Buffer, stacked.Buffer);
+        /// <summary>
+        /// The window's next frame after the given one that is a stack: its first pixel, a bit of
+        /// the frame number (see below), is neither 0 nor full scale.
+        /// </summary>
+        static ImageCam Stack(MainWindow w, ImageCam after)
+        {
+            ImageCam image = null;
+            Assert.True(Ui.PumpUntil(() => (image = SyreMexMainWindowTests.Field<ImageCam>(w, "image")) != null && image != after
+                && Level(image, 0) % (image.Rawbuffer == null ? 255 : 4095) != 0
+                && (after == null || Enumerable.Range(0, 32).Any(i => Level(image, i) != Level(after, i)))), "no new stack");
+            return image;
+        }
+
+        /// <summary>
+        /// Stacking ticked on the live 8-bit or 12-bit frames of the simulated camera, with
+        /// StackSize=3: the frames that go on are averages of three, and each stack is followed
+        /// by a new one. The camera writes each frame's number in bits over its first 32 pixels
+        /// (0 or full scale), which three frames average to thirds of full scale; the noise on
+        /// the planet falls by the square root of 3.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StackingAveragesTheStoredFramesAsOnImageReadyFeedsIt(bool twelveBits)
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\n" + SyreMexMainWindowTests.Sections + "StackSize=3\n");
+                MainWindow w = new MainWindow();
+                w.Show();
+                CheckBox depth = Ui.Find<CheckBox>(w, "PixelDepth_checkBox");
+                try
+                {
+                    depth.Checked = twelveBits;
+                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
+                    ImageCam frame = null;
+                    Assert.True(Ui.PumpUntil(() => (frame = SyreMexMainWindowTests.Field<ImageCam>(w, "image")) != null), "no frame");
+                    Assert.Equal(twelveBits, frame.Rawbuffer != null);
+                    double noise = Noise(frame);
+
+                    CheckBox stacking = Ui.Find<CheckBox>(w, "Stacking_Checkbox");
+                    Assert.True(stacking.Enabled);
+                    stacking.Checked = true;
+                    ImageCam stack = Stack(w, null);
+                    for (int i = 0; i < 32; i++)
+                        Assert.Equal(0, Level(stack, i) % (twelveBits ? 1365 : 85));
+                    Assert.InRange(Noise(stack) / noise, 0.5, 0.66);
+                    Stack(w, stack);
+                }
+                finally
+                {
+                    depth.Checked = false;
+                    SyreMexMainWindowTests.End(w);
+                }
+            }
         }
 
         [Fact]
