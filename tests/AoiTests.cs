@@ -25,7 +25,7 @@ namespace Tests
         /// Drags on the picture box; the AoI_Window this opens is answered with the named button.
         /// Returns whether that button was enabled.
         /// </summary>
-        static bool Drag(MainWindow w, int x0, int y0, int x1, int y1, string button)
+        internal static bool Drag(MainWindow w, int x0, int y0, int x1, int y1, string button)
         {
             PictureBox box = Ui.Find<PictureBox>(w, "PictureBox");
             bool enabled = false;

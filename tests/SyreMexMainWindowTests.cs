@@ -50,22 +50,42 @@ namespace Tests
             Field<Thread>(w, "DisplayThread").Join(1000);
         }
 
-        [Fact]
-        public void StreamPreviewShowsLiveFramesAndAnExposureEntryReachesTheCamera()
+        /// <summary>
+        /// Either supplier's camera from the start: preview shows live frames of the whole sensor
+        /// with the planet in the middle; the pixel depth box ticked during preview gives frames
+        /// of two bytes a pixel, unticked of one byte again; an exposure entry reaches the camera.
+        /// </summary>
+        [Theory]
+        [InlineData("Basler", typeof(Camera), 1280, 960)]
+        [InlineData("PGR", typeof(CameraPGR), 1920, 1200)]
+        public void StreamPreviewShowsLiveFramesAndAnExposureEntryReachesTheCamera(string supplier, Type camera, int width, int height)
         {
             using (var dir = new Ui.TempFolder())
             {
-                MainWindow w = Start(dir, "Basler");
+                MainWindow w = Start(dir, supplier);
                 try
                 {
-                    Assert.IsType<Camera>(Field<GenCamera>(w, "Cameras"));
+                    Assert.IsType(camera, Field<GenCamera>(w, "Cameras"));
                     CheckBox preview = Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox");
                     Assert.True(preview.Enabled);
                     preview.Checked = true;
                     PictureBox display = Ui.Find<PictureBox>(w, "PictureBox");
                     Assert.True(Ui.PumpUntil(() => display.Image != null), "no frame displayed");
-                    Assert.Equal((int)Field<GenCamera>(w, "Cameras").a_CameraParameters.AOI_X, display.Image.Width);
+                    Assert.Equal(new[] { width, height }, new[] { display.Image.Width, display.Image.Height });
+                    int centre = width * height / 2 + width / 2, corner = width * height - 10;
+                    ImageCam frame = Field<ImageCam>(w, "image");
+                    Assert.True(frame.Buffer[centre] > 4 * frame.Buffer[corner] + 4, "no planet in the middle");
+                    Assert.True(Ui.PumpUntil(() => Field<ImageCam>(w, "image").Ticks != frame.Ticks), "no later frame");
                     Assert.True(Ui.PumpUntil(() => Ui.Find<Label>(w, "ActualFPS_Label").Text != "0" && Ui.Find<Label>(w, "ActualFPS_Label").Text != ""), "fps not measured");
+
+                    CheckBox depth = Ui.Find<CheckBox>(w, "PixelDepth_checkBox");
+                    depth.Checked = true;
+                    Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")).Rawbuffer != null && frame.Rawbuffer.Length == 2 * width * height), "no frame of two bytes a pixel");
+                    int disc = frame.Rawbuffer[2 * centre] + 256 * frame.Rawbuffer[2 * centre + 1], sky = frame.Rawbuffer[2 * corner] + 256 * frame.Rawbuffer[2 * corner + 1];
+                    Assert.True(disc > 255 && disc > 4 * sky + 64, disc + " vs " + sky);
+                    depth.Checked = false;
+                    Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")).Rawbuffer == null || frame.Rawbuffer.Length == width * height), "no frame of one byte a pixel");
+                    Assert.True(frame.Buffer[centre] > 4 * frame.Buffer[corner] + 4, "no planet in the middle");
 
                     // 40 ms typed into the millisecond box and Enter.
                     TextBox ms = Ui.Find<TextBox>(w, "Milliseconds_InputBox");
@@ -83,24 +103,53 @@ namespace Tests
             }
         }
 
-        /// <summary>Camera_Supplier picks the camera class; a supplier without one opens none.</summary>
-        [Theory]
-        [InlineData("PGR", typeof(CameraPGR))]
-        [InlineData("ZWO", null)]
-        public void CameraSupplierPicksTheCameraClass(string supplier, Type expected)
+        /// <summary>
+        /// An AoI drawn on the FLIR camera's live picture (as AoiTests draws one on the Basler's)
+        /// reaches the camera and gives frames of its size; Cancel AoI gives the whole sensor back.
+        /// </summary>
+        [Fact]
+        public void AoIChosenOnTheFlirCamerasPictureSizesItsFrames()
         {
             using (var dir = new Ui.TempFolder())
             {
-                MainWindow w = Start(dir, supplier);
+                MainWindow w = Start(dir, "PGR");
                 try
                 {
-                    GenCamera cameras = Field<GenCamera>(w, "Cameras");
-                    Assert.Equal(expected, cameras == null ? null : cameras.GetType());
-                    Assert.Equal(expected != null, Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Enabled);
+                    Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
+                    PictureBox display = Ui.Find<PictureBox>(w, "PictureBox");
+                    Assert.True(Ui.PumpUntil(() => display.Image != null), "no frame displayed");
+                    Assert.True(AoiTests.Drag(w, 349, 260, 699, 660, "AoI_Button"), "AoI not offered");
+                    Assert.True(Ui.PumpUntil(() => display.Image.Width == 336 && display.Image.Height == 400), "no frame of the AoI's size");
+                    var settings = new FlyCapture2Managed.Format7ImageSettings();
+                    uint packet = 0;
+                    float speed = 0;
+                    ((FlyCapture2Managed.ManagedCamera)typeof(CameraPGR).GetField("cam", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field<GenCamera>(w, "Cameras"))).GetFormat7Configuration(settings, ref packet, ref speed);
+                    Assert.Equal(new uint[] { 336, 256, 336, 400 }, new[] { settings.offsetX, settings.offsetY, settings.width, settings.height });
+                    Ui.Click(w, "CancelAoI_Button");
+                    Assert.True(Ui.PumpUntil(() => display.Image.Width == 1920 && display.Image.Height == 1200), "no full frame");
                 }
                 finally
                 {
-                    if (expected != null) End(w); else w.Close();
+                    End(w);
+                }
+            }
+        }
+
+        /// <summary>A supplier without a camera class (ZWO) opens none: preview stays disabled.</summary>
+        [Fact]
+        public void SupplierWithoutACameraClassOpensNone()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                MainWindow w = Start(dir, "ZWO");
+                try
+                {
+                    Assert.Null(Field<GenCamera>(w, "Cameras"));
+                    Assert.False(Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Enabled);
+                }
+                finally
+                {
+                    w.Close();
                 }
             }
         }
