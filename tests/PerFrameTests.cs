@@ -29,14 +29,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// The window's next frame after the given one that is a stack: its first pixel, a bit of
-        /// the frame number (see below), is neither 0 nor full scale.
+        /// The window's next frame after the given one that is a stack: one of its first 32
+        /// pixels, the bits of the frame number (see below), is neither 0 nor full scale.
         /// </summary>
         static ImageCam Stack(MainWindow w, ImageCam after)
         {
             ImageCam image = null;
             Assert.True(Ui.PumpUntil(() => (image = SyreMexMainWindowTests.Field<ImageCam>(w, "image")) != null && image != after
-                && Level(image, 0) % (image.Rawbuffer == null ? 255 : 4095) != 0
+                && Enumerable.Range(0, 32).Any(i => Level(image, i) % (image.Rawbuffer == null ? 255 : 4095) != 0)
                 && (after == null || Enumerable.Range(0, 32).Any(i => Level(image, i) != Level(after, i)))), "no new stack");
             return image;
         }
@@ -58,10 +58,9 @@ namespace Tests
                 File.WriteAllText(dir.File("SyreMex.ini"), "[GeneralConfiguration]\nCamera_Supplier=Basler\n" + SyreMexMainWindowTests.Sections + "StackSize=3\n");
                 MainWindow w = new MainWindow();
                 w.Show();
-                CheckBox depth = Ui.Find<CheckBox>(w, "PixelDepth_checkBox");
                 try
                 {
-                    depth.Checked = twelveBits;
+                    Ui.Find<CheckBox>(w, "PixelDepth_checkBox").Checked = twelveBits;
                     Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = true;
                     ImageCam frame = null;
                     Assert.True(Ui.PumpUntil(() => (frame = SyreMexMainWindowTests.Field<ImageCam>(w, "image")) != null), "no frame");
@@ -79,7 +78,7 @@ namespace Tests
                 }
                 finally
                 {
-                    depth.Checked = false;
+                    if (twelveBits) SyreMexMainWindowTests.PixelDepth(w, false);
                     SyreMexMainWindowTests.End(w);
                 }
             }

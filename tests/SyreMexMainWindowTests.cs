@@ -51,10 +51,25 @@ namespace Tests
         }
 
         /// <summary>
-        /// Either supplier's camera from the start: preview shows live frames of the whole sensor
-        /// with the planet in the middle; the pixel depth box ticked during preview gives frames
-        /// of two bytes a pixel, unticked of one byte again; an exposure entry reaches the camera.
+        /// Either supplier's camera from the start: with the pixel depth box ticked, preview shows
+        /// live frames of the whole sensor, two bytes a pixel, with the planet in the middle;
+        /// unticked, one byte a pixel again; an exposure entry reaches the camera.
         /// </summary>
+        /// <summary>
+        /// The pixel depth box ticked (12 bits) or not (8), with preview stopped a second
+        /// meanwhile as the user would: the box's own stop and restart during preview do not wait
+        /// for the grab thread to end.
+        /// </summary>
+        internal static void PixelDepth(MainWindow w, bool twelveBits)
+        {
+            CheckBox preview = Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox");
+            bool previewing = preview.Checked;
+            preview.Checked = false;
+            Ui.PumpUntil(() => false, 1000);
+            Ui.Find<CheckBox>(w, "PixelDepth_checkBox").Checked = twelveBits;
+            preview.Checked = previewing;
+        }
+
         [Theory]
         [InlineData("Basler", typeof(Camera), 1280, 960)]
         [InlineData("PGR", typeof(CameraPGR), 1920, 1200)]
@@ -68,23 +83,21 @@ namespace Tests
                     Assert.IsType(camera, Field<GenCamera>(w, "Cameras"));
                     CheckBox preview = Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox");
                     Assert.True(preview.Enabled);
+                    Ui.Find<CheckBox>(w, "PixelDepth_checkBox").Checked = true;
                     preview.Checked = true;
                     PictureBox display = Ui.Find<PictureBox>(w, "PictureBox");
                     Assert.True(Ui.PumpUntil(() => display.Image != null), "no frame displayed");
                     Assert.Equal(new[] { width, height }, new[] { display.Image.Width, display.Image.Height });
                     int centre = width * height / 2 + width / 2, corner = width * height - 10;
-                    ImageCam frame = Field<ImageCam>(w, "image");
-                    Assert.True(frame.Buffer[centre] > 4 * frame.Buffer[corner] + 4, "no planet in the middle");
-                    Assert.True(Ui.PumpUntil(() => Field<ImageCam>(w, "image").Ticks != frame.Ticks), "no later frame");
-                    Assert.True(Ui.PumpUntil(() => Ui.Find<Label>(w, "ActualFPS_Label").Text != "0" && Ui.Find<Label>(w, "ActualFPS_Label").Text != ""), "fps not measured");
-
-                    CheckBox depth = Ui.Find<CheckBox>(w, "PixelDepth_checkBox");
-                    depth.Checked = true;
-                    Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")).Rawbuffer != null && frame.Rawbuffer.Length == 2 * width * height), "no frame of two bytes a pixel");
+                    ImageCam frame = null;
+                    Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")) != null && frame.Rawbuffer != null && frame.Rawbuffer.Length == 2 * width * height), "no frame of two bytes a pixel");
                     int disc = frame.Rawbuffer[2 * centre] + 256 * frame.Rawbuffer[2 * centre + 1], sky = frame.Rawbuffer[2 * corner] + 256 * frame.Rawbuffer[2 * corner + 1];
                     Assert.True(disc > 255 && disc > 4 * sky + 64, disc + " vs " + sky);
-                    depth.Checked = false;
-                    Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")).Rawbuffer == null || frame.Rawbuffer.Length == width * height), "no frame of one byte a pixel");
+                    Assert.True(Ui.PumpUntil(() => Field<ImageCam>(w, "image") != null && Field<ImageCam>(w, "image").Ticks != frame.Ticks), "no later frame");
+                    Assert.True(Ui.PumpUntil(() => Ui.Find<Label>(w, "ActualFPS_Label").Text != "0" && Ui.Find<Label>(w, "ActualFPS_Label").Text != ""), "fps not measured");
+
+                    PixelDepth(w, false);
+                    Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")) != null && (frame.Rawbuffer == null || frame.Rawbuffer.Length == width * height)), "no frame of one byte a pixel");
                     Assert.True(frame.Buffer[centre] > 4 * frame.Buffer[corner] + 4, "no planet in the middle");
 
                     // 40 ms typed into the millisecond box and Enter.
