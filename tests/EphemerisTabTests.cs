@@ -18,9 +18,11 @@ namespace Tests
         static DateTime s_Now;
         static bool FixedNow(ref DateTime __result) { __result = s_Now.ToLocalTime(); return false; }
 
+        const string Ini = "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=3.75\n[CameraConfiguration]\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n";
+
         static MainWindow Start()
         {
-            File.WriteAllText("SyreMex.ini", "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=3.75\n[CameraConfiguration]\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n");
+            File.WriteAllText("SyreMex.ini", Ini);
             MainWindow w = new MainWindow();
             w.Show();
             return w;
@@ -31,7 +33,7 @@ namespace Tests
             SyreMexMainWindowTests.End(w);
         }
 
-        static string Row(MainWindow w, int i)
+        static string Row(Form w, int i)
         {
             return Ui.Find<ListView>(w, "Ephemeris_Listview").Items[i].SubItems[1].Text;
         }
@@ -120,8 +122,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// The program run from a copy of its folder whose Barlow.txt has a line without a value
-        /// (in an application domain of its own, which loads SyreMex.exe from the copy).
+        /// The main window of the program loaded from a copy of its folder (SyreMex.exe, which
+        /// reads Barlow.txt beside itself), whose Barlow.txt has a line without a value.
         /// </summary>
         [Fact]
         public void BarlowFileLineWithoutAValueIsReportedAndLeavesNoBarlow()
@@ -133,34 +135,21 @@ namespace Tests
                 foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(MainWindow).Assembly.Location)))
                     File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
                 File.WriteAllText(Path.Combine(copy, "Barlow.txt"), "Barlow 2x;2\nBarlow 3x\n");
-                AppDomain domain = AppDomain.CreateDomain("copy", null, copy, null, false);
+                File.WriteAllText("SyreMex.ini", Ini);
+                Form w = (Form)Activator.CreateInstance(Assembly.LoadFile(Path.Combine(copy, "SyreMex.exe")).GetType("SyreMex.MainWindow"));
+                w.Show();
                 try
                 {
-                    domain.DoCallBack(OpenFromTheCopy);
-                    Assert.Equal(Path.Combine(copy, "SyreMex.exe"), domain.GetData("program"));
-                    Assert.Equal(0, domain.GetData("barlows"));
-                    Assert.Equal("0.20", domain.GetData("sampling"));
+                    Assert.Empty(Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox").Items);
+                    Assert.Contains("Barlow 3x", File.ReadAllText("exceptions_log.txt"));
+                    Assert.Equal("0.20", Row(w, 2));
                 }
                 finally
                 {
-                    AppDomain.Unload(domain);
+                    w.GetType().GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+                    w.Close();
+                    ((System.Threading.Thread)w.GetType().GetField("DisplayThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w)).Join(1000);
                 }
-                Assert.Contains("Barlow 3x", File.ReadAllText("exceptions_log.txt"));
-            }
-        }
-
-        static void OpenFromTheCopy()
-        {
-            MainWindow w = Start();
-            try
-            {
-                AppDomain.CurrentDomain.SetData("program", typeof(MainWindow).Assembly.Location);
-                AppDomain.CurrentDomain.SetData("barlows", Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox").Items.Count);
-                AppDomain.CurrentDomain.SetData("sampling", Row(w, 2));
-            }
-            finally
-            {
-                End(w);
             }
         }
     }
