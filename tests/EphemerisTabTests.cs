@@ -18,9 +18,11 @@ namespace Tests
         static DateTime s_Now;
         static bool FixedNow(ref DateTime __result) { __result = s_Now.ToLocalTime(); return false; }
 
+        const string Ini = "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=3.75\n[CameraConfiguration]\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n";
+
         static MainWindow Start()
         {
-            File.WriteAllText("SyreMex.ini", "[GeneralConfiguration]\nCamera_Supplier=Basler\n[OpticConfiguration]\nFocal=0\nDistance=0\nPixelSize=3.75\n[CameraConfiguration]\n[SiteConfiguration]\nLatitude=48.8566\nLongitude=2.3522\n");
+            File.WriteAllText("SyreMex.ini", Ini);
             MainWindow w = new MainWindow();
             w.Show();
             return w;
@@ -31,7 +33,7 @@ namespace Tests
             SyreMexMainWindowTests.End(w);
         }
 
-        static string Row(MainWindow w, int i)
+        static string Row(Form w, int i)
         {
             return Ui.Find<ListView>(w, "Ephemeris_Listview").Items[i].SubItems[1].Text;
         }
@@ -119,15 +121,23 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The main window of the program loaded from a copy of its folder (SyreMex.exe, which
+        /// reads Barlow.txt beside itself), whose Barlow.txt has a line without a value.
+        /// </summary>
         [Fact]
         public void BarlowFileLineWithoutAValueIsReportedAndLeavesNoBarlow()
         {
-            string barlowFile = Path.Combine(Path.GetDirectoryName(typeof(MainWindow).Assembly.Location), "Barlow.txt");
-            string shipped = File.ReadAllText(barlowFile);
             using (var dir = new Ui.TempFolder())
             {
-                File.WriteAllText(barlowFile, "Barlow 2x;2\nBarlow 3x\n");
-                MainWindow w = Start();
+                string copy = dir.File("program");
+                Directory.CreateDirectory(copy);
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(MainWindow).Assembly.Location)))
+                    File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+                File.WriteAllText(Path.Combine(copy, "Barlow.txt"), "Barlow 2x;2\nBarlow 3x\n");
+                File.WriteAllText("SyreMex.ini", Ini);
+                Form w = (Form)Activator.CreateInstance(Assembly.LoadFile(Path.Combine(copy, "SyreMex.exe")).GetType("SyreMex.MainWindow"));
+                w.Show();
                 try
                 {
                     Assert.Empty(Ui.Find<ComboBox>(w, "EphemerisBarlow_comboBox").Items);
@@ -136,8 +146,9 @@ namespace Tests
                 }
                 finally
                 {
-                    End(w);
-                    File.WriteAllText(barlowFile, shipped);
+                    w.GetType().GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
+                    w.Close();
+                    ((System.Threading.Thread)w.GetType().GetField("DisplayThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w)).Join(1000);
                 }
             }
         }
