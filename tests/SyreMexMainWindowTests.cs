@@ -108,6 +108,8 @@ namespace Tests
                     cameras.a_CameraParameters.ExposureTimeAbs = 0;
                     cameras.m_GetCameraParameters(0);
                     Assert.Equal(40000, cameras.a_CameraParameters.ExposureTimeAbs);
+                    // The stand-in camera keeps its settings for the next window, which starts at 10 ms.
+                    cameras.m_SetExposure(0, 10000);
                 }
                 finally
                 {
