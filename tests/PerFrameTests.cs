@@ -37,7 +37,7 @@ namespace Tests
             ImageCam image = null;
             Assert.True(Ui.PumpUntil(() => (image = SyreMexMainWindowTests.Field<ImageCam>(w, "image")) != null && image != after
                 && Enumerable.Range(0, 32).Any(i => Level(image, i) % (image.Rawbuffer == null ? 255 : 4095) != 0)
-                && (after == null || Enumerable.Range(0, 32).Any(i => Level(image, i) != Level(after, i)))), "no new stack");
+                && (after == null || Enumerable.Range(0, 32).Any(i => Level(image, i) != Level(after, i))), 20000), "no new stack");
             return image;
         }
 

@@ -51,11 +51,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// Either supplier's camera from the start: with the pixel depth box ticked, preview shows
-        /// live frames of the whole sensor, two bytes a pixel, with the planet in the middle;
-        /// unticked, one byte a pixel again; an exposure entry reaches the camera.
-        /// </summary>
-        /// <summary>
         /// The pixel depth box ticked (12 bits) or not (8), with preview stopped a second
         /// meanwhile as the user would: the box's own stop and restart during preview do not wait
         /// for the grab thread to end.
@@ -70,6 +65,11 @@ namespace Tests
             preview.Checked = previewing;
         }
 
+        /// <summary>
+        /// Either supplier's camera from the start: with the pixel depth box ticked, preview shows
+        /// live frames of the whole sensor, two bytes a pixel, with the planet in the middle;
+        /// unticked, one byte a pixel again; an exposure entry reaches the camera.
+        /// </summary>
         [Theory]
         [InlineData("Basler", typeof(Camera), 1280, 960)]
         [InlineData("PGR", typeof(CameraPGR), 1920, 1200)]
