@@ -146,9 +146,7 @@ namespace Tests
                 }
                 finally
                 {
-                    w.GetType().GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
-                    w.Close();
-                    ((System.Threading.Thread)w.GetType().GetField("DisplayThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w)).Join(1000);
+                    SyreMexMainWindowTests.End(w);
                 }
             }
         }

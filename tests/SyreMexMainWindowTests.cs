@@ -41,13 +41,14 @@ namespace Tests
             return w;
         }
 
-        internal static void End(MainWindow w)
+        /// <summary>Closes a main window, also one of SyreMex.exe loaded from another folder.</summary>
+        internal static void End(Form w)
         {
             Ui.Find<CheckBox>(w, "Stream_Preview_Checkbox").Checked = false;
-            Call(w, "CloseTheImageProvider");
+            w.GetType().GetMethod("CloseTheImageProvider", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, null);
             w.Close();
             // The display thread's last pass would log into the next test's folder.
-            Field<Thread>(w, "DisplayThread").Join(1000);
+            ((Thread)w.GetType().GetField("DisplayThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w)).Join(1000);
         }
 
         /// <summary>
