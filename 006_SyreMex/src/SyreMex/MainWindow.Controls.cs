@@ -493,12 +493,14 @@ namespace SyreMex
             // 
             this.openCameraConfigurationToolStripMenuItem.Name = "openCameraConfigurationToolStripMenuItem";
             this.openCameraConfigurationToolStripMenuItem.Text = "Open camera configuration...";
+            this.openCameraConfigurationToolStripMenuItem.Enabled = false;
             this.openCameraConfigurationToolStripMenuItem.Click += new System.EventHandler(this.openCameraConfigurationToolStripMenuItem_Click);
             // 
             // saveCameraConfigurationToolStripMenuItem
             // 
             this.saveCameraConfigurationToolStripMenuItem.Name = "saveCameraConfigurationToolStripMenuItem";
             this.saveCameraConfigurationToolStripMenuItem.Text = "Save camera configuration...";
+            this.saveCameraConfigurationToolStripMenuItem.Enabled = false;
             this.saveCameraConfigurationToolStripMenuItem.Click += new System.EventHandler(this.saveCameraConfigurationToolStripMenuItem_Click);
             // 
             // displayToolStripMenuItem
