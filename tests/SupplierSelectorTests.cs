@@ -30,15 +30,16 @@ namespace Tests
         }
 
         [Fact]
-        public void SaveWithoutTheSettingsFileThrows()
+        public void SaveWithoutTheSettingsFileWritesIt()
         {
             using (var dir = new Ui.TempFolder())
-            using (var form = new Main())
             {
-                Assert.True(Ui.Find<RadioButton>(form, "Basler_Radio").Checked);
-                var e = Assert.ThrowsAny<System.Exception>(() => Ui.Click(form, "Save_Button"));
-                Assert.IsType<IniParser.Exceptions.ParsingException>(e.InnerException ?? e);
-                Assert.False(File.Exists(dir.File("MeldeVo.ini")));
+                using (var form = new Main())
+                {
+                    Assert.True(Ui.Find<RadioButton>(form, "Basler_Radio").Checked);
+                    Ui.Click(form, "Save_Button");
+                }
+                Assert.Contains("Camera_Supplier = Basler", File.ReadAllText(dir.File("MeldeVo.ini")));
             }
         }
     }

@@ -84,9 +84,11 @@ namespace WindowsFormsApplication1
         private void Save_Button_Click(object sender, EventArgs e)
         {
             string Cam_supplier = "Basler";
-            // LoadFile runs before any check that Mode exists, so saving needs the file to be
-            // present.
-            IniData data = parser.LoadFile(Mode);
+            // Without the settings file, saving starts from an empty configuration holding only
+            // the GeneralConfiguration section.
+            IniData data;
+            if (File.Exists(Mode)) { data = parser.LoadFile(Mode); }
+            else { data = new IniData(); data.Sections.AddSection("GeneralConfiguration"); }
             // Exactly one radio in the group is checked; the "Basler" fallback only matters if
             // none is.
             if (Basler_Radio.Checked == true) { Cam_supplier = "Basler"; }
