@@ -19,7 +19,7 @@ namespace File_converter
         {
             // Any format not listed below, including the Bayer names, returns this initial value
             // unchanged.
-            int bzero = 63535;
+            int bzero = 65535;
 
             switch (mode)
             {
