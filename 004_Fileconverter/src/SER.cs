@@ -240,7 +240,7 @@ namespace File_converter
                     SER_Writer = new BinaryWriter(fichier);
 
                     byte[] buffer = new byte[178];
-                    IntPtr pnt = Marshal.AllocCoTaskMem(178);
+                    IntPtr pnt = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(FSER_Header)));
                     UInt32 oldColorID = Header.ColorID;
                     // ColorID is zeroed for marshaling and written on its own at offset 18
                     // afterwards.
@@ -275,7 +275,7 @@ namespace File_converter
                 winfileIO = new WinFileIO(ArrayWin32);
                 winfileIO.OpenForWriting(FileName + ".ser");
 
-                IntPtr pnt = Marshal.AllocCoTaskMem(178);
+                IntPtr pnt = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(FSER_Header)));
                 // Only the low byte of ColorID is kept on this path. Width, height, depth, times
                 // and count are patched in m_CloseWriteFile.
                 byte bcolorid = (byte)Header.ColorID;
