@@ -290,10 +290,15 @@ namespace File_converter
                     // A valid data line has exactly four comma fields: trigger #, # in second,
                     // hh:mm:ss.mmm, and delay as seconds.fraction.
                     stringArrayTB = line.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                    if (stringArrayTB.Length < 2)
+                    {
+                        lineNb++;
+                        continue;
+                    }
                     TriggerCount = stringArrayTB.GetUpperBound(0);
-                    // A line with a different field count adds no new time. The element below
-                    // still gets added, carrying the time and delay left over from an earlier
-                    // line.
+                    // A line with a different field count adds no new time. If it has at least
+                    // two fields, the element below still gets added, carrying the time and delay
+                    // left over from an earlier line.
                     if (stringArrayTB != null && TriggerCount == 3)
                     {
                         if ((stringArrayTB[2].Length != 0) && (stringArrayTB[2] != null))
@@ -510,8 +515,12 @@ namespace File_converter
                                 ((SERImageElement)SERheaderDateTime[SERcount]).SERtime.day,
                                 ((SERImageElement)SERheaderDateTime[SERcount]).SERtime.hour, ((SERImageElement)SERheaderDateTime[SERcount]).SERtime.minute,
                                 ((SERImageElement)SERheaderDateTime[SERcount]).SERtime.second, ((SERImageElement)SERheaderDateTime[SERcount]).SERtime.millisecond);
+                            // The delay correction is applied to the frame time here too.
+                            if (checkedSynchoCorrectionValue)
+                            {
+                                SERT_count = SERT_count.Subtract(((TBTriggerElement)TBTriggerArray[TB_count]).DelayTriggerTimeSpanFrame);
+                            }
                             TimeSpan TBtoSERTresultCorr = SERT_count.Subtract(TBT_count);
-                            // No delay correction is applied to the frame time in this search.
                             if (Math.Abs(TBtoSERTresultCorr.TotalMilliseconds)<Math.Abs(frameRate*ToleranceValue)/100)
                             {
 
@@ -559,8 +568,8 @@ namespace File_converter
             writeErrorFile.WriteLine("Error type, Trigger #, Trigger # in sec, Trigger Time, SER #, SER Time");
 
             System.Collections.ArrayList NonSynchronousTBandSER = new System.Collections.ArrayList();
-            // All pairs are checked again using raw frame times without the delay correction. A
-            // pair outside tolerance is reported and dropped.
+            // All pairs are checked again, applying the delay correction to the frame time when
+            // it is enabled. A pair outside tolerance is reported and dropped.
             for (int count = 0; count < SERcorrectedByTBDateTimes.Count; count++)
             {
                 SERtoTBcorrectedElement SERTBelement = (SERtoTBcorrectedElement)SERcorrectedByTBDateTimes[count];
@@ -572,7 +581,7 @@ namespace File_converter
                     SERTBelement.TBtriggerTime.UTCTime.day, SERTBelement.TBtriggerTime.UTCTime.hour, SERTBelement.TBtriggerTime.UTCTime.minute,
                     SERTBelement.TBtriggerTime.UTCTime.second, SERTBelement.TBtriggerTime.UTCTime.millisecond);
 
-                if (Math.Abs(TBT_count.Subtract(SERT_count).TotalMilliseconds) > Math.Abs(frameRate*ToleranceValue)/100)
+                if (Math.Abs(TBT_count.Subtract(checkedSynchoCorrectionValue ? SERT_count.Subtract(SERTBelement.TBtriggerTime.DelayTriggerTimeSpanFrame) : SERT_count).TotalMilliseconds) > Math.Abs(frameRate*ToleranceValue)/100)
                 {
                     NonSynchronousTBandSER.Add(count);
                     writeErrorFile.WriteLine("Non synchronous, " + SERTBelement.TBtriggerTime.frameNb + "," +
