@@ -51,7 +51,7 @@ namespace File_converter
             {
                 // FileShare.None fails if any other handle has the file open, so success means no
                 // one else holds it.
-                stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                stream = file.Open(FileMode.Open, FileAccess.Read, FileShare.None);
             }
             catch (IOException)
             {
@@ -187,7 +187,7 @@ namespace File_converter
             Int32 index = 0;
 
             // Returns the first entry whose local Windows time is not earlier than W_Tick.
-            while (TimeStampsArray[index].WindowsDateTime.ToLocalTime().Ticks < W_Tick)
+            while (index < TimeStampsArray.Length - 1 && TimeStampsArray[index].WindowsDateTime.ToLocalTime().Ticks < W_Tick)
                 index++;
 
             return index;
@@ -199,7 +199,7 @@ namespace File_converter
         {
             Int32 index = 0;
 
-            while (TimeStampsArray[index].WindowsDateTime.Ticks < W_Tick)
+            while (index < TimeStampsArray.Length - 1 && TimeStampsArray[index].WindowsDateTime.Ticks < W_Tick)
                 index++;
 
             return index;
