@@ -1102,8 +1102,8 @@ namespace FitsLibImplementation
 		}
 
 		/// <summary>
-		/// lpData must point to a value of this key's type. The value is routed through the typed
-		/// setter matching m_Type, and types with no case, such as LongLong or Complex, raise
+		/// lpData must point to a value of this key's type. The value is copied into storage sized
+		/// for m_Type, and types with no case, such as LongLong or Complex, raise
 		/// NotImplemented.
 		/// </summary>
 		public unsafe void set_Value(void* lpData)
@@ -1111,38 +1111,38 @@ namespace FitsLibImplementation
 			switch (m_Type)
 			{
 				case DataType.Long:
-					this.Long = *((int*)lpData);
+					StoreValue(lpData, sizeof(int));
 					break;
 				case DataType.Byte:
-					this.Byte = (System.Byte)(*((sbyte*)lpData));
+					StoreValue(lpData, sizeof(byte));
 					break;
 				case DataType.Short:
-					this.Short = *((short*)lpData);
+					StoreValue(lpData, sizeof(short));
 					break;
 				case DataType.Int:
-					this.Int = *((int*)lpData);
+					StoreValue(lpData, sizeof(int));
 					break;
 				case DataType.Logical:
-					this.Logical = (*((byte*)lpData) != 0);
+					StoreValue(lpData, sizeof(byte));
 					break;
 				case DataType.String:
 					// lpData is taken as a null-terminated native char string here.
 					this.String = new string((sbyte*)lpData);
 					break;
 				case DataType.Float:
-					this.Float = *((float*)lpData);
+					StoreValue(lpData, sizeof(float));
 					break;
 				case DataType.Double:
-					this.Double = *((double*)lpData);
+					StoreValue(lpData, sizeof(double));
 					break;
 				case DataType.Ushort:
-					this.Ushort = *((ushort*)lpData);
+					StoreValue(lpData, sizeof(ushort));
 					break;
 				case DataType.Uint:
-					this.Uint = *((uint*)lpData);
+					StoreValue(lpData, sizeof(uint));
 					break;
 				case DataType.Ulong:
-					this.Ulong = *((uint*)lpData);
+					StoreValue(lpData, sizeof(uint));
 					break;
 				default:
 					throw new FitsException(FitsError.NotImplemented, (int)m_Type);
@@ -1155,6 +1155,13 @@ namespace FitsLibImplementation
 		public unsafe void* get_Value()
 		{
 			return m_pData;
+		}
+
+		private unsafe void StoreValue(void* lpData, int nSize)
+		{
+			byte* pCopy = (byte*)System.Runtime.InteropServices.Marshal.AllocHGlobal(nSize);
+			Buffer.MemoryCopy(lpData, pCopy, nSize, nSize);
+			m_pData = pCopy;
 		}
 
 		public virtual DataType Type
