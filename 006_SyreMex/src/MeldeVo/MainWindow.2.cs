@@ -701,6 +701,7 @@ namespace MeldeVo
                                 // The draw target is the PictureBox size, which the zoom handlers
                                 // set to camera size × Zoom, matching m_bitmapZoom.
                                 ZGraph.DrawImage(m_bitmap, 0, 0, PictureBox.Width, PictureBox.Height);
+                                ZGraph.Dispose();
 
                                 PictureBox.Image = m_bitmapZoom;
 
