@@ -1081,16 +1081,22 @@ namespace MeldeVo
 
 					}
 
-					// The SER output is prepared only when SER_InProgress is already true on
-					// entry.
-					if ((SER_Radio.Checked == true) && (SER_InProgress == true))
+					// The SER output is prepared whenever SER is the selected format.
+					if (SER_Radio.Checked == true)
 					{
 						ser = new SER();
 						string PixelFormatSER = Cameras.a_CameraParameters.PixelFormat;
 						if ((Camera_Supplier == "AVT") && (Cameras.a_CameraParameters.PixelFormat == "Mono16"))
 						{
-							// Here AVT Mono16 is always labelled Mono12, whatever AVTDepth is.
-							PixelFormatSER = "Mono12";
+							// Labelled with the real AVT depth. A depth other than 12 or 14 stays Mono16.
+							if (Cameras.a_CameraParameters.AVTDepth == 12)
+							{
+								PixelFormatSER = "Mono12";
+							}
+							if (Cameras.a_CameraParameters.AVTDepth == 14)
+							{
+								PixelFormatSER = "Mono14";
+							}
 						}
 						ser.m_SetParameters(Cameras.a_CameraParameters.Width, Cameras.a_CameraParameters.Height, PixelFormatSER, directory);
 						RunInProgress = true;
