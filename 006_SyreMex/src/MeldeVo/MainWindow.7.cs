@@ -55,6 +55,7 @@ namespace MeldeVo
                         else
                             GNKProgressBar.Value = i;
                         // Image File Name
+                        GNK.m_ReadFrameTimeStamp(i);
                         TimeStamp = GNK.m_timestamp.Year + "-" + GNK.m_timestamp.Month + "-" + GNK.m_timestamp.Day +
                             "-" + GNK.m_timestamp.Hour + "h" + GNK.m_timestamp.Minute +
                             "m" + GNK.m_timestamp.Second + "s" + GNK.m_timestamp.millisecond;
@@ -127,8 +128,8 @@ namespace MeldeVo
             WaitBar Fenetre_Attente = new WaitBar();
             Fenetre_Attente.Show();
             Fenetre_Attente.FileAnalysis_Trackbar.Minimum = 0;
-            // This window is created on the polling thread and has no message loop of its own,
-            // apart from what Show sets up.
+            // This window is created on the polling thread, which pumps its messages in the
+            // polling loop below.
             Fenetre_Attente.FileAnalysis_Trackbar.Maximum = GNK.FrameCount;
 
             // Polls the worker index every half second and closes once it reaches FrameCount - 2.
@@ -138,6 +139,7 @@ namespace MeldeVo
             {
                 Thread.Sleep(500);
                 Fenetre_Attente.FileAnalysis_Trackbar.Value = GNKRepartitionInprogressIndex;
+                Application.DoEvents();
             }
             Fenetre_Attente.Close();
         }
@@ -271,6 +273,7 @@ namespace MeldeVo
             }
             catch (Exception ex)
             {
+                GNKRepartitionInprogressIndex = GNK.FrameCount;
                 ShowException(ex, Cameras.GetLastErrorMessage() + " Time extraction GNK");
             }
                     
@@ -340,6 +343,8 @@ namespace MeldeVo
             }
             catch (Exception ex)
             {
+                if (GNK != null)
+                    GNKRepartitionInprogressIndex = GNK.FrameCount;
                 ShowException(ex, Cameras.GetLastErrorMessage() + " GPX");
             }
             
