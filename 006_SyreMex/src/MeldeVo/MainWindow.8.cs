@@ -33,13 +33,14 @@ namespace MeldeVo
 				}
 				// Points are stored minus the scroll offset while dragging, so it is added back
 				// here to get content coordinates.
+				bool pointsSet = ptOriginal.X != -1 && ptLast.X != -1;
 				ptOriginal.X = ptOriginal.X + Display_Panel.HorizontalScroll.Value;
 				ptLast.X = ptLast.X + Display_Panel.HorizontalScroll.Value;
 				ptOriginal.Y = ptOriginal.Y + Display_Panel.VerticalScroll.Value;
 				ptLast.Y = ptLast.Y + Display_Panel.VerticalScroll.Value;
 				// Both corners, shifted back by the scroll offset, must lie inside the picture
 				// box. The sum test rejects a selection whose corners are all at 0.
-				if (ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBox.Width && ptLast.Y <= PictureBox.Height && ptOriginal.X <= PictureBox.Width && ptOriginal.Y <= PictureBox.Height && ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y > 0)
+				if (pointsSet && ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBox.Width && ptLast.Y <= PictureBox.Height && ptOriginal.X <= PictureBox.Width && ptOriginal.Y <= PictureBox.Height && ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y > 0)
 				{
 					if (TabControl.SelectedIndex == 0 || TabControl.SelectedIndex == 1)
 					{
@@ -751,8 +752,8 @@ namespace MeldeVo
 				Timestamp = new Timestamping();
 				OpenSTPDialog.DefaultExt = "*.stp";
 				OpenSTPDialog.Filter = "stp files (*.stp)|*.stp";
-				OpenSTPDialog.ShowDialog();
-				string fileName = OpenSTPDialog.FileName;
+				DialogResult dialogResult = OpenSTPDialog.ShowDialog();
+				string fileName = (dialogResult == DialogResult.OK) ? OpenSTPDialog.FileName : "";
 				// An empty file name ends the resync without doing anything.
 				if (fileName != "")
 				{
@@ -772,14 +773,14 @@ namespace MeldeVo
 						MessageBox.Show(errorMessage, "Non fatal Error find in the timing file");
 					}
 					// The timing file must cover the recording. The first frame must not be before
-					// TickStart, and the frame at index FrameCount must not be after TickEnd.
+					// TickStart, and the last frame (index FrameCount - 1) must not be after TickEnd.
 					GNK.m_ReadFrameTimeStamp(0);
 					bool overlaps = true;
 					if (GNK.m_timestamp.Ticks < Timestamp.TickStart)
 					{
 						overlaps = false;
 					}
-					GNK.m_ReadFrameTimeStamp(GNK.FrameCount);
+					GNK.m_ReadFrameTimeStamp(GNK.FrameCount - 1);
 					if (GNK.m_timestamp.Ticks > Timestamp.TickEnd)
 					{
 						overlaps = false;
