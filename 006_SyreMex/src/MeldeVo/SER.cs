@@ -17,6 +17,7 @@ namespace MeldeVo
         /// <summary>
         /// Header with User data
         /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 2)]
         private struct FSER_Header
         {
             /// <summary>
@@ -95,13 +96,12 @@ namespace MeldeVo
         }
 
         /// <summary>
-        /// Marshalled with default sequential layout this is 178 bytes: 12 + 7*4 + 2 + 40*3 + 8*2
+        /// Marshalled with sequential layout and Pack = 2 this is 178 bytes: 12 + 7*4 + 2 + 40*3 + 8*2
         /// (120-byte names, two 8-byte times), so name fields start at 42 and STime at 162.
         /// </summary>
         private FSER_Header Header = new FSER_Header();
         /// <summary>
-        /// Fixed capacity: frame 64000 and later fail to index and are lost by the catch in
-        /// m_WriteFrame, after their pixels are already written.
+        /// Initial capacity of 64000; m_WriteFrame doubles it when it is full.
         /// </summary>
         private Int64[] Timestamps = new Int64[64000];
 
@@ -203,6 +203,7 @@ namespace MeldeVo
             }
             catch
             {
+                throw;
             }
         }
 
@@ -237,12 +238,15 @@ namespace MeldeVo
                 SER_Writer.Write(buffer);
                 // The frame is written before its timestamp is stored; if Ticks fails to parse,
                 // the frame stays in the file with no timestamp and count is not advanced.
+                if (count == Timestamps.Length)
+                    Array.Resize(ref Timestamps, Timestamps.Length * 2);
                 Timestamps[count] = Int64.Parse(Ticks);
                 count++;
 
             }
             catch
             {
+                throw;
             }
 
         }
