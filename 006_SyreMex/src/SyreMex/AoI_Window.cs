@@ -200,6 +200,11 @@ namespace SyreMex
         {
             // The offset is stored before the check because the range test adds AoIParam.OffsetX
             // to the width field.
+            int parsedX;
+            if (!int.TryParse(OffsetX_Label.Text, out parsedX) || parsedX < 0)
+            {
+                OffsetX_Label.Text = "0";
+            }
             AoIParam.OffsetX = int.Parse(OffsetX_Label.Text);
             // An offset that pushes the region past the sensor edge resets to 0. For example, with
             // MaxWidth 2048, width 1024 and offset 1500, the sum 2524 is too large, so the offset
@@ -220,6 +225,11 @@ namespace SyreMex
 
         private void OffsetY_Label_LostFocus(object sender, EventArgs e)
         {
+            int parsedY;
+            if (!int.TryParse(OffsetY_Label.Text, out parsedY) || parsedY < 0)
+            {
+                OffsetY_Label.Text = "0";
+            }
             AoIParam.OffsetY = int.Parse(OffsetY_Label.Text);
             if (uint.Parse(OffsetY_Label.Text) < 0 || uint.Parse(OffsetY_Label.Text) > AoIParam.MaxHeight || uint.Parse(Height_Label.Text) + AoIParam.OffsetY > AoIParam.MaxHeight)
             {
@@ -236,7 +246,8 @@ namespace SyreMex
         private void Width_Label_LostFocus(object sender, EventArgs e)
         {
 
-            if (uint.Parse(Width_Label.Text) < 0 || uint.Parse(Width_Label.Text) > AoIParam.MaxWidth || uint.Parse(Width_Label.Text) + AoIParam.OffsetX >AoIParam.MaxWidth)
+            uint parsedWidth;
+            if (!uint.TryParse(Width_Label.Text, out parsedWidth) || uint.Parse(Width_Label.Text) < 0 || uint.Parse(Width_Label.Text) > AoIParam.MaxWidth || uint.Parse(Width_Label.Text) + AoIParam.OffsetX >AoIParam.MaxWidth)
             {
                 // An oversized width is clamped to the span left after the offset. For example,
                 // 2048 - 1500 gives 548.
@@ -250,7 +261,8 @@ namespace SyreMex
 
         private void Height_Label_LostFocus(object sender, EventArgs e)
         {
-            if (uint.Parse(Height_Label.Text) < 0 || uint.Parse(Height_Label.Text) > AoIParam.MaxHeight || uint.Parse(Height_Label.Text) + AoIParam.OffsetY > AoIParam.MaxHeight)
+            uint parsedHeight;
+            if (!uint.TryParse(Height_Label.Text, out parsedHeight) || uint.Parse(Height_Label.Text) < 0 || uint.Parse(Height_Label.Text) > AoIParam.MaxHeight || uint.Parse(Height_Label.Text) + AoIParam.OffsetY > AoIParam.MaxHeight)
             {
                 Height_Label.Text = (AoIParam.MaxHeight - AoIParam.OffsetY).ToString();
             }
