@@ -1985,7 +1985,7 @@ namespace SyreMex
         {
             // Runs only when the camera is open and the previous grab thread has finished. The
             // queue limit drops to 1, so only the latest frame is kept.
-            if ((m_open) && (m_grabThread.IsAlive == false))
+            if ((m_open) && ((m_grabThread == null) || (m_grabThread.IsAlive == false)))
             {
                 m_numberOfBuffersUsed = 1;
                 m_grabOnce = true;
@@ -2016,6 +2016,7 @@ namespace SyreMex
             if ((m_open) && (m_grabThreadRun == false))
             {
                 m_grabOnce = false;
+                m_numberOfBuffersUsed = 100;
                 if (TriggerActive == true)
                 {
                     Grab();
@@ -2657,6 +2658,7 @@ namespace SyreMex
                                         ExceptionEvent();
 
                                         // Copy image local buffer
+                                        rawbuffer = new byte[rawbuffer.Length];
                                         Marshal.Copy((IntPtr)image1.data, rawbuffer, 0, rawbuffer.Length);
 
                                         // Release the buffer if done so the image buffer can be reused
@@ -2805,6 +2807,7 @@ namespace SyreMex
                                 if ((a_CameraParameters.PixelFormat != "Mono12") && (a_CameraParameters.PixelFormat != "Mono16"))
                                     ImageData.Buffer = ImageData.Rawbuffer;
 
+                                CurrentgrabResult = new GrabResult();
                                 CurrentgrabResult.ImageData = ImageData;
 
                                 EnqueueTakenImage();
