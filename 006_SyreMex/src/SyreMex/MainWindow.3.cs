@@ -233,6 +233,7 @@ namespace SyreMex
 									SyreMex.BitmapFactory.UpdateBitmapFB(FireballBMP,FireballBMPFS,FireBallMap, FireballBMP.Width,FireballBMP.Height,false);
 									if (FireballWindow.pictureBox.IsDisposed==false)
 									{
+										if (EvenGraphic != null) EvenGraphic.Dispose();
 										EvenGraphic = FireballWindow.pictureBox.CreateGraphics();
 									}
 
@@ -240,6 +241,7 @@ namespace SyreMex
 									double yratio = 1.0f;
 									if (FullScreenInProgress)
 									{
+										if (EvenGraphicFS != null) EvenGraphicFS.Dispose();
 										EvenGraphicFS = FS.FullScreen_PictureBox.CreateGraphics();
 										xratio = (FS.FullScreen_PictureBox.Width / (double)FireballWindow.pictureBox.Width);
 										yratio = (FS.FullScreen_PictureBox.Height / (double)FireballWindow.pictureBox.Height);
