@@ -692,11 +692,12 @@ namespace SyreMex
         }
 
         /// <summary>
-        /// Empty text is ignored; any other text must parse as an int.
+        /// Empty text, or text that does not parse as an int, is ignored.
         /// </summary>
         private void FreerunLimit_textbox_TextChanged(object sender, EventArgs e)
         {
-            if (FreerunLimit_textbox.Text != "")
+            int ParsedLimit;
+            if ((FreerunLimit_textbox.Text != "") && int.TryParse(FreerunLimit_textbox.Text, out ParsedLimit))
             {
                 // With a preset on, its number is also the active limit.
                 if (SEROptionsIsFlat_Checkbox.Checked == true)
