@@ -285,12 +285,13 @@ namespace SyreMex
                     {
                         SavingInProgress = false;
                         TimedInProgress = false;
+                        if (Stream_Preview_Checkbox.Checked == false) Stop();
                         if (TimedStatus_Label.InvokeRequired) TimedStatus_Label.BeginInvoke((MethodInvoker)delegate () { TimedStatus_Label.Text = "Sequence over"; });
                         else TimedStatus_Label.Text = "Sequence over";
                         if (Timed_Stop_Button.InvokeRequired) Timed_Stop_Button.BeginInvoke((MethodInvoker)delegate () { Timed_Stop_Button.Enabled = false; });
                         else Timed_Stop_Button.Enabled = false;
-                        if (Timed_Start_Button.InvokeRequired) Timed_Start_Button.BeginInvoke((MethodInvoker)delegate () { Timed_Start_Button.Enabled = true; });
-                        else Timed_Start_Button.Enabled = true;
+                        if (Timed_Start_Button.InvokeRequired) Timed_Start_Button.BeginInvoke((MethodInvoker)delegate () { Timed_Start_Button.Enabled = true; m_enable_Acquisition_Controls(); });
+                        else { Timed_Start_Button.Enabled = true; m_enable_Acquisition_Controls(); }
                     }
                 }
                 // Seconds elapsed since the control loop started, shown on each 200 ms pass.
