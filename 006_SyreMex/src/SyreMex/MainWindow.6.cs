@@ -204,9 +204,12 @@ namespace SyreMex
 			{
 				//sauvegarde l'état courant du squenceur pour affichage dans le menu copy to sequencer
 				this.LastFilter = Copy_To_Sequence_wnd.Filter_Combobox.SelectedIndex;
-				// int.Parse throws on non-numeric duration text. The exception is not caught in
-				// this handler.
-				this.LastDuration = int.Parse(Copy_To_Sequence_wnd.Duration_textBox.Text);
+				// Non-numeric duration text keeps the previous duration.
+				int parsedDuration;
+				if (int.TryParse(Copy_To_Sequence_wnd.Duration_textBox.Text, out parsedDuration))
+				{
+					this.LastDuration = parsedDuration;
+				}
 				this.LastChangedIndex = Copy_To_Sequence_wnd.Line_Comboxbox.SelectedIndex;
 
 				//copie les paramètres courants dans le sequenceur
@@ -368,10 +371,10 @@ namespace SyreMex
 							// the screen.
 							MyDrawReversibleRectangle(ptOriginal, ptLast);
 						}
-						ptOriginal.X = ptOriginal.X + this.AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
-						ptLast.X = ptLast.X + this.AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
-						ptOriginal.Y = ptOriginal.Y + this.AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
-						ptLast.Y = ptLast.Y + this.AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
+						ptOriginal.X = ptOriginal.X - this.AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
+						ptLast.X = ptLast.X - this.AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
+						ptOriginal.Y = ptOriginal.Y - this.AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
+						ptLast.Y = ptLast.Y - this.AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
 						// Both corners must lie inside the picture box. A coordinate sum of zero
 						// is rejected as no selection.
 						if (ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBox.Width && ptLast.Y <= PictureBox.Height && ptOriginal.X <= PictureBox.Width && ptOriginal.Y <= PictureBox.Height
