@@ -217,9 +217,22 @@ namespace SyreMex
                         if (!PhaseCorrelation)
                         {
                             GravityReferenceAcquired = true;
-                            CoG_GuidingWin.pictureBox.Image = Calculations.m_GetBarycentreForGuiding(TAOIData, GuidingBMP, GravityInvert,
-                                GravitySeuil, (int)Cameras.a_CameraParameters.Width, ref GravityReferenceAcquired, ref GravityNewImage,
-                                ref LastGuidingXCoordinate, ref LastGuidingYCoordinate, ref GravityReferenceX, ref GravityReferenceY);
+                            System.Drawing.Image GuidingImage = null;
+                            try
+                            {
+                                GuidingImage = Calculations.m_GetBarycentreForGuiding(TAOIData, GuidingBMP, GravityInvert,
+                                    GravitySeuil, (int)Cameras.a_CameraParameters.Width, ref GravityReferenceAcquired, ref GravityNewImage,
+                                    ref LastGuidingXCoordinate, ref LastGuidingYCoordinate, ref GravityReferenceX, ref GravityReferenceY);
+                            }
+                            catch (Exception e)
+                            {
+                                ShowException(e, "m_DisplayThread : CoG calculation for guiding " + Cameras.GetLastErrorMessage());
+                            }
+                            ControlExtensions.UIThread(this, () =>
+                            {
+                                if (CoG_GuidingWin != null && !CoG_GuidingWin.IsDisposed)
+                                    CoG_GuidingWin.pictureBox.Image = GuidingImage;
+                            });
                             // A zero coordinate on either axis is taken as no star found and sends
                             // no correction. A star lying exactly on row or column 0 is treated
                             // the same way.
@@ -455,7 +468,7 @@ namespace SyreMex
                                 AutofocusCurrentStack++;
 
                             }
-                            if (AutofocusCurrentStack == AutofocusStackSize - 1)
+                            if (AutofocusCurrentStack == AutofocusStackSize)
                             {
                                 for (int j = 0; j < Cameras.a_CameraParameters.AOI_X * Cameras.a_CameraParameters.AOI_Y; j++)
                                 {
@@ -569,6 +582,7 @@ namespace SyreMex
                                 }
 
                             }
+                            AutofocusCurrentImage = null;
                             FlagNextImageReady = true;
                         }
 
