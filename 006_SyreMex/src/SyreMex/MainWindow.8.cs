@@ -12,6 +12,8 @@ namespace SyreMex
         {
             // Polls until the focuser disconnects or GetFocuserStats is cleared. Both are checked
             // only once per pass, so stopping can take the 3 s sleep plus the two device reads.
+            try
+            {
             while (Ascom_Foc_Connected && GetFocuserStats)
             {
                 // The sleep comes first, so the first reading appears about 3 seconds after
@@ -33,12 +35,16 @@ namespace SyreMex
                     StatusFocuserPos_label.Text = "Position " + Ascom_Focuser.GetFocuserPresentPosition().ToString();
                 });
             }
+            }
+            catch (Exception exp) { ShowException(exp, " ASCOM focuser position Get" + Ascom_Focuser.LastException + ""); }
         }
 
         private void FocuserMoveTo()
         {
             // Only absolute focusers are moved here. The label is refreshed only when the move
             // call returns true.
+            try
+            {
             if (Ascom_Focuser.FocuserAbsolute)
             {
                 if (Ascom_Focuser.MoveFocuserToPositionAbsolute(TargetPosition))
@@ -49,6 +55,8 @@ namespace SyreMex
                     });
                 }
             }
+            }
+            catch (Exception exp) { ShowException(exp, " ASCOM focuser absolute move" + Ascom_Focuser.LastException + ""); }
         }
 
         private void FocuserMoveTo_button1_Click(object sender, EventArgs e)
