@@ -343,32 +343,31 @@ namespace SyreMex
                             {
                                 // When zoomed, PhotometryBMP is scaled into GravityBMPZoom at the
                                 // PictureBox size with nearest-neighbour sampling, which keeps
-                                // pixels sharp and the scaling cheap.
-                                Graphics gz = Graphics.FromImage(GravityBMPZoom);
+                                // pixels sharp and the scaling cheap. The drawing runs on the UI
+                                // thread, which also paints GravityBMPZoom.
+                                MethodInvoker drawZoom = delegate
+                                {
+                                    Graphics gz = Graphics.FromImage(GravityBMPZoom);
 
-                                gz.CompositingQuality = CompositingQuality.HighSpeed;
-                                gz.InterpolationMode = InterpolationMode.NearestNeighbor;
-                                gz.SmoothingMode = SmoothingMode.None;
-                                // Clearing to transparent drops the previous zoomed frame before
-                                // the new one is drawn.
-                                gz.Clear(Color.Transparent);
-                                gz.DrawImage(PhotometryBMP, 0, 0, PictureBox.Width, PictureBox.Height);
+                                    gz.CompositingQuality = CompositingQuality.HighSpeed;
+                                    gz.InterpolationMode = InterpolationMode.NearestNeighbor;
+                                    gz.SmoothingMode = SmoothingMode.None;
+                                    // Clearing to transparent drops the previous zoomed frame before
+                                    // the new one is drawn.
+                                    gz.Clear(Color.Transparent);
+                                    gz.DrawImage(PhotometryBMP, 0, 0, PictureBox.Width, PictureBox.Height);
+                                    gz.Dispose();
+                                    PictureBox1.Image = GravityBMPZoom;
+                                };
 
                                 if (Display_Panel.InvokeRequired)
                                 {
-                                    // BeginInvoke queues the assignment and returns at once, so
-                                    // the worker never waits on the UI thread. The image is
-                                    // swapped some time after gz is disposed, which releases only
-                                    // the Graphics, not the bitmap.
-                                    Display_Panel.BeginInvoke((MethodInvoker)delegate
-                                    {
-                                        PictureBox1.Image = GravityBMPZoom;
-                                    });
+                                    // BeginInvoke queues the drawing and assignment and returns
+                                    // at once, so the worker never waits on the UI thread.
+                                    Display_Panel.BeginInvoke(drawZoom);
                                 }
                                 else
-                                    PictureBox1.Image = GravityBMPZoom;
-
-                                gz.Dispose();
+                                    drawZoom();
                             }
                             else
                             {
