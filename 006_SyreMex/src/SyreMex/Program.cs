@@ -28,8 +28,6 @@ namespace SyreMex
             // InvalidOperationException.
             Application.SetCompatibleTextRenderingDefault(false);
 
-            Application.Run(new Splash());
-
 
             Form activeForm = Form.ActiveForm;
 
@@ -37,8 +35,12 @@ namespace SyreMex
 
                 AssemblyName name = new AssemblyName(eventArgs.Name);
                 string resourceName = name.Name + ".dll";
-                return Assembly.LoadFile(Path.Combine(Environment.GetEnvironmentVariable("SDK ROOT"), @"\pylonc.net\bin\PylonC.NET.dll)"));
+                if (!string.Equals(name.Name, "PylonC.NET", StringComparison.OrdinalIgnoreCase))
+                    return null;
+                return Assembly.LoadFile(Path.Combine(Environment.GetEnvironmentVariable("SDK ROOT"), @"pylonc.net\bin\PylonC.NET.dll"));
             };
+
+            Application.Run(new Splash());
 
 
         }
