@@ -214,7 +214,7 @@ namespace SyreMex
             /// </summary>
             public const string GainName = "Video gain";
             public const int GainMin = 0;
-            public const int GainMax = 256;
+            public const int GainMax = 255;
 
             /// <summary>
             /// Not used: m_SetBlooming returns false for the Owl640.
