@@ -548,14 +548,14 @@ namespace SyreMex
             if (Model == "Kite")
             {
                 byte[] res = m_GetCommand(0x0F, 2);
-                if ((res[0] * 256 + res[1]) == 2300)
+                if ((res[1] * 256 + res[0]) == 2300)
                 { return true; }
                 return false;
             }
             if (Model == "Falcon")
             {
                 byte[] res = m_GetCommand(0x0F, 2);
-                if ((res[0] * 256 + res[1]) == 2700)
+                if ((res[1] * 256 + res[0]) == 2700)
                 { return true; }
                 return false;
             }
@@ -884,14 +884,14 @@ namespace SyreMex
             if (Model == "Kite")
             {
                 byte[] res = m_GetCommand(0x0F, 2);
-                if ((res[0] * 256 + res[1]) == 2300)
+                if ((res[1] * 256 + res[0]) == 2300)
                 { return true; }
                 return false;
             }
             if (Model == "Falcon")
             {
                 byte[] res = m_GetCommand(0x0F, 2);
-                if ((res[0] * 256 + res[1]) == 2700)
+                if ((res[1] * 256 + res[0]) == 2700)
                 { return true; }
                 return false;
             }
@@ -1136,11 +1136,11 @@ namespace SyreMex
                 byte StartAddress = 0x00;
                 byte[] temp = new byte[1];
                 temp = m_GetCommand(StartAddress, 1);
-                // Bit 0 clear gives 0; otherwise bit 1 clear gives 1; otherwise 2. Unknown models
-                // return 0.
+                // Bit 0 clear gives 0; otherwise the deep cooling bit (bit 4 on the Falcon, bit 1
+                // elsewhere) clear gives 1; otherwise 2. Unknown models return 0.
                 if (GetBits(temp[0], 0, 1) == 0)
                 { return 0; }
-                if (GetBits(temp[0], 1, 1) == 0)
+                if (GetBits(temp[0], Model == "Falcon" ? 4 : 1, 1) == 0)
                 { return 1; }
                 return 2;
             }
