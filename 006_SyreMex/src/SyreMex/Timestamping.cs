@@ -59,7 +59,7 @@ namespace SyreMex
             {
                 // The exclusive open fails if any other handle is open on the file. A missing file
                 // also reports as locked.
-                stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                stream = file.Open(FileMode.Open, FileAccess.Read, FileShare.None);
             }
             catch (IOException)
             {
@@ -234,14 +234,14 @@ namespace SyreMex
 
         /// <summary>
         /// Returns the first entry whose local time is not earlier than W_Tick. A tick later than
-        /// the last entry runs past the end of the array.
+        /// the last entry returns the last entry.
         /// </summary>
         public int m_FindWindowsIndexBeforeTick(Int64 W_Tick)
         {
             int i=0;
 
 
-            while (TimeStampsArray[i].WindowsDateTime.ToLocalTime().Ticks < W_Tick)
+            while (i < TimeStampsArray.Length - 1 && TimeStampsArray[i].WindowsDateTime.ToLocalTime().Ticks < W_Tick)
             {
                 i++;
 
