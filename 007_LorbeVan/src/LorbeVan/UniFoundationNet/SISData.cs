@@ -21,7 +21,11 @@ namespace LorbeVan.UniFoundationNet
 
         unsafe void DeleteNativeData()
 	{
-		Module1.delete(m_sis_data);
+		if (m_sis_data != null)
+		{
+			Module1.delete(m_sis_data);
+			m_sis_data = null;
+		}
 	}
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
 	{
