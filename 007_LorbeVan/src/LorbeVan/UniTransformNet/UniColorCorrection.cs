@@ -19,6 +19,10 @@ namespace LorbeVan.UniTransformNet
 	{
 		// Destroys the correction through the handle before deleting the wrapper that holds it,
 		// then nulls the field so it no longer points at freed memory.
+		if (m_ccHandle == null)
+		{
+			return;
+		}
 		Module1.UIT_DestroyColorCorrection(m_ccHandle->m_handle);
 		Module1.delete(m_ccHandle);
 		m_ccHandle = null;
