@@ -39,11 +39,13 @@ namespace LorbeVan.UniTransformNet
 			BitmapDstData = Dst.LockBits(Rect,ImageLockMode.WriteOnly,Dst.PixelFormat);
 			BitmapSrcData = Src.LockBits(Rect,ImageLockMode.ReadOnly,Src.PixelFormat);
 			 
-			// Converts all Height * Width pixels in one call; stride padding is not passed, so
-			// both buffers must be contiguous rows.
-			uiRet = (uint)Module1.UIT_RGB8ToY8((System.Byte*)BitmapDstData.Scan0.ToPointer(),
-																	(System.Byte*)BitmapSrcData.Scan0.ToPointer(),
-                                                                   (System.UInt32)(Src.Height * Src.Width));
+			// Converts one row of Width pixels per call, stepping each buffer by its own stride.
+			for (int y = 0; y < Src.Height && 0 == uiRet; y++)
+			{
+				uiRet = (uint)Module1.UIT_RGB8ToY8((System.Byte*)BitmapDstData.Scan0.ToPointer() + y * BitmapDstData.Stride,
+																	(System.Byte*)BitmapSrcData.Scan0.ToPointer() + y * BitmapSrcData.Stride,
+                                                                   (System.UInt32)Src.Width);
+			}
 
 			// Both bitmaps are unlocked before the native return code is checked, so a failing
 			// conversion still leaves them usable.
@@ -68,10 +70,6 @@ namespace LorbeVan.UniTransformNet
 			uint uiRowStride;
 			BitmapData BitmapData = null;
 
-			// Row stride in bytes from width and bits per pixel, ignoring GDI+ padding; e.g. 640
-			// pixels at 24 bpp gives 1920. An unlisted format yields 0.
-			uiRowStride = (uint)(SrcDst.Width * GetBitsPerPixel(SrcDst.PixelFormat) / 8);
-
 			uiRet = 0;
 			Rectangle Rect = new Rectangle(0, 0, SrcDst.Width, SrcDst.Height);
 
@@ -81,6 +79,8 @@ namespace LorbeVan.UniTransformNet
 			{
 				throw new UniTransformException("error locking destination image");
 			}
+
+			uiRowStride = (uint)BitmapData.Stride;
 
 			// Source and destination are the same buffer, so the native routine works in place on
 			// the locked rows.
@@ -114,8 +114,6 @@ namespace LorbeVan.UniTransformNet
 				throw new UniTransformException(0x88000002);
 			}
 
-			uiRowStride = (uint)(Dst.Width * GetBitsPerPixel(Dst.PixelFormat) / 8);
-
 			uiRet = 0;
 			Rectangle Rect = new Rectangle(0, 0, Dst.Width, Dst.Height);
 
@@ -125,6 +123,8 @@ namespace LorbeVan.UniTransformNet
 			{
 				throw new UniTransformException("error locking destination image");
 			}
+
+			uiRowStride = (uint)BitmapDstData.Stride;
 
 			// If locking the source fails here, the destination stays locked when the exception
 			// leaves.
