@@ -100,8 +100,7 @@ namespace File_converter
             Header = new FSER_Header();
             ReadHeader = new FSER_Header_Reader();
             Header.AppName = NomApplication;
-            // Holds one timestamp per written frame, so a file takes at most 64000 frames, and the
-            // next m_WriteFrame throws.
+            // Holds one timestamp per written frame; m_WriteFrame doubles it when it is full.
             Timestamps = new Int64[64000];
         }
 
@@ -329,6 +328,8 @@ namespace File_converter
         {
             // The ticks are stored before the write. On the stream path a failed write leaves
             // count unchanged, so the next frame overwrites this slot.
+            if (count == Timestamps.Length)
+                Array.Resize(ref Timestamps, Timestamps.Length * 2);
             Timestamps[count] = Int64.Parse(Ticks);
             if (count == 0)
             {
