@@ -1012,6 +1012,7 @@ namespace SyreMex
                                 // The draw target is the PictureBox size, which the zoom handlers
                                 // set to camera size × Zoom, matching m_bitmapZoom.
                                 ZGraph.DrawImage(m_bitmap, 0, 0, PictureBox.Width, PictureBox.Height);
+                                ZGraph.Dispose();
 
                                 PictureBox.Image = m_bitmapZoom;
 
