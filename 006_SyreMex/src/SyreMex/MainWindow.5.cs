@@ -217,9 +217,9 @@ namespace SyreMex
                 {
                     ser = new SER();
                     string Pix = Cameras.a_CameraParameters.PixelFormat;
-                    // For AVT cameras set to Mono16, the SER writer gets Mono12, or Mono14 when
-                    // AVTDepth is 14. The second line overrides the first.
-                    if (Camera_Supplier == "AVT" && Cameras.a_CameraParameters.PixelFormat == "Mono16") Pix = "Mono12";
+                    // For AVT cameras set to Mono16, the SER writer gets Mono12 when AVTDepth is
+                    // 12, or Mono14 when it is 14; any other depth stays Mono16.
+                    if (Camera_Supplier == "AVT" && Cameras.a_CameraParameters.PixelFormat == "Mono16" && Cameras.a_CameraParameters.AVTDepth == 12) Pix = "Mono12";
                     if (Camera_Supplier == "AVT" && Cameras.a_CameraParameters.PixelFormat == "Mono16" && Cameras.a_CameraParameters.AVTDepth == 14) Pix = "Mono14";
                     ser.m_SetParameters(Cameras.a_CameraParameters.Width, Cameras.a_CameraParameters.Height, Pix, directory);
                     RunInProgress = true;
