@@ -371,13 +371,14 @@ namespace SyreMex
 							// the screen.
 							MyDrawReversibleRectangle(ptOriginal, ptLast);
 						}
+						bool pointsSet = ptOriginal.X != -1 && ptLast.X != -1;
 						ptOriginal.X = ptOriginal.X - this.AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
 						ptLast.X = ptLast.X - this.AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
 						ptOriginal.Y = ptOriginal.Y - this.AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
 						ptLast.Y = ptLast.Y - this.AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
 						// Both corners must lie inside the picture box. A coordinate sum of zero
 						// is rejected as no selection.
-						if (ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBox.Width && ptLast.Y <= PictureBox.Height && ptOriginal.X <= PictureBox.Width && ptOriginal.Y <= PictureBox.Height
+						if (pointsSet && ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBox.Width && ptLast.Y <= PictureBox.Height && ptOriginal.X <= PictureBox.Width && ptOriginal.Y <= PictureBox.Height
 							&& ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y > 0)
 						{
 							if ((TabControl.SelectedIndex == 0) || (TabControl.SelectedIndex == 1) || (TabControl.SelectedIndex == 2))

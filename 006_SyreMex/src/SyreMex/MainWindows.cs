@@ -35,16 +35,17 @@ namespace SyreMex
 							Point p = new Point(e.X + AOISelectionOffsetX - Display_Panel.HorizontalScroll.Value, e.Y + AOISelectionOffsetY - Display_Panel.VerticalScroll.Value);
 							MyDrawReversibleRectangle(ptOriginal, ptLast);
 						}
+						bool pointsSet = ptOriginal.X != -1 && ptLast.X != -1;
 						// add for Frame scrolling
-						ptOriginal.X = ptOriginal.X + AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
-						ptLast.X = ptLast.X + AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
-						ptOriginal.Y = ptOriginal.Y + AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
-						ptLast.Y = ptLast.Y + AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
+						ptOriginal.X = ptOriginal.X - AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
+						ptLast.X = ptLast.X - AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
+						ptOriginal.Y = ptOriginal.Y - AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
+						ptLast.Y = ptLast.Y - AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
 
 
 						// to process AoI function, reduce the user selection if out of picture 
 
-						if ((ptLast.X >= 0) && (ptLast.Y >= 0) && (ptOriginal.X >= 0) && (ptOriginal.Y >= 0) && (ptLast.X <= PictureBox.Width) && (ptLast.Y <= PictureBox.Height)
+						if (pointsSet && (ptLast.X >= 0) && (ptLast.Y >= 0) && (ptOriginal.X >= 0) && (ptOriginal.Y >= 0) && (ptLast.X <= PictureBox.Width) && (ptLast.Y <= PictureBox.Height)
 						   && (ptOriginal.X <= PictureBox.Width) && (ptOriginal.Y <= PictureBox.Height) && ((ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y) > 0))
 						{
 							if (TabControl.SelectedIndex == 0 || TabControl.SelectedIndex == 1 || TabControl.SelectedIndex == 2)
@@ -362,16 +363,17 @@ namespace SyreMex
 							Point p = new Point(e.X + AOISelectionOffsetX - Display_Panel.HorizontalScroll.Value, e.Y + AOISelectionOffsetY - Display_Panel.VerticalScroll.Value);
 							MyDrawReversibleRectangle(ptOriginal, ptLast);
 						}
+						bool pointsSet = ptOriginal.X != -1 && ptLast.X != -1;
 						// add for Frame scrolling
-						ptOriginal.X = ptOriginal.X + AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
-						ptLast.X = ptLast.X + AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
-						ptOriginal.Y = ptOriginal.Y + AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
-						ptLast.Y = ptLast.Y + AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
+						ptOriginal.X = ptOriginal.X - AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
+						ptLast.X = ptLast.X - AOISelectionOffsetX + Display_Panel.HorizontalScroll.Value;
+						ptOriginal.Y = ptOriginal.Y - AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
+						ptLast.Y = ptLast.Y - AOISelectionOffsetY + Display_Panel.VerticalScroll.Value;
 
 
 						// to process AoI function, reduce the user selection if out of picture 
 
-						if ((ptLast.X >= 0) && (ptLast.Y >= 0) && (ptOriginal.X >= 0) && (ptOriginal.Y >= 0) && (ptLast.X <= PictureBoxDx.Width) && (ptLast.Y <= PictureBoxDx.Height)
+						if (pointsSet && (ptLast.X >= 0) && (ptLast.Y >= 0) && (ptOriginal.X >= 0) && (ptOriginal.Y >= 0) && (ptLast.X <= PictureBoxDx.Width) && (ptLast.Y <= PictureBoxDx.Height)
 						   && (ptOriginal.X <= PictureBoxDx.Width) && (ptOriginal.Y <= PictureBoxDx.Height) && ((ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y) > 0)
 						   && ((Math.Abs(ptLast.X - ptOriginal.X) + Math.Abs(ptLast.Y - ptOriginal.Y)) > 5))
 						{
