@@ -573,12 +573,13 @@ namespace MeldeVo
                     // Adds the scroll offsets back, because MouseDown and MouseMove stored the
                     // points with the scroll removed. The checks below then test content
                     // coordinates against the picture size.
+                    bool pointsSet = ptOriginal.X != -1 && ptLast.X != -1;
                     ptOriginal.X += Display_Panel.HorizontalScroll.Value;
                     ptLast.X += Display_Panel.HorizontalScroll.Value;
                     ptOriginal.Y += Display_Panel.VerticalScroll.Value;
                     ptLast.Y += Display_Panel.VerticalScroll.Value;
 
-                    if ((ptLast.X >= 0)
+                    if (pointsSet && (ptLast.X >= 0)
                         && (ptLast.Y >= 0)
                         && (ptOriginal.X >= 0)
                         && (ptOriginal.Y >= 0)

@@ -285,11 +285,12 @@ namespace MeldeVo
 				{
 					MyDrawReversibleRectangle(ptOriginal, ptLast);
 				}
+				bool pointsSet = ptOriginal.X != -1 && ptLast.X != -1;
 				ptOriginal.X = ptOriginal.X + Display_Panel.HorizontalScroll.Value;
 				ptLast.X = ptLast.X + Display_Panel.HorizontalScroll.Value;
 				ptOriginal.Y = ptOriginal.Y + Display_Panel.VerticalScroll.Value;
 				ptLast.Y = ptLast.Y + Display_Panel.VerticalScroll.Value;
-				if (ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBoxDx.Width && ptLast.Y <= PictureBoxDx.Height && ptOriginal.X <= PictureBoxDx.Width && ptOriginal.Y <= PictureBoxDx.Height && ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y > 0)
+				if (pointsSet && ptLast.X >= 0 && ptLast.Y >= 0 && ptOriginal.X >= 0 && ptOriginal.Y >= 0 && ptLast.X <= PictureBoxDx.Width && ptLast.Y <= PictureBoxDx.Height && ptOriginal.X <= PictureBoxDx.Width && ptOriginal.Y <= PictureBoxDx.Height && ptLast.X + ptLast.Y + ptOriginal.X + ptOriginal.Y > 0)
 				{
 					if (TabControl.SelectedIndex == 0 || TabControl.SelectedIndex == 1)
 					{
