@@ -98,6 +98,20 @@ namespace Tests
             }
         }
 
+        /// <summary>The SER writer keeps every frame and its time stamp past its first 64000.</summary>
+        [Fact]
+        public void SerKeepsTheTimeStampsOfFramesPast64000()
+        {
+            using (var dir = new Ui.TempFolder())
+            {
+                var ser = new SER { FileName = MakeSer(dir.File("long"), 8, Times(T0, 64001, 10)) };
+                ser.m_ReadHeader();
+                Assert.Equal(64001, ser.ReadHeader.Count);
+                Assert.Equal(T0.AddSeconds(640).Ticks, ser.m_ReadFrameTimestamp(64000));
+                ser.m_CloseReadFile();
+            }
+        }
+
         [Fact]
         public void SynchronisationWritesOneFitsPerFrameStampedWithItsTrigger()
         {
@@ -107,7 +121,9 @@ namespace Tests
                 DateTime[] triggers = Times(T0, 3, 100);
                 string ser = MakeSer(dir.File("film"), 16, Times(T0.AddMilliseconds(12), 3, 100));
                 File.WriteAllText(dir.File("film.txt"), "Camera Model : TestCam\n");
-                Assert.StartsWith("(10)", Synchronise(form, TimeBoxLog(dir.File("log.txt"), "TimeBox GPS Log v1.0", triggers), ser));
+                // A log ending in a blank line.
+                File.AppendAllText(TimeBoxLog(dir.File("log.txt"), "TimeBox GPS Log v1.0", triggers), Environment.NewLine);
+                Assert.StartsWith("(10)", Synchronise(form, dir.File("log.txt"), ser));
                 Assert.True(File.Exists(ser + "_TimeBoxSynch.txt"));
                 for (int k = 0; k < 3; k++)
                 {

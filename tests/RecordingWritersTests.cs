@@ -329,7 +329,7 @@ namespace Tests
                     Enter(w, "Timed_Hour_Inputbox", start.Hour);
                     Enter(w, "Timed_Minutes_InputBox", start.Minute);
                     Enter(w, "timed_seconds_inputbox", start.Second);
-                    Enter(w, "Timed_duration_Inputbox", 1);
+                    Enter(w, "Timed_duration_Inputbox", 2);
                     Enter(w, "Timed_Repeat_Inputbox", 1);
                     // Backspace passes the boxes' digit filters.
                     foreach (string box in new[] { "Timed_Hour_Inputbox", "Timed_Minutes_InputBox", "timed_seconds_inputbox", "Timed_duration_Inputbox", "Timed_Pause_Inputbox", "Timed_Repeat_Inputbox" })
@@ -345,8 +345,11 @@ namespace Tests
                     // Frame stamps are UTC; the loop polls every 200 ms, and a loaded machine hands
                     // on the last frames later.
                     long from = start.ToUniversalTime().Ticks;
-                    Assert.True(stamps.Length > 3 && stamps[0] > from - TimeSpan.TicksPerSecond / 5 && stamps[stamps.Length - 1] < from + 2 * TimeSpan.TicksPerSecond,
+                    Assert.True(stamps.Length > 3 && stamps[0] > from - TimeSpan.TicksPerSecond / 5 && stamps[stamps.Length - 1] < from + 3 * TimeSpan.TicksPerSecond,
                         stamps.Length + " frames, " + new DateTime(stamps[0]).ToString("HH:mm:ss.fff") + " - " + new DateTime(stamps[stamps.Length - 1]).ToString("HH:mm:ss.fff") + " for " + start.ToUniversalTime().ToString("HH:mm:ss"));
+                    // Once over, the run stops the camera and gives the acquisition controls back.
+                    Assert.False((bool)Field(w, "IsGrabActive"));
+                    Assert.True(Ui.PumpUntil(() => Ui.Find<RadioButton>(w, "Millisecond_Radio").Enabled), "acquisition controls still disabled");
                 }
                 finally { Close(w); }
             }

@@ -94,7 +94,10 @@ namespace Tests
                     Assert.True(Ui.PumpUntil(() => (frame = Field<ImageCam>(w, "image")) != null && frame.Rawbuffer != null && frame.Rawbuffer.Length == 2 * width * height), "no frame of two bytes a pixel");
                     int disc = frame.Rawbuffer[2 * centre] + 256 * frame.Rawbuffer[2 * centre + 1], sky = frame.Rawbuffer[2 * corner] + 256 * frame.Rawbuffer[2 * corner + 1];
                     Assert.True(disc > 255 && disc > 4 * sky + 64, disc + " vs " + sky);
-                    Assert.True(Ui.PumpUntil(() => Field<ImageCam>(w, "image") != null && Field<ImageCam>(w, "image").Ticks != frame.Ticks), "no later frame");
+                    ImageCam later = null;
+                    Assert.True(Ui.PumpUntil(() => (later = Field<ImageCam>(w, "image")) != null && later.Ticks != frame.Ticks), "no later frame");
+                    // Each FLIR frame keeps pixels of its own.
+                    if (camera == typeof(CameraPGR)) Assert.NotSame(frame.Rawbuffer, later.Rawbuffer);
                     Assert.True(Ui.PumpUntil(() => Ui.Find<Label>(w, "ActualFPS_Label").Text != "0" && Ui.Find<Label>(w, "ActualFPS_Label").Text != ""), "fps not measured");
 
                     PixelDepth(w, false);
