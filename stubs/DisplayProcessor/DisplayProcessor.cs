@@ -1,5 +1,5 @@
 // Stand-in for the DisplayProcessor plug-in assembly that SyreMex loads to process each displayed frame
-// (MainWindow.9.cs, when displayprocessorActive). The real plug-in is outside code that can't be had
+// (MainWindow.Declarations.cs, when displayprocessorActive). The real plug-in is outside code that can't be had
 // here: this one hands the image back as it got it.
 namespace DisplayProcessor
 {

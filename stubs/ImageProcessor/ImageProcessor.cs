@@ -1,5 +1,5 @@
 // Stand-in for the ImageProcessor plug-in assembly that SyreMex loads to process each frame
-// (MainWindow.3.cs, when imageprocessorActive). The real plug-in is outside code that can't be had
+// (MainWindow.ImageReady.cs, when imageprocessorActive). The real plug-in is outside code that can't be had
 // here: this one hands the image back as it got it.
 namespace ImageProcessor
 {

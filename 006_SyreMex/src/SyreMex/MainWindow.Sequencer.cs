@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace SyreMex
 {
     /// <summary>
-    /// The start side of the filter sequencer: the stop handler (MainWindow.6.cs) ends what this
+    /// The start side of the filter sequencer: the stop handler (MainWindow.SequenceAndPicture.cs) ends what this
     /// starts. Each active line turns the filter wheel, sets exposure, gain, black, gamma and
     /// binning, then records for its Clock seconds through the recording path (m_PrepareSave,
     /// SavingInProgress, m_CloseSave) with SequenceInProgress set, as a free run does.
