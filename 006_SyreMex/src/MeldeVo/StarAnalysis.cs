@@ -55,50 +55,50 @@ namespace MeldeVo
         /// </summary>
         public int m_StarDetectionInBuffer(byte[] buffer)
         {
-            int n_StarFound = 0;
+            int NumberOfStarDetected = 0;
             StarList.Clear();
-            int A_X = 0;
-            int A_Y = 0;
-            Star Star1 = new Star();
-            double LocalAstrometry = 0;
-            int Nopixels = 0;
+            int X = 0;
+            int Y = 0;
+            Star star = new Star();
+            double Astrometry = 0;
+            int NumberOfpixels = 0;
             // This is the scan step: a DetectionHalfSize of 8 gives 4. DetectionHalfSize must be
             // at least 2, or the rounded step is 0 and the loops never advance.
-            int HalfRelorementS = (int)Math.Round(DetectionHalfSize / 2.0);
-            byte[,] Local = new byte[DetectionHalfSize * 2 + 1, DetectionHalfSize * 2 + 1];
+            int SearchPrecision = (int)Math.Round(DetectionHalfSize / 2.0);
+            byte[,] localbuffer = new byte[DetectionHalfSize * 2 + 1, DetectionHalfSize * 2 + 1];
 
             // These bounds keep a margin of DetectionHalfSize on every side, so the window copy
             // never reads outside the buffer.
-            for (int A_B = Math.Max(DetectionHalfSize, TAOI_Y);
-                     A_B < Math.Min(ImageHeight - DetectionHalfSize, TAOI_Height + TAOI_Y); )
+            for (int j = Math.Max(DetectionHalfSize, TAOI_Y);
+                     j < Math.Min(ImageHeight - DetectionHalfSize, TAOI_Height + TAOI_Y); )
             {
-                for (int A_K = Math.Max(DetectionHalfSize, TAOI_X);
-                         A_K < Math.Min(ImageWidth - DetectionHalfSize, TAOI_Width + TAOI_X); )
+                for (int i = Math.Max(DetectionHalfSize, TAOI_X);
+                         i < Math.Min(ImageWidth - DetectionHalfSize, TAOI_Width + TAOI_X); )
                 {
-                    Nopixels = 0; LocalAstrometry = 0;
+                    NumberOfpixels = 0; Astrometry = 0;
 
-                    if (buffer[A_B * ImageWidth + A_K] >= PixelThreshold)
+                    if (buffer[j * ImageWidth + i] >= PixelThreshold)
                     {
-                        for (int X_k = -DetectionHalfSize; X_k <= DetectionHalfSize; X_k++)
+                        for (int k = -DetectionHalfSize; k <= DetectionHalfSize; k++)
                         {
-                            for (int Y_k = -DetectionHalfSize; Y_k <= DetectionHalfSize; Y_k++)
+                            for (int l = -DetectionHalfSize; l <= DetectionHalfSize; l++)
                             {
                                 // The first index is the column offset and the second is the row
                                 // offset. m_StarDetect relies on this order to tell X from Y.
-                                Local[X_k + DetectionHalfSize, Y_k + DetectionHalfSize] = buffer[A_B * ImageWidth + A_K + ImageWidth
-                                    * Y_k + X_k];
+                                localbuffer[k + DetectionHalfSize, l + DetectionHalfSize] = buffer[j * ImageWidth + i + ImageWidth
+                                    * l + k];
                             }
                         }
-                        A_X = A_K; A_Y = A_B;
+                        X = i; Y = j;
 
-                        if (m_StarDetect(Local, ref A_X, ref A_Y, ref LocalAstrometry, ref Nopixels))
+                        if (m_StarDetect(localbuffer, ref X, ref Y, ref Astrometry, ref NumberOfpixels))
                         {
                             bool Exist = false;
-                            foreach (Star lm_Star in StarList)
+                            foreach (Star lastdetectedstar in StarList)
                             {
                                 // A candidate closer than DetectionHalfSize on both axes to a star
                                 // already listed counts as the same star.
-                                if (Math.Abs(lm_Star.X - A_X) < DetectionHalfSize && Math.Abs(lm_Star.Y - A_Y) < DetectionHalfSize)
+                                if (Math.Abs(lastdetectedstar.X - X) < DetectionHalfSize && Math.Abs(lastdetectedstar.Y - Y) < DetectionHalfSize)
                                 {
                                     Exist = true;
                                     break;
@@ -106,24 +106,24 @@ namespace MeldeVo
                             }
                             if (!Exist)
                             {
-                                // Star is a struct, so each Add stores its own copy of Star1.
-                                Star1.X = A_X;
-                                Star1.Y = A_Y;
-                                Star1.ReferencePhotometry = LocalAstrometry;
-                                Star1.NumberOfPixels = Nopixels;
-                                StarList.Add(Star1);
-                                n_StarFound++;
+                                // Star is a struct, so each Add stores its own copy of star.
+                                star.X = X;
+                                star.Y = Y;
+                                star.ReferencePhotometry = Astrometry;
+                                star.NumberOfPixels = NumberOfpixels;
+                                StarList.Add(star);
+                                NumberOfStarDetected++;
                             }
                         }
                         // After a hit, the scan skips ahead so the same star is not sampled again
                         // at the next step.
-                        A_K = A_K + DetectionHalfSize;
+                        i = i + DetectionHalfSize;
                     }
-                    A_K = A_K + HalfRelorementS;
+                    i = i + SearchPrecision;
                 }
-                A_B = A_B + HalfRelorementS;
+                j = j + SearchPrecision;
             }
-            return n_StarFound;
+            return NumberOfStarDetected;
         }
 
         /// <summary>
