@@ -1015,9 +1015,9 @@ namespace MeldeVo
                     // Row LinescanLine starts at LinescanLine * AOI_X. AOI_X is the row stride for
                     // the line scan, the column scan and the probe point.
                     int iterations = (int)(LinescanLine * Cameras.a_CameraParameters.AOI_X);
-                    for (int tue = 0; tue < Cameras.a_CameraParameters.AOI_X; tue++)
+                    for (int i = 0; i < Cameras.a_CameraParameters.AOI_X; i++)
                     {
-                        Linescan[tue] = buffer[tue + iterations];
+                        Linescan[i] = buffer[i + iterations];
                     }
                     int colscaniter = 0;
                     // The column scan steps one full row at a time from column Columnscanline. It

@@ -1817,13 +1817,13 @@ namespace SyreMex
 
         string GetLastErrorText()
         {
-            string A = GenApi.GetLastErrorMessage();
-            string B = GenApi.GetLastErrorDetail();
-            string C = A;
+            string LastErrorMessage = GenApi.GetLastErrorMessage();
+            string LastErrorDetail = GenApi.GetLastErrorDetail();
+            string LastErrorText = LastErrorMessage;
             // The details header is added only when GenApi has detail text.
-            if (B.Length > 0) C += "\n\nDetails:\n";
-            C += B;
-            return C;
+            if (LastErrorDetail.Length > 0) LastErrorText += "\n\nDetails:\n";
+            LastErrorText += LastErrorDetail;
+            return LastErrorText;
         }
 
         void UpdateLastError()
@@ -2094,7 +2094,7 @@ namespace SyreMex
             MyFrameCounter.Show();
             LostFrames = 0;
             StatsWindowsInProgress = true;
-            int Opt;
+            int diff;
             while (m_grabThreadRun)
             {
                 Thread.Sleep(100);
@@ -2106,14 +2106,14 @@ namespace SyreMex
                     // Ticks are 100 ns, so /10 gives microseconds, matching ExposureTimeAbs.
                     // Example: 0.5 s after the last frame, 5,000,000 ticks become 500,000 µs.
                     // Out-of-range values pin the bar at full.
-                    Opt = (int)((System.DateTime.Now.Ticks - ExposureStartTick) / 10);
-                    if (Opt > MyFrameCounter.Exposure_progressBar.Maximum || Opt < 0)
+                    diff = (int)((System.DateTime.Now.Ticks - ExposureStartTick) / 10);
+                    if (diff > MyFrameCounter.Exposure_progressBar.Maximum || diff < 0)
                     {
                         MyFrameCounter.Exposure_progressBar.Value = MyFrameCounter.Exposure_progressBar.Maximum;
                     }
                     else
                     {
-                        MyFrameCounter.Exposure_progressBar.Value = Opt;
+                        MyFrameCounter.Exposure_progressBar.Value = diff;
                     }
                 }
                 else

@@ -244,8 +244,8 @@ namespace SyreMex
 
                         // Mode0 information supplies the full sensor size that is used as a
                         // fallback whenever the current format cannot be read.
-                        bool test = false;
-                        Format7Info xxx = cam.GetFormat7Info(Mode.Mode0, ref test);
+                        bool supported = false;
+                        Format7Info fmt7Info = cam.GetFormat7Info(Mode.Mode0, ref supported);
 
                         FlyCapture2Managed.FC2Config cnf = cam.GetConfiguration();
                         ExceptionMessage = "Camera PGR USB m_GetCameraParameters : got Format7 infos";
@@ -254,10 +254,10 @@ namespace SyreMex
                         a_CameraParameters.HasRollingShutter = false;
                         a_CameraParameters.IsRollingShutter = false;
 
-                        a_CameraParameters.SensorWidth = xxx.maxWidth;
-                        a_CameraParameters.SensorHeight = xxx.maxHeight;
+                        a_CameraParameters.SensorWidth = fmt7Info.maxWidth;
+                        a_CameraParameters.SensorHeight = fmt7Info.maxHeight;
 
-                       ExceptionMessage = "Camera PGR USB m_GetCameraParameters sensor size : " + xxx.maxWidth.ToString() + " " + xxx.maxHeight.ToString();
+                       ExceptionMessage = "Camera PGR USB m_GetCameraParameters sensor size : " + fmt7Info.maxWidth.ToString() + " " + fmt7Info.maxHeight.ToString();
                         ExceptionEvent();
 
                         CameraProperty propget;
@@ -348,9 +348,9 @@ namespace SyreMex
                             // Only the pixel format is taken from the current Format7 setting. The
                             // AOI cache is filled from this data only in the catch below.
                             cam.GetFormat7Configuration(RoiSetting, ref packetSize, ref percentage);
-                            test = false;
+                            supported = false;
 
-                            FlyCapture2Managed.Format7Info camFmt7Info = cam.GetFormat7Info(Mode.Mode7, ref test);
+                            FlyCapture2Managed.Format7Info camFmt7Info = cam.GetFormat7Info(Mode.Mode7, ref supported);
 
 
                             if (RoiSetting.pixelFormat == PixelFormat.PixelFormatMono8)
@@ -369,10 +369,10 @@ namespace SyreMex
                             // continues.
                             a_CameraParameters.AoI_PosX = 0;
                             a_CameraParameters.AoI_PosY = 0;
-                            a_CameraParameters.AOI_X =xxx.maxWidth;
-                            a_CameraParameters.AOI_Y = xxx.maxHeight;
-                            a_CameraParameters.Width = xxx.maxWidth;
-                            a_CameraParameters.Height = xxx.maxHeight;
+                            a_CameraParameters.AOI_X =fmt7Info.maxWidth;
+                            a_CameraParameters.AOI_Y = fmt7Info.maxHeight;
+                            a_CameraParameters.Width = fmt7Info.maxWidth;
+                            a_CameraParameters.Height = fmt7Info.maxHeight;
                             a_CameraParameters.PixelFormat = "Mono8";
                             a_CameraParameters.BinningX = 1;
                             a_CameraParameters.BinningY = 1;
@@ -382,10 +382,10 @@ namespace SyreMex
                         // A zero width or height means nothing has been set yet, so the full
                         // sensor size is used.
                         if (a_CameraParameters.Width == 0)
-                            a_CameraParameters.Width = xxx.maxWidth;
+                            a_CameraParameters.Width = fmt7Info.maxWidth;
                         
                         if (a_CameraParameters.Height == 0)
-                            a_CameraParameters.Height = xxx.maxHeight;
+                            a_CameraParameters.Height = fmt7Info.maxHeight;
                     
                         a_CameraParameters.Supports_Mono8 = true;
                         a_CameraParameters.Supports_Mono12 = true;
@@ -407,11 +407,11 @@ namespace SyreMex
                         ExceptionMessage = "Camera PGR USB m_GetCameraParameters Framerate : " + a_CameraParameters.AcquisitionFrameRateAbsMin.ToString() + " / " + a_CameraParameters.AcquisitionFrameRateAbsMax.ToString();
                         ExceptionEvent();
 
-                        test = false;
+                        supported = false;
                         // Binning is offered only when Mode1 exists. In that case the maximum is 2
                         // on both axes, otherwise 1.
-                        xxx = cam.GetFormat7Info(Mode.Mode1, ref test);
-                        if (test == true)
+                        fmt7Info = cam.GetFormat7Info(Mode.Mode1, ref supported);
+                        if (supported == true)
                         {
                             a_CameraParameters.BinninXSupported = true;
                             a_CameraParameters.BinninYSupported = true;
