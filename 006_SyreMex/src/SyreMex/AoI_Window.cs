@@ -247,7 +247,7 @@ namespace SyreMex
         {
 
             uint parsedWidth;
-            if (!uint.TryParse(Width_Label.Text, out parsedWidth) || uint.Parse(Width_Label.Text) < 0 || uint.Parse(Width_Label.Text) > AoIParam.MaxWidth || uint.Parse(Width_Label.Text) + AoIParam.OffsetX >AoIParam.MaxWidth)
+            if (!uint.TryParse(Width_Label.Text, out parsedWidth) || parsedWidth < 0 || parsedWidth > AoIParam.MaxWidth || parsedWidth + AoIParam.OffsetX >AoIParam.MaxWidth)
             {
                 // An oversized width is clamped to the span left after the offset. For example,
                 // 2048 - 1500 gives 548.
@@ -262,7 +262,7 @@ namespace SyreMex
         private void Height_Label_LostFocus(object sender, EventArgs e)
         {
             uint parsedHeight;
-            if (!uint.TryParse(Height_Label.Text, out parsedHeight) || uint.Parse(Height_Label.Text) < 0 || uint.Parse(Height_Label.Text) > AoIParam.MaxHeight || uint.Parse(Height_Label.Text) + AoIParam.OffsetY > AoIParam.MaxHeight)
+            if (!uint.TryParse(Height_Label.Text, out parsedHeight) || parsedHeight < 0 || parsedHeight > AoIParam.MaxHeight || parsedHeight + AoIParam.OffsetY > AoIParam.MaxHeight)
             {
                 Height_Label.Text = (AoIParam.MaxHeight - AoIParam.OffsetY).ToString();
             }

@@ -702,12 +702,12 @@ namespace SyreMex
                 // With a preset on, its number is also the active limit.
                 if (SEROptionsIsFlat_Checkbox.Checked == true)
                 {
-                    FlatLimitNumber = int.Parse(FreerunLimit_textbox.Text);
+                    FlatLimitNumber = ParsedLimit;
                     LimitNumber = FlatLimitNumber;
                 };
                 if (SEROptionsIsOffset_checkBox.Checked == true)
                 {
-                    DarkLimitNumber = int.Parse(FreerunLimit_textbox.Text);
+                    DarkLimitNumber = ParsedLimit;
                     LimitNumber = DarkLimitNumber;
                 };
 
@@ -718,8 +718,8 @@ namespace SyreMex
                 {
                     // LimitNumber is the active limit, and LimitFRNumber keeps the user's free-run
                     // value for restoring after a preset.
-                    LimitNumber = int.Parse(FreerunLimit_textbox.Text);
-                    LimitFRNumber = int.Parse(FreerunLimit_textbox.Text);
+                    LimitNumber = ParsedLimit;
+                    LimitFRNumber = ParsedLimit;
                 }
             }
         }
