@@ -215,6 +215,12 @@ namespace Tests
                         resynced.m_CloseReadFile();
                         Assert.Equal(BitConverter.ToInt64(output, 178 + frameBytes), resynced.ReadHeader.STimeUTC);
                     }
+
+                    // An output that cannot be created is reported, not counted as written.
+                    File.Delete(dir.File("film_Time_Corrected.ser"));
+                    Directory.CreateDirectory(dir.File("film_Time_Corrected.ser"));
+                    Ui.Click(form, "Pps_Button");
+                    Assert.DoesNotContain("written", Ui.Find<Label>(form, "Pps_Label").Text);
                 }
             }
             finally

@@ -263,6 +263,7 @@ namespace File_converter
                 }
                 catch
                 {
+                    throw;
                 }
             }
             else
