@@ -428,8 +428,6 @@ namespace File_converter
                     for (int i = 0; i < F_Header.Width; i++)
                             datab[j, i] = (byte)data[(j * F_Header.Width + i)];
 
-                pinnedArray.Free();
-
                 //create a fileStream for the file 
                 FileStream fileStream = new FileStream(Fichier_TIFF, FileMode.Create);
 
@@ -437,6 +435,7 @@ namespace File_converter
                 bmp.Save(fileStream, ImageFormat.Tiff);
                 //tidy up 
                 fileStream.Close();
+                pinnedArray.Free();
                 fsource.Close();
         }
 
