@@ -265,6 +265,14 @@ namespace Tests
                     Assert.Equal(40, Camera(w).Black);
                     Assert.Equal(120, Ui.Find<TrackBar>(w, "Gain_Trackbar").Value);
                     Assert.Equal("40", Ui.Find<Label>(w, "BlackLabel").Text);
+
+                    // A file that is not a configuration is reported and changes nothing.
+                    File.WriteAllText(dir.File("empty.bas"), "");
+                    answer = Task.Run(() => Ui.AnswerFileDialog(dir.File("empty.bas")));
+                    MenuClick(w, "openCameraConfigurationToolStripMenuItem");
+                    answer.Wait();
+                    Assert.Equal(120, Camera(w).Gain);
+                    Assert.Contains("Load camera file", File.ReadAllText("exceptions_log.txt"));
                 }
                 finally { Close(w); }
             }

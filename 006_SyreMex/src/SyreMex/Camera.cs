@@ -444,13 +444,13 @@ namespace SyreMex
                                 else
                                 {
                                     a_CameraParameters.Supports_Color8 = Pylon.DeviceFeatureIsAvailable(m_hDevice, "EnumEntry_PixelFormat_BayerRG8");
-                                }
-                                if (a_CameraParameters.Supports_Color8)
-                                {
-                                    a_CameraParameters.IsColorSensor = true;
-                                    a_CameraParameters.Supports_Color12 = Pylon.DeviceFeatureIsAvailable(m_hDevice, "EnumEntry_PixelFormat_BayerRG12");
-                                    a_CameraParameters.Supports_Color16 = Pylon.DeviceFeatureIsAvailable(m_hDevice, "EnumEntry_PixelFormat_BayerRG16");
-                                    a_CameraParameters.ColorAlignment = "RG";
+                                    if (a_CameraParameters.Supports_Color8)
+                                    {
+                                        a_CameraParameters.IsColorSensor = true;
+                                        a_CameraParameters.Supports_Color12 = Pylon.DeviceFeatureIsAvailable(m_hDevice, "EnumEntry_PixelFormat_BayerRG12");
+                                        a_CameraParameters.Supports_Color16 = Pylon.DeviceFeatureIsAvailable(m_hDevice, "EnumEntry_PixelFormat_BayerRG16");
+                                        a_CameraParameters.ColorAlignment = "RG";
+                                    }
                                 }
                             }
                         }
@@ -684,13 +684,14 @@ namespace SyreMex
                 string FilepathName = fileDialog.FileName;
                 if (FilepathName != "")
                 {
-                    BinaryReader Fichier = new BinaryReader(new FileStream(FilepathName, FileMode.Open));
-                    // The file holds one length-prefixed string, the BinaryWriter.Write(string)
-                    // format used by m_SaveCameraParameters.
-                    Config = Fichier.ReadString();
-                    Fichier.Close();
                     try
                     {
+                        // The file holds one length-prefixed string, the BinaryWriter.Write(string)
+                        // format used by m_SaveCameraParameters.
+                        using (BinaryReader Fichier = new BinaryReader(new FileStream(FilepathName, FileMode.Open)))
+                        {
+                            Config = Fichier.ReadString();
+                        }
                         // After the node map is loaded from the file, a_CameraParameters is reread
                         // so the cached values match the device.
                         Pylon.FeaturePersistenceLoadFromString(NodeMap, Config, true);
@@ -1048,8 +1049,7 @@ namespace SyreMex
 
         /// <summary>
         /// Accepts 8, 12 or 16 and ignores any other depth. Colour sensors get the Bayer format
-        /// matching ColorAlignment. Bayer formats are stored in PixelFormat under short names such
-        /// as "ByBG8", not the device's enum names.
+        /// matching ColorAlignment, stored in PixelFormat under the device's name.
         /// </summary>
         public override void m_SetPixelDepth(int CameraIndex, int PixelDepth)
         {
@@ -1083,7 +1083,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerBG8");
-                                a_CameraParameters.PixelFormat = "ByBG8";
+                                a_CameraParameters.PixelFormat = "BayerBG8";
                             }
                         }
                         catch (Exception ex)
@@ -1101,7 +1101,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerGR8");
-                                a_CameraParameters.PixelFormat = "ByGR8";
+                                a_CameraParameters.PixelFormat = "BayerGR8";
                             }
                         }
                         catch (Exception ex)
@@ -1119,7 +1119,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerGB8");
-                                a_CameraParameters.PixelFormat = "ByGB8";
+                                a_CameraParameters.PixelFormat = "BayerGB8";
                             }
                         }
                         catch (Exception ex)
@@ -1137,7 +1137,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerRG8");
-                                a_CameraParameters.PixelFormat = "ByRG8";
+                                a_CameraParameters.PixelFormat = "BayerRG8";
                             }
                         }
                         catch (Exception ex)
@@ -1178,7 +1178,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerBG12");
-                                a_CameraParameters.PixelFormat = "ByBG12";
+                                a_CameraParameters.PixelFormat = "BayerBG12";
                             }
                         }
                         catch (Exception ex)
@@ -1196,7 +1196,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerGR12");
-                                a_CameraParameters.PixelFormat = "ByGR12";
+                                a_CameraParameters.PixelFormat = "BayerGR12";
                             }
                         }
                         catch (Exception ex)
@@ -1214,7 +1214,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerGB12");
-                                a_CameraParameters.PixelFormat = "ByGB12";
+                                a_CameraParameters.PixelFormat = "BayerGB12";
                             }
                         }
                         catch (Exception ex)
@@ -1232,7 +1232,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerRG12");
-                                a_CameraParameters.PixelFormat = "ByRG12";
+                                a_CameraParameters.PixelFormat = "BayerRG12";
                             }
                         }
                         catch (Exception ex)
@@ -1272,7 +1272,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerBG16");
-                                a_CameraParameters.PixelFormat = "ByBG16";
+                                a_CameraParameters.PixelFormat = "BayerBG16";
                             }
                         }
                         catch (Exception ex)
@@ -1290,7 +1290,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerGR16");
-                                a_CameraParameters.PixelFormat = "ByGR16";
+                                a_CameraParameters.PixelFormat = "BayerGR16";
                             }
                         }
                         catch (Exception ex)
@@ -1308,7 +1308,7 @@ namespace SyreMex
                             if (Pylon.DeviceFeatureIsImplemented(m_hDevice, "PixelFormat"))
                             {
                                 Pylon.DeviceFeatureFromString(m_hDevice, "PixelFormat", "BayerGB16");
-                                a_CameraParameters.PixelFormat = "ByGB16";
+                                a_CameraParameters.PixelFormat = "BayerGB16";
                             }
                         }
                         catch (Exception ex)
@@ -2661,14 +2661,13 @@ namespace SyreMex
                 }
                 // AoIs above 2,000,000 pixels get 30 buffers. Example: 1936 × 1216 = 2,354,176
                 // pixels, so 30 buffers are used.
+                // ContinuousShot copies NUM_BUFFERS back into m_numberOfBuffersUsed, so a count
+                // raised here carries over to later continuous sessions.
                 if (a_CameraParameters.AOI_X * a_CameraParameters.AOI_Y > 2000000)
                 {
                     m_numberOfBuffersUsed = 30;
+                    NUM_BUFFERS = m_numberOfBuffersUsed;
                 }
-
-                // ContinuousShot copies NUM_BUFFERS back into m_numberOfBuffersUsed, so a count
-                // raised here carries over to later continuous sessions.
-                NUM_BUFFERS = m_numberOfBuffersUsed;
 
                 try
                 {

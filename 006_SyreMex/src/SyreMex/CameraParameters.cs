@@ -4,7 +4,7 @@ namespace SyreMex
     /// Ranges, capabilities and current settings of the opened camera, as the camera drivers
     /// read them from the device and as the main window shows and edits them. Sizes and offsets
     /// are in pixels, ExposureTimeAbs in microseconds; PixelFormat holds the device's name
-    /// ("Mono8", "Mono12"...) or the short Bayer names the drivers store ("ByBG8"...).
+    /// ("Mono8", "BayerBG8"...).
     /// </summary>
     public class CameraParameters
     {
