@@ -2814,6 +2814,11 @@ namespace SyreMex
                                 
                                 ExceptionMessage = "Generic Grab : Image enqueued";
                                 ExceptionEvent();
+                                // Single-frame mode ends after the first frame enqueued.
+                                if (m_grabOnce == true)
+                                {
+                                    m_grabThreadRun = false;
+                                }
                             }
                         }
                         else 
