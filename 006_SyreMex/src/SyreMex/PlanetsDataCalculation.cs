@@ -121,11 +121,11 @@ namespace SyreMex
                 fDiam[j] = TimeLib.Planet.CalcPlanetDiam(fDist[j], oPlanetData.fAngDiam[i]);
                 TimeLib.Planet.CalcPlanetPhase(oPlanetData.dEpoch, dt, oPlanetData.fPeriod[i], oPlanetData.fEcc[i], oPlanetData.fEpochLong[i], oPlanetData.fPerihelionLong[i], oPlanetData.fSMA[i],
                     oPlanetData.fAscNode[i], oPlanetData.fIncl[i], oPlanetData.fPeriod[2], oPlanetData.fEcc[2], oPlanetData.fEpochLong[2], oPlanetData.fPerihelionLong[2], oPlanetData.fSMA[2],
-                    true, ref fPhase[j]);
+                    false, ref fPhase[j]);
                 fElong[j] = TimeLib.Sun.CalcSolarElong(dt, oPlanetData.dEpoch, fRA[j], fDecl[j]);
                 TimeLib.Planet.CalcPlanetMag(oPlanetData.dEpoch, dt, oPlanetData.fPeriod[i], oPlanetData.fEcc[i], oPlanetData.fEpochLong[i], oPlanetData.fPerihelionLong[i], oPlanetData.fSMA[i],
                     oPlanetData.fAscNode[i], oPlanetData.fIncl[i], oPlanetData.fPeriod[2], oPlanetData.fEcc[2], oPlanetData.fEpochLong[2], oPlanetData.fPerihelionLong[2], oPlanetData.fSMA[2],
-                    true, oPlanetData.fVMag[i], ref fMag[j]);
+                    false, oPlanetData.fVMag[i], ref fMag[j]);
                 fBL[j] = TimeLib.Planet.CalcPlanetBrightLimb(SunRA, SunDecl, fRA[j], fDecl[j]);
                 sConst[j] = TimeLib.Coord.GetCurrentConst(oPlanetData.fTilt[2], fRA[j], fDecl[j]);
             }
