@@ -108,6 +108,10 @@ namespace Tests
                     // The scores change with the focus, and the focuser ends within a step of the sky's best focus.
                     Assert.True(scored.Max(p => p[1]) > 1.2 * scored.Min(p => p[1]), "the scores do not change with the focus");
                     Assert.InRange(focuser.GetFocuserPresentPosition(), best - 100, best + 100);
+                    // The chart window is the UI thread's, whose message loop keeps it drawn.
+                    FocusChartWindow chart = Application.OpenForms.OfType<FocusChartWindow>().Single();
+                    Assert.False(chart.InvokeRequired);
+                    chart.Close();
 
                     // Disconnected: the polling thread's next reads answer 0 (the failure kept in
                     // LastException) instead of throwing out of the thread, and the thread ends.

@@ -412,9 +412,15 @@ namespace SyreMex
                 int AutofocusCurrentStack = 0;
                 AutofocusImageStack = new double[Cameras.a_CameraParameters.AOI_X * Cameras.a_CameraParameters.AOI_Y];
 
-                FocusChartWindow FocusWindow = new FocusChartWindow();
-                FocusWindow.Show();
-                FocusWindow.ChartWindow_Resize(null, null);
+                // The chart window belongs to the UI thread, which pumps its messages; this
+                // thread reaches it through UIThread.
+                FocusChartWindow FocusWindow = null;
+                ControlExtensions.UIThreadInvoke(this, () =>
+                {
+                    FocusWindow = new FocusChartWindow();
+                    FocusWindow.Show();
+                    FocusWindow.ChartWindow_Resize(null, null);
+                });
 
                 // A zero or negative start position aborts the run before any move.
                 if (firststepposition > 0)
@@ -433,7 +439,7 @@ namespace SyreMex
                                                             " - Start position at " + firststepposition.ToString();
                         UpdateStatusEvent();
                         });
-                    FocusWindow.Text = "Moving to first position " + firststepposition.ToString();
+                    ControlExtensions.UIThread(FocusWindow, () => { FocusWindow.Text = "Moving to first position " + firststepposition.ToString(); });
                     Ascom_Focuser.MoveFocuserToPositionAbsolute(firststepposition);
                     // Short pause after the move before the position is read back.
                     Thread.Sleep(250);
@@ -452,7 +458,7 @@ namespace SyreMex
                                                         " - Focuser at position : " + CurrentFocuserPos.ToString();
                     UpdateStatusEvent();
                     });
-                    FocusWindow.Text = "Running autofocus sequence";
+                    ControlExtensions.UIThread(FocusWindow, () => { FocusWindow.Text = "Running autofocus sequence"; });
                     while (Autofocus_InProgress)
                     {
                         AutofocusEvent.WaitOne(500);
@@ -502,7 +508,7 @@ namespace SyreMex
                                 // the run stops early.
                                 SeeingMonitorWriter.Flush();
                                 FocusWindow.m_AddPoint(CurrentFocuserPos, SobelLap);
-                                FocusWindow.m_Updategraphic();
+                                ControlExtensions.UIThread(FocusWindow, () => { FocusWindow.m_Updategraphic(); });
                                 ControlExtensions.UIThread(this, () =>
                                 {
                                     if (Thread.CurrentThread.CurrentUICulture.ThreeLetterISOLanguageName == "fra")
@@ -569,13 +575,13 @@ namespace SyreMex
                                         CurrentGaussPosition = Calculations.GaussianLaw(i, GaussianAverage, Math.Sqrt(GaussianSigma)) * datascaleFactor;
                                         CurrentGaussPosition = CurrentGaussPosition + MinSobel;
                                         FocusWindow.m_AddPointGaussian(i, CurrentGaussPosition);
-                                        FocusWindow.m_Updategraphic();
+                                        ControlExtensions.UIThread(FocusWindow, () => { FocusWindow.m_Updategraphic(); });
                                     }
                                     // The message box blocks this thread, so the move to best
                                     // focus starts only after it is dismissed. The best position
                                     // is truncated to an integer.
                                     System.Windows.Forms.MessageBox.Show("Best focus at position :" + ((int)GaussianAverage).ToString());
-                                    FocusWindow.Text = "Moving to best focus";
+                                    ControlExtensions.UIThread(FocusWindow, () => { FocusWindow.Text = "Moving to best focus"; });
                                     Ascom_Focuser.MoveFocuserToPositionAbsolute((int)GaussianAverage);
                                     SeeingMonitorWriter.Close();
 
