@@ -1053,7 +1053,9 @@ namespace MeldeVo
 
 					TimedInProgress = true;
 
-					NextSequenceStartTime = 0;
+					// With a start time entered, only the loop's time match starts the first
+					// sequence; without one, the next-sequence test starts it at once.
+					NextSequenceStartTime = Timed_Hour_Inputbox.Text == "" ? 0 : long.MaxValue;
 
 					StartTime = m_GetSysTime();
 					ImageSaved = 0;

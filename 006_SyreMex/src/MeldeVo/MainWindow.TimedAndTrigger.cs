@@ -67,10 +67,9 @@ namespace MeldeVo
                         }
                     }
 
-                    // Later sequences start once the pause has passed. NextSequenceStartTime is
-                    // zero until the first sequence ends and the stop button resets it to zero, so
-                    // with a zero value this test also passes on the first poll, without waiting
-                    // for the start time.
+                    // Later sequences start once the pause has passed. With no start time
+                    // entered, NextSequenceStartTime is zero until the first sequence ends, so
+                    // this test also starts the first sequence on the first poll.
                     if (NextSequenceStartTime < NowLong && !SavingInProgress)
                     {
                         SequenceStartTime = NowLong;
@@ -118,6 +117,10 @@ namespace MeldeVo
                         {
                             SavingInProgress = false;
                             TimedInProgress = false;
+                            if (!Stream_Preview_Checkbox.Checked)
+                            {
+                                Stop();
+                            }
 
                             if (TimedStatus_Label.InvokeRequired)
                             {
@@ -139,11 +142,12 @@ namespace MeldeVo
 
                             if (Timed_Start_Button.InvokeRequired)
                             {
-                                Timed_Start_Button.BeginInvoke((MethodInvoker)(() => Timed_Start_Button.Enabled = true));
+                                Timed_Start_Button.BeginInvoke((MethodInvoker)(() => { Timed_Start_Button.Enabled = true; m_enable_Acquisition_Controls(); }));
                             }
                             else
                             {
                                 Timed_Start_Button.Enabled = true;
+                                m_enable_Acquisition_Controls();
                             }
 
                             if (Trigger_Radiobutton.InvokeRequired)
@@ -238,6 +242,7 @@ namespace MeldeVo
                 {
                     ShowException(ex, Cameras.GetLastErrorMessage() + " Timed control loop");
                 }
+                RunInProgress = false;
             }
             catch (Exception ex)
             {
@@ -614,10 +619,14 @@ namespace MeldeVo
 
         /// <summary>
         /// Hot-pixel threshold: values below 1 become 1, and values above 255 are reset to 100, not
-        /// to 255. An empty box makes int.Parse throw.
+        /// to 255. An empty box shows the threshold in use again.
         /// </summary>
         private void DetectionHighPixelThreshold_Inputbox_LostFocus(System.Object sender, System.EventArgs e)
         {
+            if (DetectionHighPixelThreshold_Inputbox.Text == "")
+            {
+                DetectionHighPixelThreshold_Inputbox.Text = DetectionSeuilPixelsChaudsThreshold.ToString();
+            }
             DetectionSeuilPixelsChaudsThreshold = int.Parse(DetectionHighPixelThreshold_Inputbox.Text);
 
             if (int.Parse(DetectionHighPixelThreshold_Inputbox.Text) < 1)
